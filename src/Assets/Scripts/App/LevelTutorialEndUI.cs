@@ -1,0 +1,6 @@
+namespace BellaLix
+{
+	public class LevelTutorialEndUI : LevelEndUI
+	{
+	}
+}

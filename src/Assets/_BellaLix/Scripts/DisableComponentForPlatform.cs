@@ -1,0 +1,21 @@
+using UnityEngine;
+using BellaLix.EventSystem;
+
+public class DisableComponentForPlatform : Behavior
+{
+	[SerializeField][NotNull]
+	protected Behavior _componentToDisable;
+	[SerializeField][NotNull]
+	protected bool _disableOnAndroid;
+	[SerializeField][NotNull]
+	protected bool _disableOnIOS;
+
+	protected override void AwakeBehavior()
+	{
+		base.AwakeBehavior();
+
+		if (_disableOnAndroid) {
+			_componentToDisable.enabled = false;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using BellaLix.EventSystem;
+
+public class DisableForPlatform : Behavior
+{
+	public bool _disableOnAndroid;
+	public bool _disableOnIOS;
+
+	protected override void OnEnable()
+	{
+		base.OnEnable();
+
+		if (_disableOnAndroid) {
+			gameObject.SetActive(false);
+		}
+	}
+}

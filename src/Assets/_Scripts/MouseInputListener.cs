@@ -1,0 +1,8 @@
+using InputSystem;
+using UnityEngine;
+
+namespace BellaLix
+{
+	public class MouseInputListener : ScreenPointerInputListener
+	{ }
+}

@@ -1,0 +1,7 @@
+namespace BellaLix
+{
+    public class PlanetSurfaceLayer : PooledBehavior
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using DG.Tweening;
+using UnityEngine;
+
+namespace BellaLix
+{
+	public class NightUnlockedMessage : Behavior
+	{
+		public void OnContinueButtonClicked()
+		{
+			TutorialManager.instance.FinishNightUnlockedMessage();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using DigitalRuby.RainMaker;
+using ConfigSystem;
+
+namespace BellaLix
+{
+	public class UniverseMapNodeBody : MapNodeBody
+    {
+    }
+}
