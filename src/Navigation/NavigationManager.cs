@@ -1,10 +1,9 @@
 using System;
 using AdvancedInspector;
 using Gamelogic.Extensions;
-using SinglePlayerGameplay;
+using static BellaLix.SinglePlayerGameplay;
 using MapSystem;
 using UserInterface;
-using LevelSystem;
 using ResourceSystem;
 using UnityEngine;
 

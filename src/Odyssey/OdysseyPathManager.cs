@@ -47,7 +47,7 @@ namespace BellaLix
         /// </summary>
         new public IPromise Show()
         {
-            return LoadingManager.instance.Show(duration: 0).Then(delegate
+            return LoadingManager.instance.Show(afterDelay: 0).Then(delegate
             {
                 ScreenManager.instance.ChangeScreen(ScreenManager.Screen.Path);
                 base.Show();
@@ -94,7 +94,7 @@ namespace BellaLix
 
         protected void OnInputEventRaised(InputEvent inputEvent, System.Object sender)
         {
-            if (inputEvent is BackButtonInputEvent)
+            if (inputEvent is BackButtonInputEvent && visibilityState == VisibilityState.Shown)
             {
                 if (UIManager.instance.hasExpandedBlocks || UserInterface_Old.UIManager.instance.numWindows > 0)
                 {

@@ -43,7 +43,7 @@ namespace BellaLix
         {
             Singleton<InputEventStream>.instance.OnRaised -= OnInputEventRaised;
             Singleton<MapManager>.instance.Hide();
-            Singleton<NavigationManager>.instance.Hide(collapse: false);
+            Singleton<NavigationManager>.instance.Hide(animated: false);
             StopMusic();
         }
 

@@ -4,19 +4,13 @@ using System;
 using MapSystem;
 using RSG;
 using ConductorSystem;
-using OriginTaggingSystem;
-using ThemeSystem;
-using PoolSystem;
 using AudioSystem;
 using RendererSystem;
 using AdvancedInspector;
-using ExifSystem;
-using GoogleAnalyticsSystem;
 using LoopSystem;
 using ParallaxSystem;
 using ResourceSystem;
 using ConfigSystem;
-using ExtensionMethods;
 using UserDataSystem;
 
 namespace BellaLix

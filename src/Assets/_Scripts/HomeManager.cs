@@ -4,7 +4,6 @@ using ColorSystem;
 using ConductorSystem;
 using ConfigSystem;
 using DG.Tweening;
-using LibraryD;
 using LoopSystem;
 using PathSystem;
 using ResourceSystem;

@@ -5,15 +5,10 @@ using ConductorSystem;
 using DG.Tweening;
 using InBetween;
 using InputSystem;
-using LibraryBuildingSystem;
 using LoopSystem;
-using PointsSystem;
 using ResourceSystem;
 using RSG;
-using Steamworks;
 using TemporalSystem;
-using TutorialSystem;
-using TutorialWidgetSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

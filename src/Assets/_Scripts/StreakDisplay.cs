@@ -2,7 +2,6 @@ using AdvancedInspector;
 using ConfigSystem;
 using DG.Tweening;
 using InBetween;
-using MisatorCore;
 using UnityEngine;
 
 namespace BellaLix

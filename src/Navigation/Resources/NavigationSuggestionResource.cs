@@ -1,12 +1,11 @@
 using System;
 using AdvancedInspector;
 using Gamelogic.Extensions;
-using SinglePlayerGameplay;
+using static BellaLix.SinglePlayerGameplay;
 using Interfaces;
 using AssetSystem;
 using MapSystem;
 using System.Linq;
-using LevelSystem;
 using ResourceSystem;
 
 namespace BellaLix
@@ -74,7 +73,7 @@ namespace BellaLix
                 }
 
                 int starsEarned = planet.planetResource.GetStarsEarned();
-                if (gameMode == GameMode.Standard && starsEarned >= 3)
+                if (gameMode == GameMode.Casual && starsEarned >= 3)
                 {
                     return true;
                 }

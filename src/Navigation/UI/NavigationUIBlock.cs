@@ -1,7 +1,7 @@
 using System;
 using DG.Tweening;
 using MapSystem;
-using SinglePlayerGameplay;
+using static BellaLix.SinglePlayerGameplay;
 using TMPro;
 using UnityEngine;
 using UserInterface;
@@ -78,7 +78,7 @@ namespace BellaLix
             {
                 _recommendationText.text = "Discover new planet!";
             }
-            else if (suggestion.gameMode == GameMode.Standard)
+            else if (suggestion.gameMode == GameMode.Casual)
             {
                 _recommendationText.text = "Earn more stars";
             }

@@ -1,3 +1,4 @@
+using AdvancedInspector;
 using DG.Tweening;
 using Gamelogic.Extensions;
 using RendererSystem;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using RSG;
 using UnityEngine;
-using BellaLix.EventSystem;
 using UXGuidanceSystem;
 
 namespace BellaLix

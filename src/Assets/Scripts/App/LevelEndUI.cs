@@ -1,6 +1,5 @@
 using System;
 using AdvancedInspector;
-using AnimationSystem;
 using InBetween;
 using Meters;
 using ResourceSystem;

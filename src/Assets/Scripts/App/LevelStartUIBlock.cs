@@ -1,4 +1,3 @@
-using AnimationSystem;
 using PathSystem;
 using UnityEngine;
 using UserInterface;

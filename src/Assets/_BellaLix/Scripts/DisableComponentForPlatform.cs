@@ -1,5 +1,4 @@
 using UnityEngine;
-using BellaLix.EventSystem;
 
 public class DisableComponentForPlatform : Behavior
 {

@@ -478,7 +478,7 @@ namespace BellaLix
             Conductor.instance.Restart();
 
             _gameSong = PoolManager.instance.SpawnAndAttach<SinglePlayerGameSong>("Song/SinglePlayerGameSong", gameObject, true);
-            _gameSong.Initialize(level.song);
+            _gameSong.Initialize(level.song, 0, 0, 0);
             _gameSong.blindnessEnabled = true;
 
             _current = PoolManager.instance.SpawnAndAttach<Level>("Level/Level", gameObject, true);

@@ -1,6 +1,5 @@
 using ColorSystem;
 using BellaLix;
-using BellaLix.EventSystem;
 using TemporalSystem;
 using UnityEngine;
 

@@ -7,9 +7,6 @@ using StaminaSystem;
 using TMPro;
 using UnityEngine.Events;
 using UserInterface;
-using UserInterface.Effects;
-using UserInterface.Elements;
-using Debug = LogSystem.Debug;
 
 namespace BellaLix {
     public class StaminaUI : Behavior {

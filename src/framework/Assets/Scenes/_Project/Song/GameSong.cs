@@ -3,10 +3,8 @@ using System.Collections.ObjectModel;
 using ConductorSystem;
 using UnityEngine;
 using RSG;
-using ColorHelpers;
 using Interfaces;
 using LoopSystem;
-using PhoneSensors;
 using ConfigSystem;
 using InputSystem;
 

@@ -5,7 +5,6 @@ using ConfigSystem;
 using ConductorSystem;
 using InBetween;
 using RSG;
-using ColorHelpers;
 using DG.Tweening;
 using AudioSystem;
 using HapticSystem;
@@ -327,7 +326,7 @@ namespace BellaLix
                     continue;
                 }
 
-                if(note.state != GameNote.State.Unplayed)
+                if(note.state != GameNote.State.UnplayedArriving)
                 {
                     continue;
                 }

@@ -1,0 +1,196 @@
+// The host: does what Unity does for this game and no more. It builds the scene that Unity would load
+// (a main camera, the event system, Startup, the path manager, the stamina panel and the input listeners), runs frames at a
+// fixed simulated 60 fps and drives the game with the commands a player would give.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace BellaLix.Host
+{
+	public class Game
+	{
+		public const float frameTime = 1f / 60f;
+
+		/// <summary>
+		/// Starts the game on a fresh scene. With a prefs path, PlayerPrefs are kept there (a test's own file);
+		/// fresh clears them first.
+		/// </summary>
+		public Game(string prefsPath = null, bool fresh = false)
+		{
+			if(prefsPath != null) PlayerPrefs.path = prefsPath;
+			if(fresh) PlayerPrefs.DeleteAll();
+
+			Simulation.Reset();
+			BuildScene();
+			Frame();
+		}
+
+		/// <summary>
+		/// The scene as Unity loads it: every object is there before the first Awake, which runs in scene order.
+		/// </summary>
+		protected void BuildScene()
+		{
+			var scene = new GameObject("Scene");
+			scene.SetActive(false);
+
+			var camera = Add<Camera>(scene, "Main Camera");
+			camera.tag = "MainCamera";
+			Add<EventSystem>(scene, "EventSystem");
+			Add<Startup>(scene, "Startup");
+			Add<OdysseyPathManager>(scene, "OdysseyPathManager");
+			Add<StaminaUIManager>(scene, "StaminaUIManager");
+			Add<KeyboardInputListener>(scene, "KeyboardInputListener");
+			Add<TouchInputListener>(scene, "TouchInputListener");
+
+			scene.SetActive(true);
+		}
+
+		protected static T Add<T>(GameObject scene, string name) where T : Component
+		{
+			var gameObject = new GameObject(name);
+			gameObject.transform.SetParent(scene.transform);
+			return gameObject.AddComponent<T>();
+		}
+
+		public void Frame()
+		{
+			Simulation.RunFrame(frameTime);
+		}
+
+		public void Wait(float seconds)
+		{
+			int frames = Mathf.RoundToInt(seconds / frameTime);
+			for(int i = 0; i < frames; i++) Frame();
+		}
+
+		public void Key(string key)
+		{
+			var code = key == "escape" ? KeyCode.Escape : (KeyCode)Enum.Parse(typeof(KeyCode), key, true);
+			Input.SetKey(code, true);
+			Frame();
+			Input.SetKey(code, false);
+			Frame();
+		}
+
+		/// <summary>
+		/// "Type.Method" calls the public method on the active Type component, as a scene button wired to it does;
+		/// "NAME" clicks the button on the active GameObject NAME, as the event system does.
+		/// </summary>
+		public void Click(string target)
+		{
+			int dot = target.LastIndexOf('.');
+			if(dot > 0)
+			{
+				string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+				var component = ActiveComponents().FirstOrDefault(c => c.GetType().Name == typeName);
+				if(component == null) throw new InvalidOperationException("No active " + typeName);
+				var method = component.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance);
+				if(method == null) throw new InvalidOperationException("No method " + target);
+				method.Invoke(component, method.GetParameters().Select(p => p.DefaultValue).ToArray());
+			}
+			else
+			{
+				var handlers = ActiveComponents().Where(c => c.gameObject.name == target).OfType<IPointerClickHandler>().ToList();
+				if(handlers.Count == 0) throw new InvalidOperationException("No active button " + target);
+				foreach(var handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+			}
+			Frame();
+		}
+
+		/// <summary>
+		/// A finger put down at screen point x y, moved by dx dy over a few frames, and lifted.
+		/// </summary>
+		public void Drag(float x, float y, float dx, float dy)
+		{
+			const int steps = 10;
+			for(int i = 0; i <= steps; i++)
+			{
+				Lean.Touch.LeanTouch.SetFinger(new Vector2(x + dx * i / steps, y + dy * i / steps), true);
+				Frame();
+			}
+			Lean.Touch.LeanTouch.SetFinger(new Vector2(x + dx, y + dy), false);
+			Frame();
+		}
+
+		/// <summary>
+		/// Each active GameObject that shows text or is a button, with its text: what the screen shows.
+		/// </summary>
+		public string Screen()
+		{
+			var lines = new StringBuilder();
+			lines.AppendLine("screen: " + ScreenManager.instance.current);
+			foreach(var component in ActiveComponents())
+			{
+				var type = component.GetType();
+				var textProperty = type.GetProperty("text", typeof(string));
+				bool isButton = component is IPointerClickHandler;
+				if(isButton)
+				{
+					lines.AppendLine("[" + component.gameObject.name + "]");
+				}
+				else if(textProperty != null && (component is TextMesh || component is UnityEngine.UI.Graphic))
+				{
+					var text = textProperty.GetValue(component) as string;
+					if(!string.IsNullOrEmpty(text)) lines.AppendLine(component.gameObject.name + ": " + text);
+				}
+			}
+			return lines.ToString();
+		}
+
+		protected IEnumerable<Component> ActiveComponents()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)c).enabled));
+		}
+
+		/// <summary>
+		/// Reads one command a line until quit or the end of input; returns false on quit.
+		/// </summary>
+		public bool Run(string line, TextWriter output)
+		{
+			var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if(words.Length == 0) return true;
+			try
+			{
+				switch(words[0])
+				{
+					case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "key": Key(words[1]); break;
+					case "click": Click(words[1]); break;
+					case "drag": Drag(F(words[1]), F(words[2]), F(words[3]), F(words[4])); break;
+					case "screen": output.Write(Screen()); break;
+					case "quit": return false;
+					default: output.WriteLine("unknown command: " + words[0]); break;
+				}
+			}
+			catch(Exception e)
+			{
+				output.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+			}
+			output.WriteLine("ok " + line.Trim());
+			return !Application.quitRequested;
+		}
+
+		static float F(string word)
+		{
+			return float.Parse(word, System.Globalization.CultureInfo.InvariantCulture);
+		}
+	}
+
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			var game = new Game();
+			string line;
+			while((line = Console.ReadLine()) != null)
+			{
+				if(!game.Run(line, Console.Out)) break;
+			}
+		}
+	}
+}

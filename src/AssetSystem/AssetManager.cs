@@ -1,0 +1,45 @@
+// The maker's asset manager: loads an asset by id from its sources, in the order they were added. Loading is
+// asynchronous, as Unity's is: it starts on the next frame, when every script of the scene has woken and added its sources.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using RSG;
+
+namespace AssetSystem
+{
+	public class AssetManager : Singleton<AssetManager>
+	{
+		protected List<AssetSource> _sources = new List<AssetSource>();
+
+		public void AddSource(AssetSource source)
+		{
+			_sources.Add(source);
+		}
+
+		public IPromise<Asset> Load(string id)
+		{
+			Promise<Asset> promise = new Promise<Asset>();
+			StartCoroutine(LoadNextFrame(id, promise));
+			return promise;
+		}
+
+		protected IEnumerator LoadNextFrame(string id, Promise<Asset> promise)
+		{
+			yield return null;
+			LoadFromSource(id, 0, promise, null);
+		}
+
+		protected void LoadFromSource(string id, int index, Promise<Asset> promise, Exception lastError)
+		{
+			if (index >= _sources.Count)
+			{
+				promise.Reject(new Exception("No asset source has " + id, lastError));
+				return;
+			}
+
+			_sources[index].Load(id).Then(
+				asset => promise.Resolve(asset),
+				error => LoadFromSource(id, index + 1, promise, error));
+		}
+	}
+}

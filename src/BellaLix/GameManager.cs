@@ -1,0 +1,9 @@
+namespace BellaLix
+{
+	/// <summary>
+	/// The game's application-wide singleton; started first by Startup.
+	/// </summary>
+	public class GameManager : Singleton<GameManager>
+	{
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using UserInterface_Old;
+
+namespace BellaLix
+{
+	/// <summary>
+	/// The main menu: a window of the old UI leading to the map, the sandbox and the settings.
+	/// </summary>
+	public class MenuManager : Singleton<MenuManager>
+	{
+		protected UIWindow _mainMenuWindow;
+
+		public void ShowMainMenu()
+		{
+			Singleton<UIManager>.instance.ShowWindow(_mainMenuWindow);
+		}
+
+		protected void AddEntry(string entryName, Action callback)
+		{
+			GameObject entry = new GameObject(entryName);
+			entry.transform.SetParent(_mainMenuWindow.transform, false);
+			entry.AddComponent<Text>().text = entryName;
+			entry.AddComponent<UIButton>().callback = callback;
+		}
+
+		protected void OnMapPressed()
+		{
+			Singleton<UIManager>.instance.CloseUI();
+			Singleton<CelestialMapManager>.instance.Show();
+		}
+
+		protected void OnSandboxPressed()
+		{
+			Singleton<SandboxManager>.instance.ShowMenu();
+		}
+
+		protected void OnSettingsPressed()
+		{
+			Singleton<SettingsManager>.instance.ShowUI();
+		}
+
+		protected override void AwakeBehavior()
+		{
+			base.AwakeBehavior();
+
+			// the navigation follows level completions from the start; the settings hand the saved latency to the conductor
+			Singleton<NavigationManager>.EnsureInitialized();
+			Singleton<SettingsManager>.EnsureInitialized();
+
+			_mainMenuWindow = Singleton<UIManager>.instance.CreateWindow("Menu/MainMenuUI");
+			AddEntry("Map", OnMapPressed);
+			AddEntry("Sandbox", OnSandboxPressed);
+			AddEntry("Settings", OnSettingsPressed);
+		}
+	}
+}

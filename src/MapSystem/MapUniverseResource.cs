@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Linq;
+using AssetSystem;
+using Interfaces;
+
+namespace MapSystem
+{
+    public class MapUniverseResource : MapNodeResource
+    {
+        public List<MapGalaxyResource> galaxies { get; protected set; }
+
+        public override bool GetLocked()
+        {
+            return galaxies.All(galaxy => galaxy.GetLocked());
+        }
+
+        protected override void DeserializeFromAsset(Asset asset)
+        {
+            DeserializeFromAsset<MapUniverseData>(asset);
+        }
+
+        public override void Deserialize(SerializedData rawData)
+        {
+            base.Deserialize(rawData);
+            galaxies = (rawData as MapUniverseData).galaxies.Select(data => new MapGalaxyResource(data)).ToList();
+        }
+    }
+
+    public class MapUniverseData : MapNodeData
+    {
+        public List<MapGalaxyData> galaxies;
+    }
+}

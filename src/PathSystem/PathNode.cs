@@ -1,0 +1,43 @@
+using AdvancedInspector;
+
+namespace PathSystem
+{
+	/// <summary>
+	/// A stop on the path, made from its resource, with an overlay on the path's overlay canvas.
+	/// </summary>
+	public class PathNode : PooledBehavior
+	{
+		protected PathNodeOverlay _overlay;
+
+		public PathNodeResource resource { get; protected set; }
+
+		[Inspect]
+		public bool selected { get; protected set; }
+
+		public virtual void Initialize(PathNodeResource resource)
+		{
+			this.resource = resource;
+
+			ReclaimOverlay();
+			SpawnOverlay();
+		}
+
+		public virtual void Select()
+		{
+			selected = true;
+		}
+
+		public virtual void Unselect()
+		{
+			selected = false;
+		}
+
+		protected virtual void SpawnOverlay()
+		{
+		}
+
+		protected virtual void ReclaimOverlay()
+		{
+		}
+	}
+}

@@ -1,0 +1,102 @@
+// Stand-in for UnityEngine (the Unity engine): AudioSource, silent: it holds its settings, and its play position advances with the simulated time as Unity's audio clock would.
+using System.Collections.Generic;
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		static readonly HashSet<AudioSource> _active = new HashSet<AudioSource>();
+		static AudioSource()
+		{
+			Simulation.onEarlyUpdate += AdvanceAll;
+			Simulation.onReset += () => _active.Clear();
+		}
+
+		AudioClip _clip;
+		[System.NonSerialized] float _time;
+		[System.NonSerialized] double _startDsp, _lastDsp;
+		[System.NonSerialized] bool _playing, _paused;
+
+		public AudioClip clip { get => _clip; set { if (value != _clip) { Stop(); _clip = value; } } }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public bool ignoreListenerPause { get; set; }
+		public float spatialBlend { get; set; }
+		public float panStereo { get; set; }
+		public int priority { get; set; } = 128;
+		public AudioMixerGroup outputAudioMixerGroup { get; set; }
+
+		public bool isPlaying => _playing && !_paused;
+		public float time { get => _time; set => _time = _clip != null ? Mathf.Clamp(value, 0f, _clip.length) : 0f; }
+		public int timeSamples { get => _clip != null ? (int)(_time * _clip.frequency) : 0; set => time = _clip != null ? (float)value / _clip.frequency : 0f; }
+
+		public void Play() => PlayScheduled(AudioSettings.dspTime);
+		public void PlayDelayed(float delay) => PlayScheduled(AudioSettings.dspTime + delay);
+		// the source counts as playing from the call; its position starts moving at the given dsp time
+		public void PlayScheduled(double dspTime)
+		{
+			if (_clip == null) return;
+			if (_playing && !_paused) _time = 0f;
+			_playing = true; _paused = false;
+			_startDsp = dspTime; _lastDsp = AudioSettings.dspTime;
+			_active.Add(this);
+		}
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { _playing = false; _paused = false; _time = 0f; _active.Remove(this); }
+		public void Pause() { if (_playing) _paused = true; }
+		public void UnPause() { if (_paused) { _paused = false; _lastDsp = AudioSettings.dspTime; } }
+
+		static void AdvanceAll()
+		{
+			var now = AudioSettings.dspTime;
+			foreach (var s in new List<AudioSource>(_active))
+			{
+				if (s == null) { _active.Remove(s); continue; }
+				s.Advance(now);
+			}
+		}
+		void Advance(double now)
+		{
+			var from = System.Math.Max(_lastDsp, _startDsp);
+			_lastDsp = now;
+			if (_paused || (AudioListener.pause && !ignoreListenerPause) || now <= from) return;
+			_time += (float)((now - from) * pitch);
+			var length = _clip != null ? _clip.length : 0f;
+			if (_time < length) return;
+			if (loop && length > 0f) _time %= length;
+			else Stop();
+		}
+	}
+
+	public class AudioLowPassFilter : Behaviour
+	{
+		public float cutoffFrequency { get; set; } = 5000f;
+	}
+
+	public class AudioHighPassFilter : Behaviour
+	{
+		public float cutoffFrequency { get; set; } = 5000f;
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> _values = new Dictionary<string, float>();
+		public AudioMixerGroup outputAudioMixerGroup { get; set; }
+		public bool SetFloat(string name, float value) { _values[name] = value; return true; }
+		public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
+		public bool ClearFloat(string name) => _values.Remove(name);
+	}
+
+	public class AudioMixerGroup : Object
+	{
+		public AudioMixer audioMixer { get; set; }
+	}
+}

@@ -1,0 +1,79 @@
+// Stand-in for UnityEngine (the Unity engine): Camera: main camera lookup by tag, projection settings, and a pinhole model for screen <-> world (ScreenPointToRay).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Camera : Behaviour
+	{
+		internal static readonly List<Camera> _all = new List<Camera>();
+		public Camera() { _all.Add(this); }
+
+		public static Camera main
+		{
+			get
+			{
+				_all.RemoveAll(c => c._destroyed);
+				foreach (var c in _all) if (c._live && c.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+		public static Camera current => main;
+
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
+		public float aspect { get => _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; set => _aspect = value; }
+		float _aspect;
+		public void ResetAspect() => _aspect = 0f;
+
+		// Camera-space offset (x right, y up, z forward) of a screen point at depth z.
+		Vector3 ScreenToLocal(Vector3 p)
+		{
+			float x = p.x / Screen.width * 2f - 1f, y = p.y / Screen.height * 2f - 1f;
+			if (orthographic) return new Vector3(x * orthographicSize * aspect, y * orthographicSize, p.z);
+			float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3(x * tan * aspect * p.z, y * tan * p.z, p.z);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			var t = transform;
+			var near = t.position + t.rotation * ScreenToLocal(new Vector3(position.x, position.y, nearClipPlane));
+			var far = t.position + t.rotation * ScreenToLocal(new Vector3(position.x, position.y, nearClipPlane + 1f));
+			return new Ray(near, far - near);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position) => transform.position + transform.rotation * ScreenToLocal(position);
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			var l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			float x, y;
+			if (orthographic) { x = l.x / (orthographicSize * aspect); y = l.y / orthographicSize; }
+			else
+			{
+				float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+				x = l.x / (l.z * tan * aspect); y = l.y / (l.z * tan);
+			}
+			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, l.z);
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			var s = WorldToScreenPoint(position);
+			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+		public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+	}
+}

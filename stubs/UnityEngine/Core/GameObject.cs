@@ -1,0 +1,142 @@
+// Stand-in for UnityEngine (the Unity engine): GameObject: components, activation, hierarchy search, tags and layers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> _components = new List<Component>();
+		internal Transform _transform;
+		internal bool _activeSelf = true;
+		internal readonly bool _scene;
+		internal bool _destroying;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, Resources._buildingPrefab == 0) { }
+		public GameObject(string name, params Type[] components) : this(name)
+		{
+			foreach (var t in components) AddComponent(t);
+		}
+		internal GameObject(string name, bool scene)
+		{
+			_name = name;
+			_scene = scene;
+			Attach(new Transform());
+			if (scene) Simulation.Register(this);
+		}
+
+		public Transform transform => _transform;
+		public GameObject gameObject => this;
+		public string tag { get; set; } = "Untagged";
+		public int layer { get; set; }
+		public bool isStatic { get; set; }
+		public bool activeSelf => _activeSelf;
+		public bool activeInHierarchy => _scene && !_destroyed && _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
+		public bool CompareTag(string tag) => this.tag == tag;
+
+		public void SetActive(bool value)
+		{
+			if (_activeSelf == value) return;
+			_activeSelf = value;
+			Simulation.RefreshTree(this);
+		}
+
+		internal void Attach(Component c)
+		{
+			c._gameObject = this;
+			if (c is Transform t) _transform = t;
+			_components.Add(c);
+			if (_scene) Simulation.Register(c);
+		}
+
+		internal Transform ReplaceTransform(Type type)
+		{
+			var old = _transform;
+			if (type.IsInstanceOfType(old)) return old;
+			var t = (Transform)Activator.CreateInstance(type, true);
+			t._gameObject = this;
+			t._localPosition = old._localPosition; t._localRotation = old._localRotation; t._localScale = old._localScale;
+			t._parent = old._parent;
+			t._children.AddRange(old._children);
+			foreach (var child in t._children) child._parent = t;
+			if (t._parent != null) t._parent._children[t._parent._children.IndexOf(old)] = t;
+			_components[_components.IndexOf(old)] = t;
+			_transform = t;
+			old._destroyed = true;
+			if (_scene) Simulation.Register(t);
+			return t;
+		}
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type type)
+		{
+			if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+					if (req != null && GetComponent(req) == null) AddComponent(req);
+			var c = (Component)Activator.CreateInstance(type, true);
+			Attach(c);
+			Wiring.Wire(c);
+			Simulation.Refresh(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { foreach (var c in _components) if (c is T t) return t; return default; }
+		public Component GetComponent(Type type) { foreach (var c in _components) if (type.IsInstanceOfType(c)) return c; return null; }
+		public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type);
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
+		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(_components.OfType<T>()); }
+		public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
+
+		// Objects searched by the InChildren calls: this one and its descendants, skipping inactive ones unless asked.
+		internal IEnumerable<GameObject> Descendants(bool includeInactive)
+		{
+			if (!includeInactive && !(_scene ? activeInHierarchy : _activeSelf)) yield break;
+			var stack = new Stack<GameObject>();
+			stack.Push(this);
+			while (stack.Count > 0)
+			{
+				var go = stack.Pop();
+				yield return go;
+				var children = go._transform._children;
+				for (int i = children.Count - 1; i >= 0; i--)
+					if (includeInactive || children[i]._gameObject._activeSelf) stack.Push(children[i]._gameObject);
+			}
+		}
+
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive) { foreach (var go in Descendants(includeInactive)) { var c = go.GetComponent<T>(); if (c != null) return c; } return default; }
+		public Component GetComponentInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+		public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).SelectMany(go => go._components.OfType<T>()).ToArray();
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).SelectMany(go => go._components.Where(type.IsInstanceOfType)).ToArray();
+
+		IEnumerable<GameObject> Ancestors() { for (var t = _transform; t != null; t = t._parent) yield return t._gameObject; }
+		public T GetComponentInParent<T>() { foreach (var go in Ancestors()) { var c = go.GetComponent<T>(); if (c != null) return c; } return default; }
+		public Component GetComponentInParent(Type type) => Ancestors().Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Ancestors().SelectMany(go => go._components.OfType<T>()).ToArray();
+
+		public static GameObject Find(string name)
+		{
+			if (name.Contains('/'))
+			{
+				var parts = name.TrimStart('/').Split('/', 2);
+				foreach (var root in Simulation.Roots())
+					if (root.name == parts[0] && root.activeInHierarchy)
+					{
+						var t = root._transform.Find(parts[1]);
+						if (t != null && t._gameObject.activeInHierarchy) return t._gameObject;
+					}
+				return null;
+			}
+			return Simulation.SceneInOrder().FirstOrDefault(go => !go._destroyed && go.name == name && go.activeInHierarchy);
+		}
+		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Simulation.SceneInOrder().Where(go => !go._destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
+	}
+}

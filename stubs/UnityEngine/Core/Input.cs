@@ -1,0 +1,79 @@
+// Stand-in for UnityEngine (the Unity engine): Input fed by the host (SetKey), rolled once a frame: GetKey/GetKeyDown/GetKeyUp by KeyCode or name, touches (none on the desktop).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
+		static readonly List<(KeyCode key, bool down)> _events = new List<(KeyCode, bool)>();
+		static readonly List<Touch> _touches = new List<Touch>();
+
+		public static void SetKey(KeyCode key, bool down) => _events.Add((key, down));
+
+		internal static void Roll()
+		{
+			_down.Clear(); _up.Clear();
+			var later = new List<(KeyCode, bool)>();
+			foreach (var (key, down) in _events)
+			{
+				if (down) { if (_held.Add(key)) _down.Add(key); }
+				else if (_down.Contains(key)) later.Add((key, false));
+				else if (_held.Remove(key)) _up.Add(key);
+			}
+			_events.Clear();
+			_events.AddRange(later);
+		}
+
+		internal static void Reset() { _held.Clear(); _down.Clear(); _up.Clear(); _events.Clear(); _touches.Clear(); }
+
+		public static bool GetKey(KeyCode key) => _held.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
+		public static bool GetKey(string name) => GetKey(Key(name));
+		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
+		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
+		public static bool anyKey => _held.Count > 0;
+		public static bool anyKeyDown => _down.Count > 0;
+
+		public static int touchCount => _touches.Count;
+		public static Touch[] touches => _touches.ToArray();
+		public static Touch GetTouch(int index) => _touches[index];
+		public static bool touchSupported => false;
+		public static bool multiTouchEnabled { get; set; } = true;
+
+		static readonly Dictionary<string, KeyCode> _names = new Dictionary<string, KeyCode>
+		{
+			["escape"] = KeyCode.Escape, ["space"] = KeyCode.Space, ["return"] = KeyCode.Return, ["enter"] = KeyCode.Return,
+			["backspace"] = KeyCode.Backspace, ["tab"] = KeyCode.Tab, ["delete"] = KeyCode.Delete,
+			["up"] = KeyCode.UpArrow, ["down"] = KeyCode.DownArrow, ["left"] = KeyCode.LeftArrow, ["right"] = KeyCode.RightArrow,
+			["left shift"] = KeyCode.LeftShift, ["right shift"] = KeyCode.RightShift, ["left ctrl"] = KeyCode.LeftControl,
+			["right ctrl"] = KeyCode.RightControl, ["left alt"] = KeyCode.LeftAlt, ["right alt"] = KeyCode.RightAlt,
+		};
+
+		// Unity's key names: "a".."z", "0".."9", "escape", "space", "up", "left shift", "f1"...
+		public static KeyCode Key(string name)
+		{
+			var n = name.ToLowerInvariant();
+			if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z') return KeyCode.A + (n[0] - 'a');
+			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
+			if (n.Length > 1 && n[0] == 'f' && int.TryParse(n.Substring(1), out var f) && f >= 1 && f <= 12) return KeyCode.F1 + (f - 1);
+			if (_names.TryGetValue(n, out var k)) return k;
+			throw new ArgumentException("Input Key named: " + name + " is unknown");
+		}
+	}
+
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 rawPosition { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+}

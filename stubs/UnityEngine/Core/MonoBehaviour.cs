@@ -1,0 +1,188 @@
+// Stand-in for UnityEngine (the Unity engine): MonoBehaviour with coroutines (StartCoroutine/StopCoroutine, yield instructions) and Invoke, run by Simulation's frames.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		public bool useGUILayout { get; set; } = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine, null);
+		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			MethodInfo m = null;
+			for (var t = GetType(); m == null && t != null; t = t.BaseType)
+				foreach (var mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (mi.Name == methodName && mi.GetParameters().Length <= 1) { m = mi; break; }
+			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			return Coroutine.Start(this, routine, methodName);
+		}
+		public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(this, c => c._routine == routine);
+		public void StopCoroutine(Coroutine routine) => Coroutine.Stop(this, c => c == routine);
+		public void StopCoroutine(string methodName) => Coroutine.Stop(this, c => c._method == methodName);
+		public void StopAllCoroutines() => Coroutine.Stop(this, c => true);
+
+		public void Invoke(string methodName, float time) => StartCoroutine(InvokeRoutine(methodName, time, -1f));
+		public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(InvokeRoutine(methodName, time, repeatRate));
+		public void CancelInvoke() => Coroutine.Stop(this, c => c._invoke != null);
+		public void CancelInvoke(string methodName) => Coroutine.Stop(this, c => c._invoke == methodName);
+		public bool IsInvoking(string methodName) => Coroutine._all.Exists(c => c._owner == this && !c._done && c._invoke == methodName);
+		IEnumerator InvokeRoutine(string methodName, float time, float repeat)
+		{
+			Coroutine._current._invoke = methodName;
+			if (time > 0f) yield return new WaitForSeconds(time);
+			do
+			{
+				Simulation.Call(this, methodName);
+				if (repeat >= 0f) yield return new WaitForSeconds(repeat);
+			} while (repeat >= 0f);
+		}
+
+		public static void print(object message) => Debug.Log(message);
+	}
+
+	public class YieldInstruction { }
+	public class WaitForSeconds : YieldInstruction { internal readonly float _seconds; public WaitForSeconds(float seconds) { _seconds = seconds; } }
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+	public abstract class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current => null;
+		public bool MoveNext() => keepWaiting;
+		public virtual void Reset() { }
+	}
+	public class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		double _end = -1;
+		public float waitTime { get; set; }
+		public WaitForSecondsRealtime(float time) { waitTime = time; }
+		public override bool keepWaiting
+		{
+			get
+			{
+				if (_end < 0) _end = Time._unscaled + waitTime;
+				if (Time._unscaled < _end) return true;
+				_end = -1;
+				return false;
+			}
+		}
+	}
+	public sealed class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> _predicate;
+		public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
+		public override bool keepWaiting => !_predicate();
+	}
+	public sealed class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> _predicate;
+		public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
+		public override bool keepWaiting => _predicate();
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; }
+		public float progress => isDone ? 1f : 0f;
+		public bool allowSceneActivation { get; set; } = true;
+		public int priority { get; set; }
+		public event Action<AsyncOperation> completed;
+		internal void Complete() { isDone = true; completed?.Invoke(this); }
+	}
+
+	// A running coroutine: a stack of enumerators (nested ones on top) and what the top one waits for.
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal static readonly List<Coroutine> _all = new List<Coroutine>();
+		internal static Coroutine _current;
+		internal MonoBehaviour _owner;
+		internal IEnumerator _routine;
+		internal string _method, _invoke;
+		internal bool _done;
+		readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+		int _frame;
+		double _time = -1;
+		bool _endOfFrame;
+		Func<bool> _until;
+
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+		{
+			if (routine == null) return null;
+			if (!owner.gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				return null;
+			}
+			var c = new Coroutine { _owner = owner, _routine = routine, _method = method };
+			c._stack.Push(routine);
+			_all.Add(c);
+			c.Step();
+			return c;
+		}
+
+		internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
+		{
+			foreach (var c in _all) if (c._owner == (object)owner && !c._done && match(c)) c._done = true;
+		}
+
+		internal static void Reset() { _all.Clear(); _current = null; }
+
+		// Resumes the coroutines due in this phase (end-of-frame or not), then drops finished ones.
+		internal static void Resume(bool endOfFrame)
+		{
+			foreach (var c in _all.ToArray())
+			{
+				if (c._done) continue;
+				if (c._owner._destroyed || !c._owner.gameObject.activeInHierarchy) { c._done = true; continue; }
+				if (c._endOfFrame != endOfFrame || Time.frameCount < c._frame) continue;
+				if (c._time >= 0 && Time._time < c._time) continue;
+				if (c._until != null && !c._until()) continue;
+				c.Step();
+			}
+			_all.RemoveAll(c => c._done);
+		}
+
+		void Step()
+		{
+			_time = -1; _endOfFrame = false; _until = null;
+			var previous = _current;
+			_current = this;
+			try
+			{
+				while (!_done)
+				{
+					var top = _stack.Peek();
+					bool moved;
+					try { moved = top.MoveNext(); }
+					catch (Exception e) { _done = true; Simulation.Report(e); return; }
+					if (_done) return;
+					if (!moved)
+					{
+						_stack.Pop();
+						if (_stack.Count == 0) { _done = true; return; }
+						continue;
+					}
+					var y = top.Current;
+					_frame = Time.frameCount + 1;
+					switch (y)
+					{
+						case WaitForSeconds w: _time = Time._time + w._seconds; return;
+						case WaitForEndOfFrame _: _endOfFrame = true; _frame = Simulation._phase < 3 ? Time.frameCount : Time.frameCount + 1; return;
+						case Coroutine c: _until = () => c._done; return;
+						case AsyncOperation op: _until = () => op.isDone; return;
+						case IEnumerator e: _stack.Push(e); continue;
+						default: return;
+					}
+				}
+			}
+			finally { _current = previous; }
+		}
+	}
+}

@@ -1,0 +1,82 @@
+// Stand-in for UnityEngine (the Unity engine): UnityEngine.Networking: UnityWebRequest doing real HTTP via HttpClient, completed on the frame loop (yieldable, or the completed event).
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+	public class DownloadHandler
+	{
+		public string text { get; internal set; }
+		public byte[] data { get; internal set; }
+	}
+
+	public class UnityWebRequestAsyncOperation : AsyncOperation
+	{
+		public UnityWebRequest webRequest { get; internal set; }
+	}
+
+	public class UnityWebRequest : IDisposable
+	{
+		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+		static readonly HttpClient _client = new HttpClient();
+		static readonly List<(UnityWebRequest request, Task<HttpResponseMessage> task)> _pending = new List<(UnityWebRequest, Task<HttpResponseMessage>)>();
+		UnityWebRequestAsyncOperation _operation;
+
+		public string url { get; set; }
+		public string method { get; set; } = "GET";
+		public int timeout { get; set; }
+		public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
+		public string error { get; private set; }
+		public long responseCode { get; private set; }
+		public bool isDone { get; private set; }
+		public Result result { get; private set; }
+		public bool isNetworkError => result == Result.ConnectionError;
+		public bool isHttpError => result == Result.ProtocolError;
+
+		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
+
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			_operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			var message = new HttpRequestMessage(new HttpMethod(method), url);
+			var task = _client.SendAsync(message);
+			if (timeout > 0) task = task.WaitAsync(TimeSpan.FromSeconds(timeout));
+			_pending.Add((this, task));
+			return _operation;
+		}
+
+		// Called by Simulation at the start of each frame: completes the requests whose answer has come.
+		internal static void Poll()
+		{
+			foreach (var p in _pending.ToArray())
+			{
+				if (!p.task.IsCompleted) continue;
+				_pending.Remove(p);
+				var r = p.request;
+				if (p.task.IsCompletedSuccessfully)
+				{
+					var response = p.task.Result;
+					r.responseCode = (long)response.StatusCode;
+					r.downloadHandler.data = response.Content.ReadAsByteArrayAsync().Result;
+					r.downloadHandler.text = response.Content.ReadAsStringAsync().Result;
+					r.result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
+					if (!response.IsSuccessStatusCode) r.error = "HTTP/1.1 " + r.responseCode + " " + response.ReasonPhrase;
+				}
+				else
+				{
+					r.result = Result.ConnectionError;
+					r.error = p.task.Exception?.GetBaseException().Message ?? "Request timeout";
+				}
+				r.isDone = true;
+				r._operation.Complete();
+			}
+		}
+
+		public void Abort() { _pending.RemoveAll(p => p.request == this); error = "Request aborted"; result = Result.ConnectionError; isDone = true; _operation?.Complete(); }
+		public void Dispose() { }
+	}
+}

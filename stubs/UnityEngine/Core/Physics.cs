@@ -1,0 +1,102 @@
+// Stand-in for UnityEngine (the Unity engine): Physics.Raycast against enabled BoxColliders (ray vs oriented box in the collider's space), Ray, RaycastHit, Collider, BoxCollider, LayerMask.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		Vector3 _direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; _direction = direction.normalized; }
+		public Vector3 origin { get; set; }
+		public Vector3 direction { get => _direction; set => _direction = value.normalized; }
+		public Vector3 GetPoint(float distance) => origin + _direction * distance;
+		public override string ToString() => "Origin: " + origin + ", Dir: " + _direction;
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; set; }
+		public Transform transform => collider?.transform;
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+	}
+
+	public class BoxCollider : Collider
+	{
+		internal static readonly List<BoxCollider> _all = new List<BoxCollider>();
+		public BoxCollider() { _all.Add(this); }
+		public Vector3 center { get; set; } = Vector3.zero;
+		public Vector3 size { get; set; } = Vector3.one;
+
+		// Distance along the ray to the box, if hit: the slab test in the collider's local space (an affine map keeps the ray parameter).
+		internal bool Intersect(Ray ray, out float distance, out Vector3 normal)
+		{
+			var t = transform;
+			var o = t.InverseTransformPoint(ray.origin);
+			var d = t.InverseTransformPoint(ray.origin + ray.direction) - o;
+			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
+			int axis = 0; float sign = 0f;
+			distance = 0f; normal = Vector3.zero;
+			for (int i = 0; i < 3; i++)
+			{
+				float min = center[i] - size[i] * 0.5f, max = center[i] + size[i] * 0.5f;
+				if (Mathf.Abs(d[i]) < 1e-8f) { if (o[i] < min || o[i] > max) return false; continue; }
+				float t1 = (min - o[i]) / d[i], t2 = (max - o[i]) / d[i];
+				float s = -1f;
+				if (t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; s = 1f; }
+				if (t1 > tMin) { tMin = t1; axis = i; sign = s; }
+				if (t2 < tMax) tMax = t2;
+				if (tMin > tMax) return false;
+			}
+			if (tMax < 0f) return false;
+			distance = tMin >= 0f ? tMin : 0f;
+			var n = Vector3.zero; n[axis] = sign;
+			normal = t.TransformDirection(n).normalized;
+			return true;
+		}
+	}
+
+	public struct LayerMask
+	{
+		public int value { get; set; }
+		public static implicit operator int(LayerMask mask) => mask.value;
+		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
+		public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : layerName == "Ignore Raycast" ? 2 : layerName == "UI" ? 5 : -1;
+		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { var l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
+	}
+
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = ~(1 << 2);
+		public const int AllLayers = -1;
+		public static bool queriesHitTriggers { get; set; } = true;
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = default;
+			bool found = false;
+			BoxCollider._all.RemoveAll(c => c._destroyed);
+			foreach (var c in BoxCollider._all)
+			{
+				if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.isTrigger && !queriesHitTriggers) continue;
+				if (!c.Intersect(ray, out var dist, out var normal) || dist > maxDistance) continue;
+				if (found && dist >= hitInfo.distance) continue;
+				found = true;
+				hitInfo = new RaycastHit { point = ray.GetPoint(dist), normal = normal, distance = dist, collider = c };
+			}
+			return found;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+			=> Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+	}
+}

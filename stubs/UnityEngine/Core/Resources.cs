@@ -1,0 +1,107 @@
+// Stand-in for UnityEngine (the Unity engine): Resources: TextAsset from <root>/<path>.json, prefabs stood in by cached GameObjects holding the component (or its subclass named by the path), other assets as named holders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		internal static int _buildingPrefab;
+		static readonly Dictionary<(string, Type), Object> _cache = new Dictionary<(string, Type), Object>();
+
+		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+		public static Object Load(string path, Type type)
+		{
+			var last = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(TextAsset))
+			{
+				var file = Path.Combine(root, path + ".json");
+				if (!File.Exists(file))
+				{
+					var dir = Path.GetDirectoryName(file);
+					file = Directory.Exists(dir) ? Directory.GetFiles(dir, last + ".*").FirstOrDefault() : null;
+				}
+				return file == null ? null : new TextAsset(File.ReadAllText(file)) { _name = last };
+			}
+			if (_cache.TryGetValue((path, type), out var cached) && cached) return cached;
+			Object asset;
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				var actual = type == typeof(GameObject) ? null : Subclass(last + type.Name, type) ?? (type.IsAbstract ? null : type);
+				if (type != typeof(GameObject) && actual == null) return null;
+				_buildingPrefab++;
+				try
+				{
+					var go = new GameObject(last);
+					asset = actual == null ? go : actual == typeof(Transform) ? go.transform : go.AddComponent(actual);
+					// A UI prefab's own script: the MonoBehaviour named the last part if it ends in "UI", else the last part + "UI" (Level/UI/LevelEnd -> LevelEndUI).
+					var own = Subclass(last.EndsWith("UI") ? last : last + "UI", typeof(MonoBehaviour));
+					if (own != null && go.GetComponent(own) == null) go.AddComponent(own);
+					// Add-ons of the prefab: each MonoBehaviour named actual.Name + suffix with a serialized field of that type which the prefab does not already hold (GameLead -> GameLeadAutoPlay, its field set to the GameLead).
+					if (asset is Component main)
+						foreach (var addOn in AddOns(actual))
+							if (go.GetComponentInChildren(addOn, true) == null) Wiring.Under(main, () => go.AddComponent(addOn));
+					if (type == typeof(GameObject)) asset = go;
+				}
+				finally { _buildingPrefab--; }
+			}
+			else
+			{
+				if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+				asset = (Object)Activator.CreateInstance(type, true);
+				asset._name = last;
+			}
+			return _cache[(path, type)] = asset;
+		}
+
+		static readonly Dictionary<(string, Type), Type> _subclasses = new Dictionary<(string, Type), Type>();
+		static Type Subclass(string name, Type baseType)
+		{
+			if (_subclasses.TryGetValue((name, baseType), out var found)) return found;
+			return _subclasses[(name, baseType)] = Find(name, baseType);
+		}
+		static Type Find(string name, Type baseType) => AllTypes().FirstOrDefault(t => t.Name == name && !t.IsAbstract && baseType.IsAssignableFrom(t));
+
+		static readonly Dictionary<Type, Type[]> _addOns = new Dictionary<Type, Type[]>();
+		static Type[] AddOns(Type type)
+		{
+			if (_addOns.TryGetValue(type, out var found)) return found;
+			return _addOns[type] = AllTypes().Where(t => t.Name.StartsWith(type.Name) && t.Name != type.Name && !t.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(t)
+				&& t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => Object.IsSerialized(f) && typeof(Component).IsAssignableFrom(f.FieldType)
+					&& f.FieldType.Name.StartsWith(type.Name) && f.FieldType.IsAssignableFrom(type))).ToArray();
+		}
+
+		static Type[] _types;
+		static int _assemblies;
+		static Type[] AllTypes()
+		{
+			var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+			if (_types != null && assemblies.Length == _assemblies) return _types;
+			_assemblies = assemblies.Length;
+			return _types = assemblies.SelectMany(a =>
+			{
+				try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+			}).ToArray();
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+		public static void UnloadAsset(Object assetToUnload) { }
+		internal static void ClearCache() => _cache.Clear();
+	}
+
+	public class TextAsset : Object
+	{
+		readonly string _text;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { _text = text; }
+		public string text => _text;
+		public byte[] bytes => Encoding.UTF8.GetBytes(_text);
+		public override string ToString() => _text;
+	}
+}

@@ -1,0 +1,74 @@
+// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects, empty strings/collections, new serializable instances.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Wiring
+	{
+		// The objects being wired, outermost first: a field typed as one of them gets it back (the back reference a prefab wires).
+		static readonly List<object> _path = new List<object>();
+		static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
+		static readonly HashSet<Type> _bases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(Collider) };
+
+		internal static void Wire(Component c) => Under(c, () => WireFields(c, c.GetType(), c.gameObject));
+
+		internal static void Under(object o, Action action)
+		{
+			_path.Add(o);
+			try { action(); }
+			finally { _path.RemoveAt(_path.Count - 1); }
+		}
+
+		static FieldInfo[] Fields(Type type)
+		{
+			if (_fields.TryGetValue(type, out var fs)) return fs;
+			var list = new List<FieldInfo>();
+			for (var t = type; t != null && t != typeof(object) && !_bases.Contains(t); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (Object.IsSerialized(f) && !f.FieldType.IsValueType) list.Add(f);
+			return _fields[type] = list.ToArray();
+		}
+
+		static void WireFields(object target, Type type, GameObject owner)
+		{
+			foreach (var f in Fields(type))
+			{
+				if (f.GetValue(target) != null) continue;
+				var v = Make(f.FieldType, f.Name, owner);
+				if (v != null) f.SetValue(target, v);
+			}
+		}
+
+		static object Make(Type ft, string name, GameObject owner)
+		{
+			if (ft == typeof(string)) return "";
+			if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+			for (int i = _path.Count - 2; i >= 0; i--) if (_path[i] is Component c && ft.IsInstanceOfType(c)) return c;
+			if (_path.Exists(o => o.GetType() == ft) || ft.IsAbstract || ft.IsInterface) return null;
+			if (ft == typeof(GameObject)) return Child(name, owner);
+			if (typeof(Component).IsAssignableFrom(ft))
+			{
+				if ((_bases.Contains(ft) && ft != typeof(Transform)) || ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+				var child = Child(name, owner);
+				return ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+			}
+			bool serializable = (ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly)
+				|| ft.FullName == "UnityEngine.AnimationCurve" || ft.FullName == "UnityEngine.Gradient";
+			if (!serializable || typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft)
+				|| ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+			var o = Activator.CreateInstance(ft, true);
+			Under(o, () => WireFields(o, ft, owner));
+			return o;
+		}
+
+		static GameObject Child(string name, GameObject owner)
+		{
+			var child = new GameObject(name, owner._scene);
+			child.transform.SetParentCore(owner.transform, false);
+			return child;
+		}
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine (the Unity engine): Random, Unity's random numbers drawn for real from a seedable generator.
+using System;
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static System.Random _random = new System.Random();
+		static int _seed;
+
+		public static void InitState(int seed) { _seed = seed; _random = new System.Random(seed); }
+		public static int seed { get => _seed; set => InitState(value); }
+
+		// float range: both ends included; int range: max excluded (Unity's rule)
+		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
+		public static int Range(int minInclusive, int maxExclusive)
+		{
+			if (minInclusive == maxExclusive) return minInclusive;
+			return minInclusive < maxExclusive ? _random.Next(minInclusive, maxExclusive) : maxExclusive + 1 + _random.Next(0, minInclusive - maxExclusive);
+		}
+		public static float value => (float)(_random.Next(0, 16777217) / 16777216.0);
+
+		public static Vector2 insideUnitCircle
+		{
+			get { var angle = value * 2f * Mathf.PI; var r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r); }
+		}
+		public static Vector3 onUnitSphere
+		{
+			get { var z = Range(-1f, 1f); var angle = value * 2f * Mathf.PI; var r = Mathf.Sqrt(1f - z * z); return new Vector3(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r, z); }
+		}
+		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
+	}
+}

@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine (the Unity engine): Light, ReflectionProbe, RenderSettings, Graphics and Screen, holders of the values they are given (nothing is lit or drawn).
+namespace UnityEngine
+{
+	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
+
+	public class Light : Behaviour
+	{
+		public LightType type { get; set; } = LightType.Point;
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
+		public float range { get; set; } = 10f;
+	}
+
+	public class ReflectionProbe : Behaviour
+	{
+		int _renders;
+		public float intensity { get; set; } = 1f;
+		public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
+		// asks for the probe to be rendered; returns the render's id
+		public int RenderProbe() => ++_renders;
+		public int RenderProbe(RenderTexture targetTexture) => ++_renders;
+		public bool IsFinishedRendering(int renderId) => true;
+	}
+
+	public static class RenderSettings
+	{
+		static RenderSettings() { Simulation.onReset += Reset; Reset(); }
+		static void Reset()
+		{
+			skybox = new Material(Shader.Find("Skybox/Procedural"));
+			ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+			fog = false; fogColor = Color.gray; fogDensity = 0.01f;
+		}
+
+		public static Material skybox { get; set; }
+		public static Color ambientLight { get; set; }
+		public static bool fog { get; set; }
+		public static Color fogColor { get; set; }
+		public static float fogDensity { get; set; }
+	}
+
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 1920;
+		public static int height { get; set; } = 1080;
+		public static float dpi { get; set; } = 96f;
+	}
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine (the Unity engine): Mesh, a holder of the geometry it is given (normals and bounds worked out from it as Unity does).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Mesh : Object
+	{
+		Vector3[] _vertices = new Vector3[0];
+		public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set { _vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
+		public int[] triangles { get; set; } = new int[0];
+		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public Color[] colors { get; set; } = new Color[0];
+		public Bounds bounds { get; set; }
+		public int vertexCount => _vertices.Length;
+
+		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
+		public void SetTriangles(int[] inTriangles, int submesh) => triangles = (int[])inTriangles.Clone();
+		public void SetTriangles(List<int> inTriangles, int submesh) => triangles = inTriangles.ToArray();
+		public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
+		public void SetUVs(int channel, List<Vector2> inUvs) { if (channel == 0) uv = inUvs.ToArray(); }
+		public void MarkDynamic() { }
+		public void Clear() { _vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; bounds = default; }
+
+		public void RecalculateBounds()
+		{
+			if (_vertices.Length == 0) { bounds = default; return; }
+			var b = new Bounds(_vertices[0], Vector3.zero);
+			foreach (var v in _vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+
+		public void RecalculateNormals()
+		{
+			var n = new Vector3[_vertices.Length];
+			var t = triangles;
+			for (int i = 0; i + 2 < t.Length; i += 3)
+			{
+				var face = Vector3.Cross(_vertices[t[i + 1]] - _vertices[t[i]], _vertices[t[i + 2]] - _vertices[t[i]]);
+				n[t[i]] += face; n[t[i + 1]] += face; n[t[i + 2]] += face;
+			}
+			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+			normals = n;
+		}
+	}
+}

@@ -1,0 +1,170 @@
+using System.IO;
+using BellaLix.Host;
+using IAPSystem;
+using PathSystem;
+using StaminaSystem;
+using UnityEngine;
+using UserInterface;
+using Xunit;
+
+namespace BellaLix.Tests
+{
+	public class AppFlowTests
+	{
+		static readonly string prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-appflow-prefs.json");
+
+		static Game OnPath(bool fresh = true)
+		{
+			var game = new Game(prefsPath, fresh);
+			game.Click("HomeManager.PlayClicked");
+			game.Wait(3);
+			return game;
+		}
+
+		static void PlayAndComplete(Game game, string planet, string button)
+		{
+			game.Click(planet);
+			game.Wait(1);
+			game.Click(button);
+			game.Wait(10);
+			Assert.Equal(ScreenManager.Screen.Level, ScreenManager.instance.current);
+			game.Click("LevelManager.CompleteCurrentLevel");
+			game.Wait(4);
+			game.Click("LevelEndUI.OnContinueClicked");
+			game.Wait(6);
+		}
+
+		[Fact]
+		public void PathShowsPlanetsAndOnlyUnlockedOnesOpen()
+		{
+			var game = OnPath();
+
+			string screen = game.Screen();
+			Assert.Contains("[Dawn]", screen);
+			Assert.Contains("LOCKED: 3 more stars", screen);
+			Assert.Equal("level.dawn", OdysseyPathManager.instance.GetLastUnlockedPlanet().resource.id);
+			Assert.True(TutorialManager.instance.welcomeMessageSeen);
+
+			game.Click("Tide");
+			Assert.DoesNotContain("_titleText: Tide", game.Screen());
+		}
+
+		[Fact]
+		public void PlanetOpensPaysStaminaAndCompletesWithStarsThatSurviveARestart()
+		{
+			var game = OnPath();
+			game.Click("Dawn");
+			Assert.Contains("_titleText: Dawn", game.Screen());
+			Assert.Contains("_difficultyText: VERY EASY", game.Screen());
+
+			PlayAndComplete(game, "Dawn", "LevelTutorialStartUI.OnPlayButtonClicked");
+			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+			Assert.True(TutorialManager.instance.drumTutorialSeen);
+			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
+			Assert.Contains("★★★★★", game.Screen());
+			Assert.False(((PathPlanetNode) OdysseyPathManager.instance.GetNode(1)).GetLocked());
+
+			game = OnPath(fresh: false);
+			Assert.Equal(5, InventoryManager.instance.starsEarned);
+			Assert.Equal("level.tide", OdysseyPathManager.instance.GetLastUnlockedPlanet().resource.id);
+			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+		}
+
+		[Fact]
+		public void StarsPerModeComeFromTheBestScoreAndUnlockTheNextPlanetWhenEnough()
+		{
+			var game = OnPath();
+			PlayAndComplete(game, "Dawn", "LevelTutorialStartUI.OnPlayButtonClicked");
+
+			var tide = LevelUserData.Get("level.tide");
+			tide.bestScoreEasy = 0.95f;   // 3 stars in Easy
+			tide.bestScoreHard = 0.3f;    // 1 star in Hard
+			tide.Save();
+			PlayAndComplete(game, "Tide", "LevelDefaultStartUI.OnHardButtonClicked");
+
+			Assert.Equal(3, LevelUserData.Get("level.tide").starsEarned);
+			Assert.Equal(8, InventoryManager.instance.starsEarned);
+			Assert.False(((PathPlanetNode) OdysseyPathManager.instance.GetNode(2)).GetLocked());
+		}
+
+		[Fact]
+		public void LockNeedsAStarOnThePreviousPlanetAndEnoughStars()
+		{
+			var game = OnPath();
+			var ember = (PathPlanetNode) OdysseyPathManager.instance.GetNode(2);
+
+			InventoryManager.instance.starsEarned = 7;
+			Assert.True(ember.GetLocked());   // Tide has no star
+
+			var tide = LevelUserData.Get("level.tide");
+			tide.starsEarned = 1;
+			tide.Save();
+			InventoryManager.instance.starsEarned = 6;
+			Assert.True(ember.GetLocked());   // one star short
+			InventoryManager.instance.starsEarned = 7;
+			Assert.False(ember.GetLocked());
+		}
+
+		[Fact]
+		public void NoStaminaOpensThePanelAndStartsNoLevelUntilItRegenerates()
+		{
+			var game = OnPath();
+			for(int i = 0; i < 5; i++) StaminaManager.instance.Decrement();
+
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(3);
+			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
+			Assert.True(TutorialManager.instance.outOfStaminaMessageSeen);
+			Assert.Contains("_staminaAvailableText: 0", game.Screen());
+
+			game.Wait(StaminaManager.instance.timeUntilNextRegeneration + 1);
+			Assert.Equal(1, StaminaManager.instance.staminaAvailable);
+		}
+
+		[Fact]
+		public void UnpaidPurchaseGrantsNothingAndTheAdNetworkHasNoAd()
+		{
+			var game = OnPath();
+			StaminaUIManager.instance.Show();
+			StaminaManager.instance.Decrement();
+
+			game.Click("StaminaUI.OnBuyButtonClicked");
+			Assert.Equal(0, InventoryManager.instance.soundstonesOwned);
+			Assert.Contains("Purchase failed", game.Screen());
+
+			game.Click("StaminaUI.OnAddButtonClicked");
+			game.Wait(1);
+			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+
+			IAPManager.instance.paid = true;
+			game.Click("StaminaUI.OnBuyButtonClicked");
+			Assert.Equal(3, InventoryManager.instance.soundstonesOwned);
+			game.Click("StaminaUI.OnRefillButtonClicked");
+			Assert.Equal(5, StaminaManager.instance.staminaAvailable);
+			Assert.Equal(2, InventoryManager.instance.soundstonesOwned);
+		}
+
+		[Fact]
+		public void BackPausesInALevelAndOpensTheExitMessageOnThePath()
+		{
+			var game = OnPath();
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(10);
+
+			game.Key("escape");
+			Assert.Equal(0f, Time.timeScale);
+			Assert.DoesNotContain("Leave BellaLix?", game.Screen());
+			game.Click("LevelPauseUI.OnExitPressed");
+			game.Wait(3);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
+
+			game.Key("escape");
+			Assert.Contains("Leave BellaLix?", game.Screen());
+			game.Click("ExitButton");
+			Assert.True(Application.quitRequested);
+		}
+	}
+}

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Reflection;
+using BellaLix;
+using BellaLix.Host;
+using ConductorSystem;
+using Xunit;
+
+public class MenuTests
+{
+	static readonly string prefs = Path.Combine(Path.GetTempPath(), "bellalix-menu-tests.json");
+
+	static Game NewGame() { var game = new Game(prefs, fresh: true); game.Wait(2); return game; }
+
+	static void SetStars(string levelId, int stars)
+	{
+		var userData = LevelUserData.Get(levelId);
+		userData.starsEarned = stars;
+		userData.Save();
+	}
+
+	static void CompleteLevel(string levelId, SinglePlayerGameplay.GameMode gameMode)
+	{
+		var handler = (Delegate)typeof(LevelManager).GetField("OnLevelCompleted", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelManager.instance);
+		handler.DynamicInvoke(levelId, gameMode);
+	}
+
+	[Fact]
+	public void MenuButtonOpensMainMenuWhoseEntriesOpenSandboxSettingsAndMap()
+	{
+		var game = NewGame();
+		game.Click("HomeManager.PlayClicked");
+		game.Wait(3);
+		game.Click("MenuButton");
+		Assert.Contains("[Map]", game.Screen());
+		Assert.Contains("[Settings]", game.Screen());
+
+		game.Click("Sandbox");
+		Assert.Contains("[_editLoopsButton]", game.Screen());
+		game.Key("escape");
+		game.Click("Settings");
+		Assert.Contains("Graphics quality: Good", game.Screen());
+		game.Key("escape");
+		game.Click("Map");
+		game.Wait(4);
+		Assert.Contains("[Odyssey]", game.Screen());
+		Assert.DoesNotContain("[Sandbox]", game.Screen());
+	}
+
+	[Fact]
+	public void MapGoesDownOnSelectionAndUpOnBackShowingLockedPlanets()
+	{
+		var game = NewGame();
+		game.Click("MenuManager.ShowMainMenu");
+		game.Click("Map");
+		game.Wait(4);
+		game.Click("Odyssey");
+		game.Wait(2);
+		game.Click("Helios");
+		game.Wait(2);
+		string screen = game.Screen();
+		Assert.Contains("Dawn: Dawn\n", screen);
+		Assert.Contains("Tide: Tide (locked)", screen);
+		Assert.DoesNotContain("[Helios]", screen);
+
+		game.Key("escape");
+		game.Wait(2);
+		Assert.Contains("[Helios]", game.Screen());
+		game.Key("escape");
+		game.Wait(2);
+		Assert.Contains("[Odyssey]", game.Screen());
+		Assert.DoesNotContain("Leave BellaLix?", game.Screen());
+		game.Key("escape");
+		Assert.Contains("Leave BellaLix?", game.Screen());
+	}
+
+	[Fact]
+	public void NavigationShowsTheSuggestionAndGoSelectsItsPlanet()
+	{
+		var game = NewGame();
+		game.Click("MenuManager.ShowMainMenu");
+		game.Click("Map");
+		game.Wait(4);
+		game.Click("NavigationManager.Show");
+		game.Wait(1);
+		Assert.Contains("Dawn", game.Screen().Replace("[Dawn]", ""));
+		game.Click("NavigationUIBlock.OnGoPressed");
+		game.Wait(5);
+		Assert.Equal("Dawn", MapSystem.MapManager.instance.selectedNode.name);
+	}
+
+	[Fact]
+	public void SettingsKeepGraphicsQualityAndLatencyAndHandTheLatencyToTheConductor()
+	{
+		var game = NewGame();
+		game.Click("MenuManager.ShowMainMenu");
+		game.Click("Settings");
+		game.Click("Fast");
+		Assert.Contains("Graphics quality: Fast", game.Screen());
+		SettingsManager.instance.audioLatency = 0.12f;
+
+		new Game(prefs).Wait(1);
+		Assert.Equal(1, SettingsManager.instance.graphicsQuality);
+		Assert.Equal(0.12f, (float)Conductor.instance.audioLatency, 3);
+	}
+
+	[Fact]
+	public void SuggestionSkipsCompletedAndLockedAndAdvancesOnCompletionInItsMode()
+	{
+		NewGame();
+		Assert.Equal("level.dawn", NavigationManager.instance.GetCurrentSuggestion().levelId);
+
+		SetStars("level.dawn", 3);
+		InventoryManager.instance.starsEarned = 3;
+		Assert.Equal("level.tide", NavigationManager.instance.GetCurrentSuggestion().levelId);
+
+		// ember needs 7 stars in all: locked, so dawn in Mastery comes after tide
+		SetStars("level.tide", 3);
+		var suggestion = NavigationManager.instance.GetCurrentSuggestion();
+		Assert.Equal("level.dawn", suggestion.levelId);
+		Assert.Equal(SinglePlayerGameplay.GameMode.Mastery, suggestion.gameMode);
+
+		CompleteLevel("level.dawn", SinglePlayerGameplay.GameMode.Casual);
+		Assert.Equal(SinglePlayerGameplay.GameMode.Mastery, NavigationManager.instance.GetCurrentSuggestion().gameMode);
+		CompleteLevel("level.dawn", SinglePlayerGameplay.GameMode.Mastery);
+		new Game(prefs).Wait(1);
+		Assert.Equal("level.tide", NavigationManager.instance.GetCurrentSuggestion().levelId);
+	}
+}

@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.IO;
+using BellaLix.Host;
+using ConductorSystem;
+using ConfigSystem;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace BellaLix.Tests
+{
+	// Plays level.dawn (tempo 2 beats/s, 4 beats a bar): phase 0 "Intro" beats 0-8, phase 1 "Day" beats 8-24 with
+	// notes z 8 12 16 20, c 9 17, x 10 14 18 22, v 11 19, b 14 and none in lane k; the last bar of a phase is its transition.
+	public class SongTests
+	{
+		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-song-prefs.json");
+
+		static Game StartDawn(bool autoPlay = false)
+		{
+			var game = new Game(_prefsPath, fresh: true);
+			if (autoPlay)
+			{
+				var config = (JObject)typeof(ConfigManager).GetProperty("config", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ConfigManager.instance);
+				config["lead.autoPlay.isEnabled"] = true;
+			}
+			if (OdysseyPathManager.instance.GetNode(0) == null)
+			{
+				typeof(OdysseyPathManager).GetMethod("LoadNodes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, System.Type.EmptyTypes, null).Invoke(OdysseyPathManager.instance, null);
+			}
+			game.Wait(1);
+			game.Click("HomeManager.PlayClicked");
+			game.Wait(3);
+			game.Click("Dawn");
+			game.Wait(1);
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			for (int i = 0; i < 60 * 20 && LevelManager.instance.gameplay == null; i++) game.Frame();
+			Assert.NotNull(LevelManager.instance.gameplay);
+			return game;
+		}
+
+		static void WaitForBeat(Game game, double beat)
+		{
+			while (Conductor.instance.beat < beat) game.Frame();
+		}
+
+		static string Streak(Game game)
+		{
+			foreach (var line in game.Screen().Split('\n'))
+			{
+				if (line.StartsWith("_numberText: ")) return line.Substring("_numberText: ".Length).Trim();
+			}
+			return null;
+		}
+
+		[Fact]
+		public void KeysOnTheBeatsOfNotesHitThemPerfectly()
+		{
+			var game = StartDawn();
+			var gameplay = LevelManager.instance.gameplay;
+			var qualities = new List<GameNote.PlayedQuality>();
+			gameplay.song.PlayerLead().OnHitNote += (note, channel, lead) => qualities.Add(note.playedQuality);
+
+			// every note of phase 1 before its transition bar
+			var notes = new[] { (8.0, "z"), (9.0, "c"), (10.0, "x"), (11.0, "v"), (12.0, "z"), (14.0, "x"), (14.0, "b"), (16.0, "z"), (17.0, "c"), (18.0, "x"), (19.0, "v") };
+			foreach (var (beat, key) in notes)
+			{
+				WaitForBeat(game, beat - 0.02);
+				game.Key(key);
+			}
+			WaitForBeat(game, 24.1);
+
+			Assert.Equal(notes.Length, qualities.Count);
+			Assert.All(qualities, quality => Assert.Equal(GameNote.PlayedQuality.Perfect, quality));
+			Assert.Equal(notes.Length, gameplay.numNotesHitPerfect);
+			Assert.Equal(0, gameplay.numNotesMissed);
+			Assert.Equal(1f, gameplay.score);
+		}
+
+		[Fact]
+		public void PressWithNoNoteIsAnExtraHit()
+		{
+			var game = StartDawn();
+			var gameplay = LevelManager.instance.gameplay;
+			int extraHits = 0;
+			gameplay.song.PlayerLead().OnExtraHit += (channel, lead) => extraHits++;
+
+			WaitForBeat(game, 10);
+			game.Key("k");
+			Assert.Equal(1, extraHits);
+			WaitForBeat(game, 24.1);
+			Assert.Equal(1, gameplay.numExtraHits);
+			Assert.Equal(0, gameplay.numNotesHitPerfect);
+		}
+
+		[Fact]
+		public void NoteLetPassIsAMissThatResetsTheStreak()
+		{
+			var game = StartDawn();
+			var gameplay = LevelManager.instance.gameplay;
+
+			WaitForBeat(game, 8 - 0.02);
+			int streak = int.Parse(Streak(game));
+			game.Key("z");
+			WaitForBeat(game, 9.5);
+			Assert.Equal((streak + 1).ToString(), Streak(game));
+
+			// lane c's note on beat 9 passes unplayed: missed once the reaction window (1 beat) is behind it
+			WaitForBeat(game, 10.1);
+			Assert.Equal("0", Streak(game));
+			WaitForBeat(game, 24.1);
+			Assert.True(gameplay.numNotesMissed > 0);
+			Assert.Equal(1, gameplay.numNotesHitPerfect);
+		}
+
+		[Fact]
+		public void AutoPlayRunsALevelToCompletionAndSavesItsResult()
+		{
+			var game = StartDawn(autoPlay: true);
+			string completed = null;
+			LevelManager.instance.OnLevelCompleted += (levelId, mode) => completed = levelId;
+
+			for (int i = 0; i < 60 * 120 && completed == null; i++) game.Frame();
+			Assert.Equal("level.dawn", completed);
+			var gameplay = LevelManager.instance.gameplay;
+			Assert.Equal(0, gameplay.numNotesMissed);
+			Assert.True(gameplay.numNotesHitPerfect > 0);
+			Assert.Equal(1f, gameplay.score);
+
+			// the result outlives a restart
+			new Game(_prefsPath);
+			var saved = LevelUserData.Get("level.dawn");
+			Assert.Equal(1f, saved.bestScoreEasy);
+			Assert.Equal(1, saved.plays);
+			Assert.Equal(5, saved.starsEarned);
+		}
+	}
+}
