@@ -79,7 +79,7 @@ namespace BellaLix.Host
 
 		/// <summary>
 		/// "Type.Method" calls the public method on the active Type component, as a scene button wired to it does;
-		/// "NAME" clicks the button on the active GameObject NAME, as the event system does.
+		/// "NAME" clicks the button on the active GameObject NAME (or "PARENT/NAME"), as the event system does.
 		/// </summary>
 		public void Click(string target)
 		{
@@ -95,7 +95,7 @@ namespace BellaLix.Host
 			}
 			else
 			{
-				var handlers = ActiveComponents().Where(c => c.gameObject.name == target).OfType<IPointerClickHandler>().ToList();
+				var handlers = ActiveComponents().Where(c => Path(c.transform).EndsWith("/" + target)).OfType<IPointerClickHandler>().ToList();
 				if(handlers.Count == 0) throw new InvalidOperationException("No active button " + target);
 				foreach(var handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
 			}
@@ -140,6 +140,11 @@ namespace BellaLix.Host
 				}
 			}
 			return lines.ToString();
+		}
+
+		static string Path(Transform transform)
+		{
+			return (transform.parent == null ? "" : Path(transform.parent)) + "/" + transform.gameObject.name;
 		}
 
 		protected IEnumerable<Component> ActiveComponents()

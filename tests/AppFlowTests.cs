@@ -1,10 +1,12 @@
 using System.IO;
 using BellaLix.Host;
+using ConductorSystem;
 using IAPSystem;
 using PathSystem;
 using StaminaSystem;
 using UnityEngine;
 using UserInterface;
+using ViewportSystem;
 using Xunit;
 
 namespace BellaLix.Tests
@@ -21,7 +23,7 @@ namespace BellaLix.Tests
 			return game;
 		}
 
-		static void PlayAndComplete(Game game, string planet, string button)
+		static string PlayAndComplete(Game game, string planet, string button)
 		{
 			game.Click(planet);
 			game.Wait(1);
@@ -30,8 +32,25 @@ namespace BellaLix.Tests
 			Assert.Equal(ScreenManager.Screen.Level, ScreenManager.instance.current);
 			game.Click("LevelManager.CompleteCurrentLevel");
 			game.Wait(4);
+			string endScreen = game.Screen();
 			game.Click("LevelEndUI.OnContinueClicked");
 			game.Wait(6);
+			return endScreen;
+		}
+
+		static void AssertFocusedOn(PathNode node)
+		{
+			Assert.Equal(node.transform.position + new Vector3(0f, 1f, -6f), ViewportManager.instance.viewport.position);   // path.focusOffset
+		}
+
+		[Fact]
+		public void StartShowsHomeWithTheLobbyLoopPlaying()
+		{
+			var game = new Game(prefsPath, true);
+			game.Wait(1);
+
+			Assert.StartsWith("screen: Home", game.Screen());
+			Assert.Contains(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip.name.Contains("Astral Phenomenon"));
 		}
 
 		[Fact]
@@ -43,7 +62,8 @@ namespace BellaLix.Tests
 			Assert.Contains("[Dawn]", screen);
 			Assert.Contains("LOCKED: 3 more stars", screen);
 			Assert.Equal("level.dawn", OdysseyPathManager.instance.GetLastUnlockedPlanet().resource.id);
-			Assert.True(TutorialManager.instance.welcomeMessageSeen);
+			AssertFocusedOn(OdysseyPathManager.instance.GetNode(0));
+			Assert.Contains("Welcome aboard!", screen);
 
 			game.Click("Tide");
 			Assert.DoesNotContain("_titleText: Tide", game.Screen());
@@ -57,9 +77,11 @@ namespace BellaLix.Tests
 			Assert.Contains("_titleText: Dawn", game.Screen());
 			Assert.Contains("_difficultyText: VERY EASY", game.Screen());
 
-			PlayAndComplete(game, "Dawn", "LevelTutorialStartUI.OnPlayButtonClicked");
+			string endScreen = PlayAndComplete(game, "Dawn", "LevelTutorialStartUI.OnPlayButtonClicked");
+			Assert.Contains("_titleText: Dawn", endScreen);
+			Assert.Contains("_scoreText: 0", endScreen);
+			Assert.Equal(5, LevelUserData.Get("level.dawn").starsEarned);
 			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
-			Assert.True(TutorialManager.instance.drumTutorialSeen);
 			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
 			Assert.Contains("★★★★★", game.Screen());
 			Assert.False(((PathPlanetNode) OdysseyPathManager.instance.GetNode(1)).GetLocked());
@@ -67,7 +89,9 @@ namespace BellaLix.Tests
 			game = OnPath(fresh: false);
 			Assert.Equal(5, InventoryManager.instance.starsEarned);
 			Assert.Equal("level.tide", OdysseyPathManager.instance.GetLastUnlockedPlanet().resource.id);
+			AssertFocusedOn(OdysseyPathManager.instance.GetNode(1));
 			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+			Assert.DoesNotContain("Welcome aboard!", game.Screen());
 		}
 
 		[Fact]
@@ -132,6 +156,7 @@ namespace BellaLix.Tests
 			game.Click("StaminaUI.OnBuyButtonClicked");
 			Assert.Equal(0, InventoryManager.instance.soundstonesOwned);
 			Assert.Contains("Purchase failed", game.Screen());
+			Assert.Contains("_regenerationTimeText: 00:", game.Screen());
 
 			game.Click("StaminaUI.OnAddButtonClicked");
 			game.Wait(1);
@@ -146,7 +171,59 @@ namespace BellaLix.Tests
 		}
 
 		[Fact]
-		public void BackPausesInALevelAndOpensTheExitMessageOnThePath()
+		public void EachModeOpensTheLevelAndAbortInPreflightReturnsToThePath()
+		{
+			var game = OnPath();
+			var dawn = LevelUserData.Get("level.dawn");
+			dawn.starsEarned = 5;
+			dawn.Save();
+			InventoryManager.instance.starsEarned = 5;
+
+			game.Click("Tide");
+			game.Click("LevelDefaultStartUI.OMediumButtonClicked");
+			game.Wait(1);
+			Assert.Equal(ScreenManager.Screen.Preflight, ScreenManager.instance.current);
+			Assert.Equal(SinglePlayerGameplay.DifficultyMode.Medium, PreflightManager.instance.difficultyMode);
+			game.Click("PreflightManager.OnAbortClicked");
+			game.Wait(3);
+			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
+			Assert.Contains("_titleText: Tide", game.Screen());
+
+			game.Click("LevelDefaultStartUI.OnEasyButtonClicked");
+			game.Wait(10);
+			Assert.Equal(ScreenManager.Screen.Level, ScreenManager.instance.current);
+			Assert.Equal(SinglePlayerGameplay.DifficultyMode.Easy, LevelManager.instance.gameplay.difficultyMode);
+			Assert.True(Conductor.instance.playing);
+			Assert.Equal(3, StaminaManager.instance.staminaAvailable);
+		}
+
+		[Fact]
+		public void TutorialsShowOnTheFirstLevelOnlyOnce()
+		{
+			var game = OnPath();
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(12);
+			Assert.NotNull(Object.FindObjectOfType<DrumTutorial>());
+			Assert.True(TutorialManager.instance.drumTutorialSeen);
+
+			game.Wait(8);   // the first blind phase
+			Assert.NotNull(Object.FindObjectOfType<NightTutorial>());
+			Assert.True(TutorialManager.instance.nightTutorialSeen);
+
+			game.Wait(20);  // the song ends and the level completes
+			game.Click("LevelEndUI.OnContinueClicked");
+			game.Wait(6);
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(12);
+			Assert.Null(Object.FindObjectOfType<DrumTutorial>());
+			game.Wait(8);
+			Assert.Null(Object.FindObjectOfType<NightTutorial>());
+		}
+
+		[Fact]
+		public void BackOrTheMenuButtonPausesInALevelAndBackOnThePathOpensTheExitMessage()
 		{
 			var game = OnPath();
 			game.Click("Dawn");
@@ -156,6 +233,20 @@ namespace BellaLix.Tests
 			game.Key("escape");
 			Assert.Equal(0f, Time.timeScale);
 			Assert.DoesNotContain("Leave BellaLix?", game.Screen());
+			game.Click("LevelPauseUI.OnResumePressed");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(ScreenManager.Screen.Level, ScreenManager.instance.current);
+
+			game.Click("MenuButton");
+			Assert.Equal(0f, Time.timeScale);
+			game.Click("LevelPauseUI.OnRestartPressed");
+			game.Wait(3);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Contains("_titleText: Dawn", game.Screen());
+
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(10);
+			game.Key("escape");
 			game.Click("LevelPauseUI.OnExitPressed");
 			game.Wait(3);
 			Assert.Equal(1f, Time.timeScale);

@@ -90,18 +90,61 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void SettingsKeepGraphicsQualityAndLatencyAndHandTheLatencyToTheConductor()
+	public void SandboxOpensItsEditorsWhoseButtonsToggleAndFollowTheBeat()
 	{
 		var game = NewGame();
+		game.Click("MenuManager.ShowMainMenu");
+		game.Click("Sandbox");
+		game.Click("SandboxUI.ShowEditLoopsUI");
+		game.Click("_button");
+		var loops = UnityEngine.Object.FindObjectsOfType<LoopButton>();
+		Assert.Equal(6, loops.Length);
+
+		game.Click("_button");
+		Assert.True(UnityEngine.Object.FindObjectOfType<EditLoopsUI>().addedLoopGroupVisible);
+		game.Key("escape");
+		float overlay = loops[0].transform.Find("_overlayTransform").localScale.x;
+		game.Wait(0.5f);
+		Assert.All(loops, loop => Assert.True(loop.isPlaying));
+		Assert.NotEqual(overlay, loops[0].transform.Find("_overlayTransform").localScale.x);
+
+		game.Key("escape");
+		game.Click("SandboxUI.ShowEditBeatUI");
+		game.Click("_button");
+		var notes = UnityEngine.Object.FindObjectsOfType<NoteButton>();
+		Assert.Equal(24, notes.Length);
+		Assert.All(notes, note => Assert.Equal(1, note.layer));
+	}
+
+	[Fact]
+	public void SettingsCalibrateByDraggingTheBatteryAndSwitchGraphicsQuality()
+	{
+		var game = NewGame();
+		var fast = new UnityEngine.GameObject("Fast version");
+		var good = new UnityEngine.GameObject("Good version");
+		var switcher = new UnityEngine.GameObject("Switcher");
+		switcher.SetActive(false);
+		switcher.AddComponent<GraphicsQualitySwitcher>().options = new[] {
+			new GraphicsQualityOption { target = fast, minGraphicsQuality = 0 }, new GraphicsQualityOption { target = good, minGraphicsQuality = 3 } };
+		switcher.SetActive(true);
+		Assert.True(good.activeSelf && !fast.activeSelf);
 		game.Click("MenuManager.ShowMainMenu");
 		game.Click("Settings");
 		game.Click("Fast");
 		Assert.Contains("Graphics quality: Fast", game.Screen());
-		SettingsManager.instance.audioLatency = 0.12f;
+		Assert.True(fast.activeSelf && !good.activeSelf);
+
+		game.Wait(2);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<CalibrationWave>());
+		game.Drag(100, 100, 0, 300);
+		game.Drag(960, 540, 0, 300);
+		game.Wait(1);
+		game.Key("escape");
+		Assert.Equal(0.25f, SettingsManager.instance.audioLatency, 2);
 
 		new Game(prefs).Wait(1);
 		Assert.Equal(1, SettingsManager.instance.graphicsQuality);
-		Assert.Equal(0.12f, (float)Conductor.instance.audioLatency, 3);
+		Assert.Equal(0.25f, (float)Conductor.instance.audioLatency, 2);
 	}
 
 	[Fact]

@@ -22,10 +22,6 @@ namespace BellaLix.Tests
 				var config = (JObject)typeof(ConfigManager).GetProperty("config", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ConfigManager.instance);
 				config["lead.autoPlay.isEnabled"] = true;
 			}
-			if (OdysseyPathManager.instance.GetNode(0) == null)
-			{
-				typeof(OdysseyPathManager).GetMethod("LoadNodes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, System.Type.EmptyTypes, null).Invoke(OdysseyPathManager.instance, null);
-			}
 			game.Wait(1);
 			game.Click("HomeManager.PlayClicked");
 			game.Wait(3);

@@ -1,5 +1,6 @@
-// The maker's asset manager: loads an asset by id from its sources, in the order they were added. Loading is
-// asynchronous, as Unity's is: it starts on the next frame, when every script of the scene has woken and added its sources.
+// The maker's asset manager: loads an asset by id from its sources, in the order they were added. A local source answers
+// at once, as Unity's Resources.Load does; before any source is added, loading waits for the next frame, when every script
+// of the scene has woken and added its sources.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +20,8 @@ namespace AssetSystem
 		public IPromise<Asset> Load(string id)
 		{
 			Promise<Asset> promise = new Promise<Asset>();
-			StartCoroutine(LoadNextFrame(id, promise));
+			if (_sources.Count > 0) LoadFromSource(id, 0, promise, null);
+			else StartCoroutine(LoadNextFrame(id, promise));
 			return promise;
 		}
 

@@ -22,6 +22,7 @@ namespace BellaLix
 		protected static readonly string[] _graphicsQualityNames = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 
 		protected float _audioLatency;
+		protected float _calibrationDistance;
 		protected int _graphicsQuality;
 		protected UIWindow _window;
 		protected Text _graphicsQualityText;
@@ -74,6 +75,11 @@ namespace BellaLix
 			{
 				Singleton<UserInterface.UIManager>.instance.Show();
 				_calibrationBlock = UserInterface.UIBlock.SpawnAndShow<CalibrationUIBlock>("Settings/Calibration/Calibration", UserInterface.UIBlock.State.Expanded);
+
+				// the battery is touched through the main camera: the block stands before it
+				Transform cameraTransform = Camera.main.transform;
+				_calibrationBlock.transform.position = cameraTransform.position + cameraTransform.forward * _calibrationDistance;
+				_calibrationBlock.transform.rotation = cameraTransform.rotation;
 			}
 		}
 
@@ -116,6 +122,7 @@ namespace BellaLix
 
 			Singleton<UIManager>.instance.OnPoppedWindow += OnPoppedWindow;
 
+			_calibrationDistance = Singleton<ConfigManager>.instance.Float("settings.calibration.distance", 2.0f);
 			int defaultGraphicsQuality = Mathf.RoundToInt(Singleton<ConfigManager>.instance.Float("settings.defaultGraphicsQuality", 3.0f));
 			_graphicsQuality = PlayerPrefs.GetInt("settings.graphicsQuality", defaultGraphicsQuality);
 			UpdateGraphicsQualityText();

@@ -11,7 +11,6 @@ namespace LoopSystem {
 		[Inspect] public float currentTime { get; protected set; }
 		[Inspect] public float durationInSeconds { get; protected set; }
 		[Inspect] public LoopResource loop { get; protected set; }
-		[Inspect] public bool playing => _source != null;
 		[Inspect] public double startBeat { get; set; }
 
 		public LoopPlayer (LoopResource loop, double startBeat) {

@@ -40,9 +40,9 @@ namespace UnityEngine
 				{
 					var go = new GameObject(last);
 					asset = actual == null ? go : actual == typeof(Transform) ? go.transform : go.AddComponent(actual);
-					// A UI prefab's own script: the MonoBehaviour named the last part if it ends in "UI", else the last part + "UI" (Level/UI/LevelEnd -> LevelEndUI).
+					// A UI prefab's own script, unless the prefab already holds it: the MonoBehaviour named the last part if it ends in "UI", else the last part + "UI" (Level/UI/LevelEnd -> LevelEndUI).
 					var own = Subclass(last.EndsWith("UI") ? last : last + "UI", typeof(MonoBehaviour));
-					if (own != null && go.GetComponent(own) == null) go.AddComponent(own);
+					if (own != null && go.GetComponentInChildren(own, true) == null) go.AddComponent(own);
 					// Add-ons of the prefab: each MonoBehaviour named actual.Name + suffix with a serialized field of that type which the prefab does not already hold (GameLead -> GameLeadAutoPlay, its field set to the GameLead).
 					if (asset is Component main)
 						foreach (var addOn in AddOns(actual))
@@ -72,9 +72,12 @@ namespace UnityEngine
 		static Type[] AddOns(Type type)
 		{
 			if (_addOns.TryGetValue(type, out var found)) return found;
-			return _addOns[type] = AllTypes().Where(t => t.Name.StartsWith(type.Name) && t.Name != type.Name && !t.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(t)
+			// The type's own name, or a base class's of the same assembly (SinglePlayerGameSong -> GameSongAutoSize, its field a GameSong).
+			var names = new List<string>();
+			for (var b = type; b != null && b.Assembly == type.Assembly && !b.IsGenericType; b = b.BaseType) names.Add(b.Name);
+			return _addOns[type] = AllTypes().Where(t => names.Any(n => t.Name.StartsWith(n) && t.Name != n) && t != type && !t.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(t)
 				&& t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => Object.IsSerialized(f) && typeof(Component).IsAssignableFrom(f.FieldType)
-					&& f.FieldType.Name.StartsWith(type.Name) && f.FieldType.IsAssignableFrom(type))).ToArray();
+					&& names.Any(n => f.FieldType.Name.StartsWith(n)) && f.FieldType.IsAssignableFrom(type))).ToArray();
 		}
 
 		static Type[] _types;
