@@ -1,5 +1,5 @@
 // The host: does what Unity does for this game and no more. It builds the scene that Unity would load
-// (a main camera, the event system, Startup, the path manager, the stamina panel and the input listeners), runs frames at a
+// (a main camera, the event system, Startup, the path manager, the stamina panel, the skybox and the input listeners), runs frames at a
 // fixed simulated 60 fps and drives the game with the commands a player would give.
 using System;
 using System.Collections.Generic;
@@ -44,6 +44,7 @@ namespace BellaLix.Host
 			Add<Startup>(scene, "Startup");
 			Add<OdysseyPathManager>(scene, "OdysseyPathManager");
 			Add<StaminaUIManager>(scene, "StaminaUIManager");
+			Add<ColorSkybox>(scene, "ColorSkybox");
 			Add<KeyboardInputListener>(scene, "KeyboardInputListener");
 			Add<TouchInputListener>(scene, "TouchInputListener");
 
@@ -118,7 +119,8 @@ namespace BellaLix.Host
 		}
 
 		/// <summary>
-		/// Each active GameObject that shows text or is a button, with its text: what the screen shows.
+		/// Each open window (in brackets), and each active GameObject that shows text or is a button, with its text:
+		/// what the screen shows.
 		/// </summary>
 		public string Screen()
 		{
@@ -129,7 +131,11 @@ namespace BellaLix.Host
 				var type = component.GetType();
 				var textProperty = type.GetProperty("text", typeof(string));
 				bool isButton = component is IPointerClickHandler;
-				if(isButton)
+				if(component is UserInterface_Old.UIWindow || component is UserInterface.UIBlock)
+				{
+					lines.AppendLine("(" + component.gameObject.name + ")");
+				}
+				else if(isButton)
 				{
 					lines.AppendLine("[" + component.gameObject.name + "]");
 				}

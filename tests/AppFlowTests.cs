@@ -13,7 +13,7 @@ namespace BellaLix.Tests
 {
 	public class AppFlowTests
 	{
-		static readonly string prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-appflow-prefs.json");
+		static readonly string prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-appflow-prefs-" + System.Guid.NewGuid() + ".json");
 
 		static Game OnPath(bool fresh = true)
 		{

@@ -8,7 +8,7 @@ using Xunit;
 
 public class MenuTests
 {
-	static readonly string prefs = Path.Combine(Path.GetTempPath(), "bellalix-menu-tests.json");
+	static readonly string prefs = Path.Combine(Path.GetTempPath(), "bellalix-menu-tests-" + System.Guid.NewGuid() + ".json");
 
 	static Game NewGame() { var game = new Game(prefs, fresh: true); game.Wait(2); return game; }
 

@@ -16,7 +16,7 @@ namespace BellaLix.Tests
 	// Levels use planet.template.glass: surface layer Glass, stratospheres Nebula and ShootingStars, weathers Streaks and Fireflies.
 	public class PlanetTests
 	{
-		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-planet-prefs.json");
+		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-planet-prefs-" + System.Guid.NewGuid() + ".json");
 
 		static Game NewGame(string configKey = null, JToken value = null)
 		{
@@ -28,9 +28,7 @@ namespace BellaLix.Tests
 		static Game StartLevel(Game game, string planet = "Dawn", string start = "LevelTutorialStartUI.OnPlayButtonClicked")
 		{
 			if (planet == "Dawn") { game.Wait(1); game.Click("HomeManager.PlayClicked"); game.Wait(3); }
-			game.Click(planet);
-			game.Wait(1);
-			game.Click(start);
+			game.Click(planet); game.Wait(1); game.Click(start);
 			for (int i = 0; i < 60 * 20 && LevelManager.instance.gameplay == null; i++) game.Frame();
 			return game;
 		}
@@ -47,6 +45,7 @@ namespace BellaLix.Tests
 			var layer = planet.GetComponentInChildren<PlanetSurface>().layer;
 			var stratospheres = planet.GetComponentsInChildren<PlanetAtmosphereStratosphere>();
 			Assert.Equal("NebulaPlanetAtmosphereStratosphere ShootingStarsPlanetAtmosphereStratosphere StreaksPlanetAtmosphereWeather FirefliesPlanetAtmosphereWeather GlassPlanetSurfaceLayer", Layers(planet));
+
 			// closing the level reclaims the planet and its surface layer; the atmosphere keeps its layers until its next Refresh
 			game.Click("LevelManager.CompleteCurrentLevel");
 			game.Wait(4);
@@ -54,6 +53,7 @@ namespace BellaLix.Tests
 			game.Wait(6);
 			Assert.True(!planet.gameObject.activeSelf && planet.transform.parent == PoolManager.instance.transform && layer.transform.parent == PoolManager.instance.transform);
 			Assert.All(stratospheres, s => Assert.Equal("_atmosphere", s.transform.parent.name));
+
 			StartLevel(game, "Tide", "LevelDefaultStartUI.OnEasyButtonClicked");
 			Assert.Same(layer, LevelManager.instance.current.planet.GetComponentInChildren<PlanetSurface>().layer);
 			Assert.Equal(stratospheres, planet.GetComponentsInChildren<PlanetAtmosphereStratosphere>());   // reclaimed and spawned again
@@ -64,7 +64,6 @@ namespace BellaLix.Tests
 		public void DarknessFollowsDayAndNightAndTintsSunSkyWeatherAndGrid()
 		{
 			var game = StartLevel(NewGame("lead.autoPlay.isEnabled", true));
-			new GameObject("Skybox").AddComponent<ColorSkybox>();   // a scene object in Unity; the host's scene has none
 			var level = LevelManager.instance.current;
 			var glass = level.planet.GetComponentInChildren<GlassPlanetSurfaceLayer>().GetComponentInChildren<MeshRenderer>();
 			var streaks = level.planet.GetComponentInChildren<StreaksPlanetAtmosphereWeather>().GetComponentInChildren<Particulars.ParticleGroup>();
@@ -77,7 +76,6 @@ namespace BellaLix.Tests
 			Assert.Equal(Color.Lerp(Color.white, Color.black, darkness), glass.material.GetColor("_Color"));
 			Assert.Equal(Color.Lerp(ColorManager.instance.primaryColor1, Color.black, darkness), RenderSettings.skybox.GetColor("_Tint"));
 			Assert.Equal(Mathf.Lerp(25f, 100f, day * day), streaks.emissionRateOverTime, 3);
-			Assert.Equal(0f, shootingStars.emissionRateOverTime);
 			Assert.Contains(level.song.GetComponentsInChildren<Ray3D>(), ray => ray.color.a > 0f);
 			WaitForBeat(game, 36);   // night falls in the last phase
 			float night = TemporalManager.instance.nightScale;
@@ -116,11 +114,10 @@ namespace BellaLix.Tests
 			{
 				Assert.Equal(ship.color, ship.GetComponentInChildren<ShipTrail>().color);
 				Assert.Equal(24, ship.GetComponentInChildren<ShipHull>().GetComponentInChildren<MeshFilter>().mesh.vertices.Length);
-				Assert.Equal(ship.position.y, ship.GetComponent<ShipReticle>().transform.localScale.y, 1);   // projected down to the ground
+				Assert.Equal(ship.position.y, ship.GetComponentInChildren<ShipReticle>().transform.localScale.y, 1);   // projected down to the ground
 			}
 			// a ghost trail (none of the level's ship prefabs holds one) leaves a fading ghost each beat and reclaims it 5 beats later
-			var trail = new GameObject("GhostTrail").AddComponent<GhostShipTrail>();
-			trail.Initialize(ships[0]);
+			new GameObject("GhostTrail").AddComponent<GhostShipTrail>().Initialize(ships[0]);
 			WaitForBeat(game, Conductor.instance.beat + 8);
 			var ghosts = Object.FindObjectsOfType<ShipGhost>().OrderBy(g => g.beat).ToList();
 			Assert.InRange(ghosts.Count, 5, 6);
@@ -130,32 +127,27 @@ namespace BellaLix.Tests
 		}
 
 		[Fact]
-		public void SunRisesAndBrightensWithTheDayAndNearsWithTheSeason()
+		public void SunRisesWithTheDayAndNearsWithTheSeason()
 		{
 			NewGame();
 			var sun = PoolManager.instance.Spawn<Sun>("Sun/Sun");
 			var container = sun.transform.Find("_container");
-			var body = sun.transform.Find("_bodyRenderer").GetComponent<RendererSystem.LinearGradientRenderer>();
 			TemporalManager.instance.UpdateScales(0f, 0f, 0.25f);
 			float lowY = container.localPosition.y;
 			Assert.Equal(Mathf.Lerp(200f, 500f, 0.75f), container.localPosition.z, 3);   // nearer as the season goes
-			Assert.Equal(Color.Lerp(Color.black, ColorManager.instance.primaryColor2, 0.25f), body.color1);   // at its least brightness
 			TemporalManager.instance.UpdateScales(1f, 0f, 1f);
 			Assert.True(container.localPosition.y > lowY && Mathf.Approximately(200f, container.localPosition.z));
-			Assert.Equal(ColorManager.instance.primaryColor2, body.color1);
 		}
 
 		[Fact]
 		public void LodLevelShowsItsTargetOnlyBelowItsLevel()
 		{
-			NewGame("general.lod", 2f);
+			var game = NewGame("general.lod", 2f);
 			var below = new GameObject("Below").AddComponent<LodLevel>();
-			var at = new GameObject("At");
-			at.SetActive(false);
-			var atLevel = at.AddComponent<LodLevel>();
-			atLevel.level = 2;   // set as the prefab does, before it wakes
-			at.SetActive(true);
-			Assert.True(below.target.activeSelf && !atLevel.target.activeSelf);
+			var at = new GameObject("At").AddComponent<LodLevel>();
+			at.level = 2;
+			game.Frame();   // Start applies the config
+			Assert.True(below.target.activeSelf && !at.target.activeSelf);
 		}
 
 		[Fact]

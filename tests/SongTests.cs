@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using BellaLix.Host;
 using ConductorSystem;
 using ConfigSystem;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace BellaLix.Tests
@@ -12,25 +14,32 @@ namespace BellaLix.Tests
 	// notes z 8 12 16 20, c 9 17, x 10 14 18 22, v 11 19, b 14 and none in lane k; the last bar of a phase is its transition.
 	public class SongTests
 	{
-		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-song-prefs.json");
+		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-song-prefs-" + System.Guid.NewGuid() + ".json");
 
 		static Game StartDawn(bool autoPlay = false)
 		{
 			var game = new Game(_prefsPath, fresh: true);
-			if (autoPlay)
-			{
-				var config = (JObject)typeof(ConfigManager).GetProperty("config", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ConfigManager.instance);
-				config["lead.autoPlay.isEnabled"] = true;
-			}
+			if (autoPlay) SetConfig("lead.autoPlay.isEnabled", true);
 			game.Wait(1);
 			game.Click("HomeManager.PlayClicked");
 			game.Wait(3);
 			game.Click("Dawn");
 			game.Wait(1);
 			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			WaitForGameplay(game);
+			return game;
+		}
+
+		static void SetConfig(string key, bool value)
+		{
+			var config = (JObject)typeof(ConfigManager).GetProperty("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ConfigManager.instance);
+			config[key] = value;
+		}
+
+		static void WaitForGameplay(Game game)
+		{
 			for (int i = 0; i < 60 * 20 && LevelManager.instance.gameplay == null; i++) game.Frame();
 			Assert.NotNull(LevelManager.instance.gameplay);
-			return game;
 		}
 
 		static void WaitForBeat(Game game, double beat)
@@ -127,6 +136,58 @@ namespace BellaLix.Tests
 			Assert.Equal(1f, saved.bestScoreEasy);
 			Assert.Equal(1, saved.plays);
 			Assert.Equal(5, saved.starsEarned);
+		}
+
+		// Tide (tempo 1.75; phases Intro, Day, Night blind, Finale) with a bot pressing each note's lane key on its beat, but not
+		// in Day's first test; the shipped config blinds every phase of a non-tutorial level (gameplay.blindAllPhases).
+		[Fact]
+		public void PhasesTrainThenTestRepeatWhenFailedShowCheckpointsAndCompleteAtTheLast()
+		{
+			var game = new Game(_prefsPath, fresh: true);
+			SetConfig("gameplay.phaseRepetitionEnabled", true);
+			game.Click("HomeManager.PlayClicked");
+			game.Wait(3);
+			var dawn = LevelUserData.Get("level.dawn");
+			dawn.starsEarned = 5;
+			dawn.Save();
+			InventoryManager.instance.starsEarned = 5;
+			game.Click("Tide");
+			game.Click("LevelDefaultStartUI.OnEasyButtonClicked");
+			WaitForGameplay(game);
+
+			var gameplay = LevelManager.instance.gameplay;
+			var song = gameplay.song;
+			var phases = new List<string>();
+			var upcoming = new Dictionary<int, string>();
+			var checkpoints = new Dictionary<double, string>();
+			var state = typeof(SinglePlayerGameplay).GetProperty("currentPhaseState", BindingFlags.NonPublic | BindingFlags.Instance);
+			song.OnPhaseChanged += previous => phases.Add(song.currentPhase + " " + state.GetValue(gameplay));
+			string completed = null;
+			LevelManager.instance.OnLevelCompleted += (levelId, mode) => completed = levelId;
+
+			double playedTo = Conductor.instance.beat;
+			for (int i = 0; i < 60 * 90 && completed == null; i++)
+			{
+				double nextBeat = Conductor.instance.beat + Conductor.instance.tempo * Game.frameTime;
+				bool lettingPass = song.currentPhase == 1 && song.repeatCount == 1;
+				for (int lane = 0; lane < 6 && !lettingPass; lane++)
+				{
+					if (song.PlayerLead().gameChannels[lane].NextPlayableNoteInRange(playedTo, nextBeat) != null) game.Key("zxcvbk"[lane].ToString());
+				}
+				playedTo = nextBeat;
+				game.Frame();
+				if (song.upcomingPhase != song.currentPhase) upcoming.TryAdd(song.upcomingPhase, song.currentPhase + ">" + song.upcomingPhase + (song.currentPhaseRemainingMeasures <= 1 ? " in transition" : ""));
+				var checkpoint = Object.FindObjectOfType<PhaseCheckpoint>();
+				if (checkpoint != null) checkpoints[checkpoint.beat] = checkpoint.nextPhaseNumber + " " + checkpoint.performancePercent + (checkpoint.repeatingPhase ? " repeat" : "") + (checkpoint.endingLevel ? " end" : "");
+			}
+
+			Assert.Equal("level.tide", completed);
+			Assert.Equal(new[] { "1 BlindTraining", "1 BlindTesting", "1 BlindTesting", "2 BlindTraining", "2 BlindTesting", "3 BlindTraining" }, phases);
+			Assert.Equal(new[] { "0>1", "1>2 in transition", "2>3 in transition" }, upcoming.Values);
+			Assert.Equal(new[] { "1 0", "1 1", "1 0 repeat", "2 1", "2 1", "3 1 end" }, checkpoints.Values);
+			// the failed run is not kept: the level score counts each phase's last run
+			Assert.Equal(0, gameplay.numNotesMissed);
+			Assert.Equal(1f, gameplay.score);
 		}
 	}
 }

@@ -52,18 +52,6 @@ namespace DG.Tweening {
 
 		public static Sequence Sequence() { return new Sequence(); }
 
-		// Kills the top-level tweens whose id or target is targetOrId; returns how many.
-		public static int Kill(object targetOrId, bool complete = false) {
-			int killed = 0;
-			foreach (var t in _tweens.ToArray()) {
-				if (t.active && (Equals(t.id, targetOrId) || Equals(t.target, targetOrId))) {
-					t.DoKill(complete);
-					killed++;
-				}
-			}
-			return killed;
-		}
-
 		// Unclamped, so eases that overshoot (OutElastic) go past the end value as DOTween does.
 		static float LerpFloat(float a, float b, float t) { return a + (b - a) * t; }
 		static Vector3 LerpVector3(Vector3 a, Vector3 b, float t) {

@@ -199,8 +199,6 @@ namespace DG.Tweening {
 			return this;
 		}
 
-		public Sequence AppendCallback(TweenCallback callback) { return InsertCallback(duration, callback); }
-
 		public Sequence InsertCallback(float atPosition, TweenCallback callback) {
 			var t = new CallbackTween(callback) { sequenceParent = this, sequencedPosition = atPosition, autoKill = false };
 			duration = Math.Max(duration, atPosition);

@@ -20,20 +20,14 @@ namespace RSG {
 	}
 
 	public interface IPendingPromise : IRejectable {
-		void Resolve();
 	}
 
 	public interface IPromise {
 		IPromise Then(Action onResolved);
 		IPromise Then(Action onResolved, Action<Exception> onRejected);
 		IPromise Then(Func<IPromise> onResolved);
-		IPromise Then(Func<IPromise> onResolved, Action<Exception> onRejected);
 		IPromise<C> Then<C>(Func<IPromise<C>> onResolved);
 		IPromise Catch(Action<Exception> onRejected);
-		IPromise Finally(Action onComplete);
-		void Done();
-		void Done(Action onResolved);
-		void Done(Action onResolved, Action<Exception> onRejected);
 	}
 
 	public class Promise : IPromise, IPendingPromise {
@@ -44,11 +38,6 @@ namespace RSG {
 		List<KeyValuePair<Action, Action<Exception>>> _handlers = new List<KeyValuePair<Action, Action<Exception>>>();
 
 		public Promise() { }
-
-		public Promise(Action<Action, Action<Exception>> resolver) {
-			try { resolver(Resolve, Reject); }
-			catch (Exception ex) { if (CurState == PromiseState.Pending) Reject(ex); }
-		}
 
 		public void Resolve() {
 			if (CurState != PromiseState.Pending) throw new PromiseStateException("Attempt to resolve a promise that is already in state: " + CurState);
@@ -163,21 +152,12 @@ namespace RSG {
 			return p;
 		}
 
-		public static IPromise Rejected(Exception ex) {
-			var p = new Promise();
-			p.Reject(ex);
-			return p;
-		}
-
 		// Runs each function after the promise of the previous one resolved; rejects at the first rejection.
 		public static IPromise Sequence(params Func<IPromise>[] fns) { return Sequence((IEnumerable<Func<IPromise>>) fns); }
 
 		public static IPromise Sequence(IEnumerable<Func<IPromise>> fns) {
 			return fns.Aggregate(Resolved(), (prev, fn) => prev.Then(() => fn()));
 		}
-
-		// Resolves when every promise resolved; rejects at the first rejection.
-		public static IPromise All(params IPromise[] promises) { return All((IEnumerable<IPromise>) promises); }
 
 		public static IPromise All(IEnumerable<IPromise> promises) {
 			var list = promises.ToList();

@@ -5,22 +5,14 @@ using System.Linq;
 
 namespace RSG {
 	public interface IPendingPromise<T> : IRejectable {
-		void Resolve(T value);
 	}
 
 	public interface IPromise<T> {
 		IPromise Then(Action<T> onResolved);
 		IPromise Then(Action<T> onResolved, Action<Exception> onRejected);
 		IPromise Then(Func<T, IPromise> onResolved);
-		IPromise Then(Func<T, IPromise> onResolved, Action<Exception> onRejected);
 		IPromise<C> Then<C>(Func<T, IPromise<C>> onResolved);
-		IPromise<C> Then<C>(Func<T, IPromise<C>> onResolved, Action<Exception> onRejected);
-		IPromise<C> Then<C>(Func<T, C> transform);
 		IPromise<T> Catch(Action<Exception> onRejected);
-		IPromise<T> Finally(Action onComplete);
-		void Done();
-		void Done(Action<T> onResolved);
-		void Done(Action<T> onResolved, Action<Exception> onRejected);
 	}
 
 	public class Promise<T> : IPromise<T>, IPendingPromise<T> {
@@ -30,11 +22,6 @@ namespace RSG {
 		List<KeyValuePair<Action<T>, Action<Exception>>> _handlers = new List<KeyValuePair<Action<T>, Action<Exception>>>();
 
 		public Promise() { }
-
-		public Promise(Action<Action<T>, Action<Exception>> resolver) {
-			try { resolver(Resolve, Reject); }
-			catch (Exception ex) { if (CurState == PromiseState.Pending) Reject(ex); }
-		}
 
 		public void Resolve(T value) {
 			if (CurState != PromiseState.Pending) throw new PromiseStateException("Attempt to resolve a promise that is already in state: " + CurState);
@@ -153,9 +140,6 @@ namespace RSG {
 			p.Reject(ex);
 			return p;
 		}
-
-		// Resolves with every value, in order, when all resolved; rejects at the first rejection.
-		public static IPromise<IEnumerable<T>> All(params IPromise<T>[] promises) { return All((IEnumerable<IPromise<T>>) promises); }
 
 		public static IPromise<IEnumerable<T>> All(IEnumerable<IPromise<T>> promises) {
 			var list = promises.ToList();

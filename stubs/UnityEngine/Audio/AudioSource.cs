@@ -19,23 +19,16 @@ namespace UnityEngine
 		[System.NonSerialized] bool _playing, _paused;
 
 		public AudioClip clip { get => _clip; set { if (value != _clip) { Stop(); _clip = value; } } }
-		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool ignoreListenerPause { get; set; }
-		public float spatialBlend { get; set; }
-		public float panStereo { get; set; }
-		public int priority { get; set; } = 128;
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
 		public bool isPlaying => _playing && !_paused;
 		public float time { get => _time; set => _time = _clip != null ? Mathf.Clamp(value, 0f, _clip.length) : 0f; }
-		public int timeSamples { get => _clip != null ? (int)(_time * _clip.frequency) : 0; set => time = _clip != null ? (float)value / _clip.frequency : 0f; }
 
 		public void Play() => PlayScheduled(AudioSettings.dspTime);
-		public void PlayDelayed(float delay) => PlayScheduled(AudioSettings.dspTime + delay);
 		// the source counts as playing from the call; its position starts moving at the given dsp time
 		public void PlayScheduled(double dspTime)
 		{
@@ -45,11 +38,7 @@ namespace UnityEngine
 			_startDsp = dspTime; _lastDsp = AudioSettings.dspTime;
 			_active.Add(this);
 		}
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { _playing = false; _paused = false; _time = 0f; _active.Remove(this); }
-		public void Pause() { if (_playing) _paused = true; }
-		public void UnPause() { if (_paused) { _paused = false; _lastDsp = AudioSettings.dspTime; } }
 
 		static void AdvanceAll()
 		{
@@ -89,10 +78,7 @@ namespace UnityEngine.Audio
 	public class AudioMixer : Object
 	{
 		readonly Dictionary<string, float> _values = new Dictionary<string, float>();
-		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 		public bool SetFloat(string name, float value) { _values[name] = value; return true; }
-		public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
-		public bool ClearFloat(string name) => _values.Remove(name);
 	}
 
 	public class AudioMixerGroup : Object

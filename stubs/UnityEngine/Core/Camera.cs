@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1 }
 
 	public class Camera : Behaviour
 	{
@@ -19,22 +19,13 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera current => main;
 
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 		public float aspect { get => _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; set => _aspect = value; }
 		float _aspect;
-		public void ResetAspect() => _aspect = 0f;
 
 		// Camera-space offset (x right, y up, z forward) of a screen point at depth z.
 		Vector3 ScreenToLocal(Vector3 p)
@@ -68,12 +59,5 @@ namespace UnityEngine
 			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, l.z);
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			var s = WorldToScreenPoint(position);
-			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-		public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		readonly List<UnityAction> _listeners = new List<UnityAction>();
-		public void AddListener(UnityAction call) => _listeners.Add(call);
-		public void RemoveListener(UnityAction call) => _listeners.Remove(call);
 		public override void RemoveAllListeners() => _listeners.Clear();
 		public void Invoke() { foreach (var l in _listeners.ToArray()) l(); }
 	}
@@ -27,19 +25,13 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
 		public override void RemoveAllListeners() => _listeners.Clear();
-		public void Invoke(T0 arg0) { foreach (var l in _listeners.ToArray()) l(arg0); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
 		readonly List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
-		public void AddListener(UnityAction<T0, T1> call) => _listeners.Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => _listeners.Remove(call);
 		public override void RemoveAllListeners() => _listeners.Clear();
-		public void Invoke(T0 arg0, T1 arg1) { foreach (var l in _listeners.ToArray()) l(arg0, arg1); }
 	}
 }

@@ -15,10 +15,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, Resources._buildingPrefab == 0) { }
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (var t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool scene)
 		{
 			_name = name;
@@ -31,7 +27,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _scene && !_destroyed && _activeSelf && (_transform._parent == null || _transform._parent._gameObject.activeInHierarchy);
 		public bool CompareTag(string tag) => this.tag == tag;
@@ -85,7 +80,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { foreach (var c in _components) if (c is T t) return t; return default; }
 		public Component GetComponent(Type type) { foreach (var c in _components) if (type.IsInstanceOfType(c)) return c; return null; }
-		public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type);
 		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
 		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(_components.OfType<T>()); }
@@ -120,22 +114,6 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type type) => Ancestors().Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Ancestors().SelectMany(go => go._components.OfType<T>()).ToArray();
 
-		public static GameObject Find(string name)
-		{
-			if (name.Contains('/'))
-			{
-				var parts = name.TrimStart('/').Split('/', 2);
-				foreach (var root in Simulation.Roots())
-					if (root.name == parts[0] && root.activeInHierarchy)
-					{
-						var t = root._transform.Find(parts[1]);
-						if (t != null && t._gameObject.activeInHierarchy) return t._gameObject;
-					}
-				return null;
-			}
-			return Simulation.SceneInOrder().FirstOrDefault(go => !go._destroyed && go.name == name && go.activeInHierarchy);
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Simulation.SceneInOrder().Where(go => !go._destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
 	}

@@ -31,17 +31,10 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) => _held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
-		public static bool GetKey(string name) => GetKey(Key(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
-		public static bool anyKey => _held.Count > 0;
-		public static bool anyKeyDown => _down.Count > 0;
 
 		public static int touchCount => _touches.Count;
-		public static Touch[] touches => _touches.ToArray();
 		public static Touch GetTouch(int index) => _touches[index];
-		public static bool touchSupported => false;
-		public static bool multiTouchEnabled { get; set; } = true;
 
 		static readonly Dictionary<string, KeyCode> _names = new Dictionary<string, KeyCode>
 		{
@@ -64,16 +57,12 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0 }
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 }

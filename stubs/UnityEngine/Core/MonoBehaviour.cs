@@ -8,10 +8,7 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			MethodInfo m = null;
@@ -22,16 +19,7 @@ namespace UnityEngine
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
 			return Coroutine.Start(this, routine, methodName);
 		}
-		public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(this, c => c._routine == routine);
-		public void StopCoroutine(Coroutine routine) => Coroutine.Stop(this, c => c == routine);
-		public void StopCoroutine(string methodName) => Coroutine.Stop(this, c => c._method == methodName);
-		public void StopAllCoroutines() => Coroutine.Stop(this, c => true);
 
-		public void Invoke(string methodName, float time) => StartCoroutine(InvokeRoutine(methodName, time, -1f));
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(InvokeRoutine(methodName, time, repeatRate));
-		public void CancelInvoke() => Coroutine.Stop(this, c => c._invoke != null);
-		public void CancelInvoke(string methodName) => Coroutine.Stop(this, c => c._invoke == methodName);
-		public bool IsInvoking(string methodName) => Coroutine._all.Exists(c => c._owner == this && !c._done && c._invoke == methodName);
 		IEnumerator InvokeRoutine(string methodName, float time, float repeat)
 		{
 			Coroutine._current._invoke = methodName;
@@ -42,14 +30,11 @@ namespace UnityEngine
 				if (repeat >= 0f) yield return new WaitForSeconds(repeat);
 			} while (repeat >= 0f);
 		}
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction { internal readonly float _seconds; public WaitForSeconds(float seconds) { _seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -62,7 +47,6 @@ namespace UnityEngine
 	{
 		double _end = -1;
 		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
 		public override bool keepWaiting
 		{
 			get
@@ -77,22 +61,17 @@ namespace UnityEngine
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		readonly Func<bool> _predicate;
-		public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
 		public override bool keepWaiting => !_predicate();
 	}
 	public sealed class WaitWhile : CustomYieldInstruction
 	{
 		readonly Func<bool> _predicate;
-		public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
 		public override bool keepWaiting => _predicate();
 	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 		internal void Complete() { isDone = true; completed?.Invoke(this); }
 	}

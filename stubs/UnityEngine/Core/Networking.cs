@@ -19,7 +19,7 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequest : IDisposable
 	{
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+		public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
 		static readonly HttpClient _client = new HttpClient();
 		static readonly List<(UnityWebRequest request, Task<HttpResponseMessage> task)> _pending = new List<(UnityWebRequest, Task<HttpResponseMessage>)>();
@@ -33,8 +33,6 @@ namespace UnityEngine.Networking
 		public long responseCode { get; private set; }
 		public bool isDone { get; private set; }
 		public Result result { get; private set; }
-		public bool isNetworkError => result == Result.ConnectionError;
-		public bool isHttpError => result == Result.ProtocolError;
 
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
@@ -76,7 +74,6 @@ namespace UnityEngine.Networking
 			}
 		}
 
-		public void Abort() { _pending.RemoveAll(p => p.request == this); error = "Request aborted"; result = Result.ConnectionError; isDone = true; _operation?.Complete(); }
 		public void Dispose() { }
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 		readonly int _id = ++_nextId;
 
 		public virtual string name { get => _name; set => _name = value; }
-		public int GetInstanceID() => _id;
 		public override int GetHashCode() => _id;
 		public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && _destroyed);
 		public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
@@ -29,26 +28,14 @@ namespace UnityEngine
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Simulation.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Simulation.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true, null, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
-		public static Object Instantiate(Object original) => Clone(original, null, true, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone(original, parent, worldPositionStays, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)Find(typeof(T), includeInactive).FirstOrDefault();
 		public static Object FindObjectOfType(Type type) => Find(type, false).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T), false).Cast<T>().ToArray();
 		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Find(typeof(T), includeInactive).Cast<T>().ToArray();
-		public static Object[] FindObjectsOfType(Type type) => Find(type, false).ToArray();
 
 		// Scene objects in hierarchy order (roots in creation order, depth first), components in order.
 		static IEnumerable<Object> Find(Type type, bool includeInactive)

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public class Collider : Component
@@ -69,16 +68,13 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) => mask.value;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 		public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : layerName == "Ignore Raycast" ? 2 : layerName == "UI" ? 5 : -1;
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { var l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int AllLayers = -1;
 		public static bool queriesHitTriggers { get; set; } = true;
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
@@ -96,7 +92,5 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-			=> Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 	}
 }

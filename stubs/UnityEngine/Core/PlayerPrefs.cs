@@ -45,15 +45,11 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, (long)value);
 		public static void SetFloat(string key, float value) => Set(key, (double)value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Data().TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
 		public static float GetFloat(string key, float defaultValue) => Data().TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Data().TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Data().ContainsKey(key);
-		public static void DeleteKey(string key) { if (Data().Remove(key)) Write(); }
 		public static void DeleteAll() { Data().Clear(); Write(); }
-		public static void Save() { Data(); Write(); }
 	}
 }

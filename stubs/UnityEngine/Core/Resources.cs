@@ -43,10 +43,15 @@ namespace UnityEngine
 					// A UI prefab's own script, unless the prefab already holds it: the MonoBehaviour named the last part if it ends in "UI", else the last part + "UI" (Level/UI/LevelEnd -> LevelEndUI).
 					var own = Subclass(last.EndsWith("UI") ? last : last + "UI", typeof(MonoBehaviour));
 					if (own != null && go.GetComponentInChildren(own, true) == null) go.AddComponent(own);
-					// Add-ons of the prefab: each MonoBehaviour named actual.Name + suffix with a serialized field of that type which the prefab does not already hold (GameLead -> GameLeadAutoPlay, its field set to the GameLead).
+					// Add-ons of the prefab, each on a child object: each MonoBehaviour named actual.Name + suffix with a serialized field of that type which the prefab does not already hold (GameLead -> GameLeadAutoPlay, its field set to the GameLead).
 					if (asset is Component main)
 						foreach (var addOn in AddOns(actual))
-							if (go.GetComponentInChildren(addOn, true) == null) Wiring.Under(main, () => go.AddComponent(addOn));
+							if (go.GetComponentInChildren(addOn, true) == null)
+							{
+								var child = new GameObject(addOn.Name);
+								child.transform.SetParent(go.transform, false);
+								Wiring.Under(main, () => child.AddComponent(addOn));
+							}
 					if (type == typeof(GameObject)) asset = go;
 				}
 				finally { _buildingPrefab--; }
@@ -94,7 +99,6 @@ namespace UnityEngine
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-		public static void UnloadAsset(Object assetToUnload) { }
 		internal static void ClearCache() => _cache.Clear();
 	}
 
@@ -104,7 +108,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { _text = text; }
 		public string text => _text;
-		public byte[] bytes => Encoding.UTF8.GetBytes(_text);
 		public override string ToString() => _text;
 	}
 }

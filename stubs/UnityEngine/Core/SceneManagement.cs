@@ -4,11 +4,5 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded => true;
-	}
-
-	public static class SceneManager
-	{
-		public static Scene GetActiveScene() => new Scene { name = "Main" };
 	}
 }

@@ -9,12 +9,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime => (float)_unscaled;
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime => deltaTime;
-		public static float realtimeSinceStartup => (float)_unscaled;
-		public static float timeSinceLevelLoad => (float)_time;
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
 		public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
 		public Vector3 localScale { get => _localScale; set => _localScale = value; }
-		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
 		public Vector3 position
 		{
@@ -27,33 +26,24 @@ namespace UnityEngine
 			get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
 			set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			var w = _localRotation * Vector3.Scale(_localScale, p) + _localPosition;
 			return _parent == null ? w : _parent.TransformPoint(w);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var l = _parent == null ? p : _parent.InverseTransformPoint(p);
 			return Unscale(Quaternion.Inverse(_localRotation) * (l - _localPosition));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-		public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 		Vector3 Unscale(Vector3 v) => new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 		public void Rotate(Vector3 eulers, Space relativeTo)
@@ -61,22 +51,15 @@ namespace UnityEngine
 			var q = Quaternion.Euler(eulers);
 			if (relativeTo == Space.Self) _localRotation = _localRotation * q; else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			var d = worldPosition - position;
 			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
 		public Transform parent { get => _parent; set => SetParent(value, true); }
-		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount => _children.Count;
 		public Transform GetChild(int index) => _children[index];
-		public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t._parent) if (t == parent) return true; return false; }
 		public void SetParent(Transform parent) => SetParent(parent, true);
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -95,11 +78,8 @@ namespace UnityEngine
 			var ps = parent == null ? Vector3.one : parent.lossyScale;
 			_localScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
 		}
-		public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null); }
 
-		public int GetSiblingIndex() => _parent == null ? Simulation.Roots().IndexOf(_gameObject) : _parent._children.IndexOf(this);
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public void SetSiblingIndex(int index)
 		{
 			if (_parent == null) return;
@@ -120,11 +100,10 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string n) => Find(n);
 
 		// Live by index, as Unity's: children added during the loop are visited.
 		public IEnumerator GetEnumerator() { for (int i = 0; i < _children.Count; i++) yield return _children[i]; }
 	}
 
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects, empty strings/collections, new serializable instances.
+// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects, empty strings/collections, new serializable instances, blank materials.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -55,6 +55,8 @@ namespace UnityEngine
 				var child = Child(name, owner);
 				return ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
 			}
+			// Art the prefab names (a material): a blank placeholder.
+			if (ft == typeof(Material)) return new Material((Shader)null) { name = name };
 			bool serializable = (ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly)
 				|| ft.FullName == "UnityEngine.AnimationCurve" || ft.FullName == "UnityEngine.Gradient";
 			if (!serializable || typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft)

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum WrapMode { Loop = 2, PingPong = 4 }
 
 	[Serializable]
 	public class AnimationCurve
@@ -28,12 +28,9 @@ namespace UnityEngine
 			get => _keys.ToArray();
 			set { _keys.Clear(); if (value != null) _keys.AddRange(value); _keys.Sort((a, b) => a.time.CompareTo(b.time)); }
 		}
-		public int length => _keys.Count;
-		public Keyframe this[int index] => _keys[index];
 		public WrapMode preWrapMode { get; set; }
 		public WrapMode postWrapMode { get; set; }
 
-		public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 		public int AddKey(Keyframe key)
 		{
 			if (_keys.Exists(k => k.time == key.time)) return -1;
@@ -42,8 +39,6 @@ namespace UnityEngine
 			_keys.Insert(i, key);
 			return i;
 		}
-		public void RemoveKey(int index) => _keys.RemoveAt(index);
-		public int MoveKey(int index, Keyframe key) { _keys.RemoveAt(index); return AddKey(key); }
 
 		public float Evaluate(float time)
 		{
@@ -78,9 +73,6 @@ namespace UnityEngine
 			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
 		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-			timeStart == timeEnd ? new AnimationCurve(new Keyframe(timeStart, valueStart)) : new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
 	}
 
 	[Serializable]
@@ -99,7 +91,7 @@ namespace UnityEngine
 		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
 	}
 
-	public enum GradientMode { Blend = 0, Fixed = 1 }
+	public enum GradientMode { Fixed = 1 }
 
 	[Serializable]
 	public class Gradient
@@ -111,8 +103,6 @@ namespace UnityEngine
 		public GradientColorKey[] colorKeys { get => (GradientColorKey[])_colorKeys.Clone(); set => _colorKeys = Sorted(value, k => k.time); }
 		public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])_alphaKeys.Clone(); set => _alphaKeys = Sorted(value, k => k.time); }
 		static T[] Sorted<T>(T[] keys, Func<T, float> time) { var copy = (T[])(keys ?? new T[0]).Clone(); Array.Sort(copy, (a, b) => time(a).CompareTo(time(b))); return copy; }
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
 
 		public Color Evaluate(float time)
 		{

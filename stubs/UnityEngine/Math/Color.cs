@@ -10,33 +10,19 @@ namespace UnityEngine
 		public float r, g, b, a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
 		public static Color red => new Color(1f, 0f, 0f, 1f);
-		public static Color green => new Color(0f, 1f, 0f, 1f);
 		public static Color blue => new Color(0f, 0f, 1f, 1f);
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f, 1f);
-		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-		public static Color cyan => new Color(0f, 1f, 1f, 1f);
-		public static Color magenta => new Color(1f, 0f, 1f, 1f);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 
-		public float this[int index]
-		{
-			get => index switch { 0 => r, 1 => g, 2 => b, 3 => a, _ => throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!") };
-			set { switch (index) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; case 3: a = value; break; default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!"); } }
-		}
-
-		public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 		public float maxColorComponent => Mathf.Max(Mathf.Max(r, g), b);
 
 		public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Color LerpUnclamped(Color a, Color b, float t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 
-		public static Color HSVToRGB(float H, float S, float V) => HSVToRGB(H, S, V, true);
 		public static Color HSVToRGB(float H, float S, float V, bool hdr)
 		{
 			var c = white;
@@ -58,19 +44,6 @@ namespace UnityEngine
 				if (!hdr) { c.r = Mathf.Clamp01(c.r); c.g = Mathf.Clamp01(c.g); c.b = Mathf.Clamp01(c.b); }
 			}
 			return c;
-		}
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-		{
-			float max = rgb.maxColorComponent, min = Mathf.Min(Mathf.Min(rgb.r, rgb.g), rgb.b), d = max - min;
-			V = max;
-			if (d <= 0f) { H = 0f; S = 0f; return; }
-			S = max > 0f ? d / max : 0f;
-			float h;
-			if (max == rgb.r) h = (rgb.g - rgb.b) / d;
-			else if (max == rgb.g) h = 2f + (rgb.b - rgb.r) / d;
-			else h = 4f + (rgb.r - rgb.g) / d;
-			h /= 6f; if (h < 0f) h += 1f;
-			H = h;
 		}
 
 		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
@@ -97,11 +70,6 @@ namespace UnityEngine
 
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-		public static Color32 Lerp(Color32 a, Color32 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-		}
 		static byte ToByte(float f) => (byte)Mathf.Round(Mathf.Clamp01(f) * 255f);
 		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
 		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);

@@ -97,7 +97,6 @@ namespace UnityEngine
 			return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			var d = Dot(a, b);
@@ -110,17 +109,6 @@ namespace UnityEngine
 				wa = (float)(Math.Sin((1f - t) * theta) / sin); wb = (float)(Math.Sin(t * theta) / sin);
 			}
 			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
-		}
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-		}
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			var angle = Angle(from, to);
-			return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

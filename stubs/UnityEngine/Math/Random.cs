@@ -9,7 +9,6 @@ namespace UnityEngine
 		static int _seed;
 
 		public static void InitState(int seed) { _seed = seed; _random = new System.Random(seed); }
-		public static int seed { get => _seed; set => InitState(value); }
 
 		// float range: both ends included; int range: max excluded (Unity's rule)
 		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
@@ -20,14 +19,9 @@ namespace UnityEngine
 		}
 		public static float value => (float)(_random.Next(0, 16777217) / 16777216.0);
 
-		public static Vector2 insideUnitCircle
-		{
-			get { var angle = value * 2f * Mathf.PI; var r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r); }
-		}
 		public static Vector3 onUnitSphere
 		{
 			get { var z = Range(-1f, 1f); var angle = value * 2f * Mathf.PI; var r = Mathf.Sqrt(1f - z * z); return new Vector3(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r, z); }
 		}
-		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
 	}
 }

@@ -10,11 +10,8 @@ namespace UnityEngine
 		public float x, y, z, w;
 
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
 
-		public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
 		public static Vector4 one => new Vector4(1f, 1f, 1f, 1f);
-		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z + w * w);
 		public static Vector4 Lerp(Vector4 a, Vector4 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 
 		public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);

@@ -1,25 +1,18 @@
 // Stand-in for UnityEngine (the Unity engine): Light, ReflectionProbe, RenderSettings, Graphics and Screen, holders of the values they are given (nothing is lit or drawn).
 namespace UnityEngine
 {
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
+	public enum LightType { Point = 2 }
 
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
 	}
 
 	public class ReflectionProbe : Behaviour
 	{
 		int _renders;
-		public float intensity { get; set; } = 1f;
-		public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
 		// asks for the probe to be rendered; returns the render's id
 		public int RenderProbe() => ++_renders;
-		public int RenderProbe(RenderTexture targetTexture) => ++_renders;
-		public bool IsFinishedRendering(int renderId) => true;
 	}
 
 	public static class RenderSettings
@@ -41,7 +34,6 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 	}
 

@@ -12,15 +12,7 @@ namespace UnityEngine
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
-		public int vertexCount => _vertices.Length;
 
-		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-		public void SetTriangles(int[] inTriangles, int submesh) => triangles = (int[])inTriangles.Clone();
-		public void SetTriangles(List<int> inTriangles, int submesh) => triangles = inTriangles.ToArray();
-		public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
-		public void SetUVs(int channel, List<Vector2> inUvs) { if (channel == 0) uv = inUvs.ToArray(); }
-		public void MarkDynamic() { }
-		public void Clear() { _vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; bounds = default; }
 
 		public void RecalculateBounds()
 		{

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine (the Unity engine): ParticleSystem with its module structs, a holder of the settings it is given (no particle is simulated or drawn).
 namespace UnityEngine
 {
-	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
+	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoConstants = 3 }
+	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3 }
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
 	public class ParticleSystem : Component
@@ -14,12 +14,8 @@ namespace UnityEngine
 			public AnimationCurve curveMin, curveMax;
 
 			public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; curveMultiplier = 1f; curveMin = curveMax = null; }
-			public MinMaxCurve(float min, float max) : this(min) { mode = ParticleSystemCurveMode.TwoConstants; constantMax = max; }
-			public MinMaxCurve(float multiplier, AnimationCurve curve) : this(0f) { mode = ParticleSystemCurveMode.Curve; curveMultiplier = multiplier; curveMax = curve; }
 
 			public float constant { get => constantMax; set => constantMax = value; }
-			public AnimationCurve curve { get => curveMax; set => curveMax = value; }
-			public float Evaluate(float time) => Evaluate(time, 1f);
 			public float Evaluate(float time, float lerpFactor)
 			{
 				switch (mode)
@@ -41,7 +37,6 @@ namespace UnityEngine
 
 			public MinMaxGradient(Color color) { mode = ParticleSystemGradientMode.Color; colorMin = colorMax = color; gradientMin = gradientMax = null; }
 			public MinMaxGradient(Gradient gradient) : this(Color.white) { mode = ParticleSystemGradientMode.Gradient; gradientMax = gradient; }
-			public MinMaxGradient(Color min, Color max) : this(max) { mode = ParticleSystemGradientMode.TwoColors; colorMin = min; }
 
 			public Color color { get => colorMax; set => colorMax = value; }
 			public Gradient gradient { get => gradientMax; set => gradientMax = value; }
@@ -66,52 +61,34 @@ namespace UnityEngine
 			readonly ParticleSystem _s;
 			internal MainModule(ParticleSystem s) { _s = s; }
 			public float duration { get => _s._duration; set => _s._duration = value; }
-			public bool loop { get => _s._loop; set => _s._loop = value; }
-			public bool playOnAwake { get => _s._playOnAwake; set => _s._playOnAwake = value; }
-			public MinMaxCurve startLifetime { get => _s._startLifetime; set => _s._startLifetime = value; }
-			public MinMaxCurve startSpeed { get => _s._startSpeed; set => _s._startSpeed = value; }
-			public MinMaxCurve startSize { get => _s._startSize; set => _s._startSize = value; }
-			public MinMaxCurve startRotation { get => _s._startRotation; set => _s._startRotation = value; }
 			public MinMaxGradient startColor { get => _s._startColor; set => _s._startColor = value; }
-			public float simulationSpeed { get => _s._simulationSpeed; set => _s._simulationSpeed = value; }
-			public int maxParticles { get => _s._maxParticles; set => _s._maxParticles = value; }
 		}
 
 		public struct EmissionModule
 		{
 			readonly ParticleSystem _s;
 			internal EmissionModule(ParticleSystem s) { _s = s; }
-			public bool enabled { get => _s._emissionEnabled; set => _s._emissionEnabled = value; }
 			public MinMaxCurve rateOverTime { get => _s._rateOverTime; set => _s._rateOverTime = value; }
-			public float rateOverTimeMultiplier { get => _s._rateOverTime.constantMax; set => _s._rateOverTime.constantMax = value; }
-			public MinMaxCurve rateOverDistance { get => _s._rateOverDistance; set => _s._rateOverDistance = value; }
 		}
 
 		public struct NoiseModule
 		{
 			readonly ParticleSystem _s;
 			internal NoiseModule(ParticleSystem s) { _s = s; }
-			public bool enabled { get => _s._noiseEnabled; set => _s._noiseEnabled = value; }
 			public MinMaxCurve strength { get => _s._noiseStrength; set => _s._noiseStrength = value; }
-			public float strengthMultiplier { get => _s._noiseStrength.constantMax; set => _s._noiseStrength.constantMax = value; }
-			public float frequency { get => _s._noiseFrequency; set => _s._noiseFrequency = value; }
 		}
 
 		public struct VelocityOverLifetimeModule
 		{
 			readonly ParticleSystem _s;
 			internal VelocityOverLifetimeModule(ParticleSystem s) { _s = s; }
-			public bool enabled { get => _s._velocityEnabled; set => _s._velocityEnabled = value; }
-			public MinMaxCurve x { get => _s._velocityX; set => _s._velocityX = value; }
 			public MinMaxCurve y { get => _s._velocityY; set => _s._velocityY = value; }
-			public MinMaxCurve z { get => _s._velocityZ; set => _s._velocityZ = value; }
 		}
 
 		public struct ColorOverLifetimeModule
 		{
 			readonly ParticleSystem _s;
 			internal ColorOverLifetimeModule(ParticleSystem s) { _s = s; }
-			public bool enabled { get => _s._colorOverLifetimeEnabled; set => _s._colorOverLifetimeEnabled = value; }
 			public MinMaxGradient color { get => _s._colorOverLifetime; set => _s._colorOverLifetime = value; }
 		}
 
@@ -119,9 +96,7 @@ namespace UnityEngine
 		{
 			readonly ParticleSystem _s;
 			internal ColorBySpeedModule(ParticleSystem s) { _s = s; }
-			public bool enabled { get => _s._colorBySpeedEnabled; set => _s._colorBySpeedEnabled = value; }
 			public MinMaxGradient color { get => _s._colorBySpeed; set => _s._colorBySpeed = value; }
-			public Vector2 range { get => _s._colorBySpeedRange; set => _s._colorBySpeedRange = value; }
 		}
 
 		float _duration = 5f, _simulationSpeed = 1f, _noiseFrequency = 0.5f;
@@ -141,9 +116,6 @@ namespace UnityEngine
 		public ColorBySpeedModule colorBySpeed => new ColorBySpeedModule(this);
 
 		public bool isPlaying => (_playing ?? (_playOnAwake && gameObject.activeInHierarchy)) && !_paused;
-		public bool isPaused => _paused;
-		public bool isStopped => !isPlaying && !_paused;
-		public bool isEmitting => isPlaying && _emissionEnabled;
 		public int particleCount { get; private set; }
 
 		public void Play() => Play(true);
@@ -155,11 +127,8 @@ namespace UnityEngine
 			if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) particleCount = 0;
 			ForChildren(withChildren, p => p.Stop(false, stopBehavior));
 		}
-		public void Pause() => Pause(true);
 		public void Pause(bool withChildren) { _paused = true; ForChildren(withChildren, p => p.Pause(false)); }
-		public void Clear() => Clear(true);
 		public void Clear(bool withChildren) { particleCount = 0; ForChildren(withChildren, p => p.Clear(false)); }
-		public void Emit(int count) => particleCount = Mathf.Min(particleCount + count, _maxParticles);
 
 		void ForChildren(bool withChildren, System.Action<ParticleSystem> action)
 		{

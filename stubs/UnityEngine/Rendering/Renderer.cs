@@ -11,17 +11,12 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
 		public Material sharedMaterial
 		{
 			get => _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null;
 			set { _sharedMaterials = new[] { value }; _instanced = false; }
 		}
-		public Material[] sharedMaterials { get => (Material[])_sharedMaterials.Clone(); set { _sharedMaterials = (Material[])value.Clone(); _instanced = false; } }
 
 		// as in Unity, reading material gives this renderer its own copy of the shared material
 		public Material material
@@ -47,46 +42,28 @@ namespace UnityEngine
 
 		public void SetPropertyBlock(MaterialPropertyBlock properties) => _block.CopyFrom(properties);
 		public void GetPropertyBlock(MaterialPropertyBlock dest) => dest.CopyFrom(_block);
-		public bool HasPropertyBlock() => !_block.isEmpty;
 	}
 
 	public class MeshRenderer : Renderer { }
 
 	public class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
-		public Vector2 size { get; set; } = Vector2.one;
 	}
 
 	public class SpriteMask : Renderer
 	{
-		public Sprite sprite { get; set; }
-		public float alphaCutoff { get; set; } = 0.2f;
 	}
 
 	public class TrailRenderer : Renderer
 	{
-		public float time { get; set; } = 5f;
-		public bool emitting { get; set; } = true;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public float widthMultiplier { get; set; } = 1f;
-		public void Clear() { }
 	}
 
 	public class LineRenderer : Renderer
 	{
 		List<Vector3> _positions = new List<Vector3>();
-		public bool useWorldSpace { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
 		public float widthMultiplier { get; set; } = 1f;
 		public int positionCount
 		{
@@ -94,8 +71,6 @@ namespace UnityEngine
 			set { while (_positions.Count > value) _positions.RemoveAt(_positions.Count - 1); while (_positions.Count < value) _positions.Add(Vector3.zero); }
 		}
 		public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-		public Vector3 GetPosition(int index) => _positions[index];
-		public void SetPositions(Vector3[] positions) { _positions.Clear(); _positions.AddRange(positions); }
 	}
 
 	public class ParticleSystemRenderer : Renderer { }
@@ -103,7 +78,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh _mesh;
-		public Mesh sharedMesh { get => _mesh; set => _mesh = value; }
 		public Mesh mesh { get => _mesh ??= new Mesh(); set => _mesh = value; }
 	}
 }
