@@ -10,7 +10,6 @@ namespace DG.Tweening {
 	public enum LoopType { Restart, Yoyo }
 
 	public abstract class Tween {
-		public object id;
 		public object target;
 		public bool isIndependentUpdate;
 		public TweenCallback onStart, onUpdate, onComplete, onKill;
@@ -114,14 +113,6 @@ namespace DG.Tweening {
 			delayComplete = true;
 			Goto(fullDuration, false);
 		}
-
-		internal void DoRewind(bool includeDelay) {
-			if (!active || sequenceParent != null) return;
-			if (started) Goto(0f, true);
-			isComplete = false;
-			elapsedDelay = 0;
-			delayComplete = !includeDelay || delay <= 0f;
-		}
 	}
 
 	public abstract class Tweener : Tween {
@@ -158,12 +149,6 @@ namespace DG.Tweening {
 		}
 	}
 
-	// Zero-length sequence child that fires its callback when the sequence passes it.
-	internal sealed class CallbackTween : Tween {
-		public CallbackTween(TweenCallback callback) : base(false) { onComplete = callback; }
-		internal override void Apply(double t01, bool backward) { }
-	}
-
 	public sealed class Sequence : Tween {
 		readonly List<Tween> _children = new List<Tween>();
 		float _lastInsertTime;
@@ -196,13 +181,6 @@ namespace DG.Tweening {
 		public Sequence AppendInterval(float interval) {
 			_lastInsertTime = duration;
 			duration += interval;
-			return this;
-		}
-
-		public Sequence InsertCallback(float atPosition, TweenCallback callback) {
-			var t = new CallbackTween(callback) { sequenceParent = this, sequencedPosition = atPosition, autoKill = false };
-			duration = Math.Max(duration, atPosition);
-			_children.Add(t);
 			return this;
 		}
 

@@ -10,11 +10,6 @@ namespace RSG {
 		public PromiseStateException(string message) : base(message) { }
 	}
 
-	public class ExceptionEventArgs : EventArgs {
-		public ExceptionEventArgs(Exception exception) { Exception = exception; }
-		public Exception Exception { get; private set; }
-	}
-
 	public interface IRejectable {
 		void Reject(Exception ex);
 	}
@@ -31,8 +26,6 @@ namespace RSG {
 	}
 
 	public class Promise : IPromise, IPendingPromise {
-		public static event EventHandler<ExceptionEventArgs> UnhandledException;
-
 		public PromiseState CurState { get; private set; }
 		Exception _error;
 		List<KeyValuePair<Action, Action<Exception>>> _handlers = new List<KeyValuePair<Action, Action<Exception>>>();
@@ -124,26 +117,6 @@ namespace RSG {
 				result.Resolve();
 			});
 			return result;
-		}
-
-		public IPromise Finally(Action onComplete) {
-			var result = new Promise();
-			Action run = () => {
-				try { onComplete(); }
-				catch (Exception ex) { result.Reject(ex); return; }
-				result.Resolve();
-			};
-			Subscribe(run, ex => run());
-			return result;
-		}
-
-		public void Done() { Catch(ex => PropagateUnhandledException(this, ex)); }
-		public void Done(Action onResolved) { Then(onResolved).Catch(ex => PropagateUnhandledException(this, ex)); }
-		public void Done(Action onResolved, Action<Exception> onRejected) { Then(onResolved, onRejected).Catch(ex => PropagateUnhandledException(this, ex)); }
-
-		internal static void PropagateUnhandledException(object sender, Exception ex) {
-			if (UnhandledException != null) UnhandledException(sender, new ExceptionEventArgs(ex));
-			else UnityEngine.Debug.LogError("Unhandled promise rejection: " + ex);
 		}
 
 		public static IPromise Resolved() {

@@ -90,17 +90,6 @@ namespace RSG {
 			return result;
 		}
 
-		public IPromise<C> Then<C>(Func<T, C> transform) {
-			var result = new Promise<C>();
-			Subscribe(v => {
-				C converted;
-				try { converted = transform(v); }
-				catch (Exception ex) { result.Reject(ex); return; }
-				result.Resolve(converted);
-			}, result.Reject);
-			return result;
-		}
-
 		public IPromise<T> Catch(Action<Exception> onRejected) {
 			var result = new Promise<T>();
 			Subscribe(result.Resolve, ex => {
@@ -110,24 +99,6 @@ namespace RSG {
 			});
 			return result;
 		}
-
-		public IPromise<T> Finally(Action onComplete) {
-			var result = new Promise<T>();
-			Subscribe(v => {
-				try { onComplete(); }
-				catch (Exception ex) { result.Reject(ex); return; }
-				result.Resolve(v);
-			}, ex => {
-				try { onComplete(); }
-				catch (Exception cbEx) { result.Reject(cbEx); return; }
-				result.Reject(ex);
-			});
-			return result;
-		}
-
-		public void Done() { Catch(ex => Promise.PropagateUnhandledException(this, ex)); }
-		public void Done(Action<T> onResolved) { Then(onResolved).Catch(ex => Promise.PropagateUnhandledException(this, ex)); }
-		public void Done(Action<T> onResolved, Action<Exception> onRejected) { Then(onResolved, onRejected).Catch(ex => Promise.PropagateUnhandledException(this, ex)); }
 
 		public static IPromise<T> Resolved(T value) {
 			var p = new Promise<T>();

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1 }
-
 	public class Camera : Behaviour
 	{
 		internal static readonly List<Camera> _all = new List<Camera>();
@@ -43,21 +41,5 @@ namespace UnityEngine
 			var far = t.position + t.rotation * ScreenToLocal(new Vector3(position.x, position.y, nearClipPlane + 1f));
 			return new Ray(near, far - near);
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position) => transform.position + transform.rotation * ScreenToLocal(position);
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			var l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float x, y;
-			if (orthographic) { x = l.x / (orthographicSize * aspect); y = l.y / orthographicSize; }
-			else
-			{
-				float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-				x = l.x / (l.z * tan * aspect); y = l.y / (l.z * tan);
-			}
-			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, l.z);
-		}
-
 	}
 }

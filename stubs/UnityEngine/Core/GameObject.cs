@@ -80,10 +80,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { foreach (var c in _components) if (c is T t) return t; return default; }
 		public Component GetComponent(Type type) { foreach (var c in _components) if (type.IsInstanceOfType(c)) return c; return null; }
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(_components.OfType<T>()); }
-		public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
 
 		// Objects searched by the InChildren calls: this one and its descendants, skipping inactive ones unless asked.
 		internal IEnumerable<GameObject> Descendants(bool includeInactive)
@@ -106,15 +103,8 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).SelectMany(go => go._components.OfType<T>()).ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).SelectMany(go => go._components.Where(type.IsInstanceOfType)).ToArray();
 
 		IEnumerable<GameObject> Ancestors() { for (var t = _transform; t != null; t = t._parent) yield return t._gameObject; }
 		public T GetComponentInParent<T>() { foreach (var go in Ancestors()) { var c = go.GetComponent<T>(); if (c != null) return c; } return default; }
-		public Component GetComponentInParent(Type type) => Ancestors().Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Ancestors().SelectMany(go => go._components.OfType<T>()).ToArray();
-
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Simulation.SceneInOrder().Where(go => !go._destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
 	}
 }

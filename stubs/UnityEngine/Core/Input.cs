@@ -28,9 +28,7 @@ namespace UnityEngine
 
 		internal static void Reset() { _held.Clear(); _down.Clear(); _up.Clear(); _events.Clear(); _touches.Clear(); }
 
-		public static bool GetKey(KeyCode key) => _held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => _up.Contains(key);
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
 
 		public static int touchCount => _touches.Count;

@@ -19,21 +19,10 @@ namespace UnityEngine
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
 			return Coroutine.Start(this, routine, methodName);
 		}
-
-		IEnumerator InvokeRoutine(string methodName, float time, float repeat)
-		{
-			Coroutine._current._invoke = methodName;
-			if (time > 0f) yield return new WaitForSeconds(time);
-			do
-			{
-				Simulation.Call(this, methodName);
-				if (repeat >= 0f) yield return new WaitForSeconds(repeat);
-			} while (repeat >= 0f);
-		}
 	}
 
 	public class YieldInstruction { }
-	public class WaitForSeconds : YieldInstruction { internal readonly float _seconds; public WaitForSeconds(float seconds) { _seconds = seconds; } }
+	public class WaitForSeconds : YieldInstruction { internal readonly float _seconds; }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
@@ -83,7 +72,7 @@ namespace UnityEngine
 		internal static Coroutine _current;
 		internal MonoBehaviour _owner;
 		internal IEnumerator _routine;
-		internal string _method, _invoke;
+		internal string _method;
 		internal bool _done;
 		readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		int _frame;

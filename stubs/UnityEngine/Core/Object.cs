@@ -27,7 +27,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Simulation.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Simulation.DestroyNow(obj); }
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true, null, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);

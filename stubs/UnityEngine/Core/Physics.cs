@@ -67,7 +67,6 @@ namespace UnityEngine
 		public int value { get; set; }
 		public static implicit operator int(LayerMask mask) => mask.value;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-		public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : layerName == "Ignore Raycast" ? 2 : layerName == "UI" ? 5 : -1;
 	}
 
 	public static class Physics

@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine (the Unity engine): UnityEngine.SceneManagement: the one scene the host builds.
+// Stand-in for UnityEngine (the Unity engine): UnityEngine.SceneManagement, which src imports and calls nothing from: the scene manager of the one scene the host builds.
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
+	public static class SceneManager
 	{
-		public string name { get; internal set; }
 	}
 }

@@ -44,13 +44,6 @@ namespace UnityEngine
 		Vector3 Unscale(Vector3 v) => new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			var q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) _localRotation = _localRotation * q; else rotation = q * rotation;
-		}
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			var d = worldPosition - position;
@@ -104,6 +97,4 @@ namespace UnityEngine
 		// Live by index, as Unity's: children added during the loop are visited.
 		public IEnumerator GetEnumerator() { for (int i = 0; i < _children.Count; i++) yield return _children[i]; }
 	}
-
-	public enum Space { Self = 1 }
 }

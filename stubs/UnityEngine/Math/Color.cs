@@ -18,33 +18,8 @@ namespace UnityEngine
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 
-		public float maxColorComponent => Mathf.Max(Mathf.Max(r, g), b);
-
 		public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Color LerpUnclamped(Color a, Color b, float t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-
-		public static Color HSVToRGB(float H, float S, float V, bool hdr)
-		{
-			var c = white;
-			if (S == 0f) { c.r = c.g = c.b = V; }
-			else if (V == 0f) { c.r = c.g = c.b = 0f; }
-			else
-			{
-				float h = H * 6f; int i = (int)Math.Floor(h); float f = h - i;
-				float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-				switch (((i % 6) + 6) % 6)
-				{
-					case 0: c.r = V; c.g = t; c.b = p; break;
-					case 1: c.r = q; c.g = V; c.b = p; break;
-					case 2: c.r = p; c.g = V; c.b = t; break;
-					case 3: c.r = p; c.g = q; c.b = V; break;
-					case 4: c.r = t; c.g = p; c.b = V; break;
-					default: c.r = V; c.g = p; c.b = q; break;
-				}
-				if (!hdr) { c.r = Mathf.Clamp01(c.r); c.g = Mathf.Clamp01(c.g); c.b = Mathf.Clamp01(c.b); }
-			}
-			return c;
-		}
 
 		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
 		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);

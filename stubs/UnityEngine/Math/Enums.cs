@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): engine enums with Unity's values (KeyCode, SystemLanguage, RuntimePlatform, ForceMode).
+// Stand-in for UnityEngine (the Unity engine): engine enums with Unity's values (KeyCode, SystemLanguage, ForceMode).
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -14,11 +14,6 @@ namespace UnityEngine
 	public enum SystemLanguage
 	{
 		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English
-	}
-
-	public enum RuntimePlatform
-	{
-		LinuxPlayer = 13
 	}
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }

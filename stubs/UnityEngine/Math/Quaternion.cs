@@ -57,11 +57,6 @@ namespace UnityEngine
 		}
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			var d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
 
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -95,20 +90,6 @@ namespace UnityEngine
 			}
 			var c = Vector3.Cross(from, to);
 			return new Quaternion(c.x, c.y, c.z, 1f + d).normalized;
-		}
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			var d = Dot(a, b);
-			if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			float wa, wb;
-			if (d > 0.9995f) { wa = 1f - t; wb = t; }
-			else
-			{
-				var theta = Math.Acos(d); var sin = Math.Sin(theta);
-				wa = (float)(Math.Sin((1f - t) * theta) / sin); wb = (float)(Math.Sin(t * theta) / sin);
-			}
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -18,10 +18,5 @@ namespace UnityEngine
 			return minInclusive < maxExclusive ? _random.Next(minInclusive, maxExclusive) : maxExclusive + 1 + _random.Next(0, minInclusive - maxExclusive);
 		}
 		public static float value => (float)(_random.Next(0, 16777217) / 16777216.0);
-
-		public static Vector3 onUnitSphere
-		{
-			get { var z = Range(-1f, 1f); var angle = value * 2f * Mathf.PI; var r = Mathf.Sqrt(1f - z * z); return new Vector3(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r, z); }
-		}
 	}
 }

@@ -11,11 +11,6 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		public float xMin => Math.Min(x, x + width);
-		public float xMax => Math.Max(x, x + width);
-		public float yMin => Math.Min(y, y + height);
-		public float yMax => Math.Max(y, y + height);
-		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 	}
 

@@ -35,22 +35,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z));
-		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		public static Vector3 Project(Vector3 v, Vector3 onNormal) { var s = Dot(onNormal, onNormal); return s < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / s); }
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			var denom = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			return denom < 1E-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / denom, -1f, 1f)) * Mathf.Rad2Deg;
-		}
-		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-		{
-			float ma = a.magnitude, mb = b.magnitude;
-			if (ma < 1E-05f || mb < 1E-05f) return LerpUnclamped(a, b, t);
-			var axis = Cross(a, b);
-			if (axis.sqrMagnitude < 1E-10f) axis = Math.Abs(a.x / ma) < 0.9f ? Cross(a, right) : Cross(a, up);
-			var rotated = Quaternion.AngleAxis(Angle(a, b) * t, axis) * (a / ma);
-			return rotated * Mathf.LerpUnclamped(ma, mb, t);
-		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);

@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine (the Unity engine): Light, ReflectionProbe, RenderSettings, Graphics and Screen, holders of the values they are given (nothing is lit or drawn).
 namespace UnityEngine
 {
-	public enum LightType { Point = 2 }
-
 	public class Light : Behaviour
 	{
 		public float range { get; set; } = 10f;

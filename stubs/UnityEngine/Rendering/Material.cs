@@ -20,26 +20,13 @@ namespace UnityEngine
 		internal Dictionary<int, object> values = new Dictionary<int, object>();
 
 		T Get<T>(int id) => values.TryGetValue(id, out var v) && v is T t ? t : default;
-		public bool HasProperty(string name) => values.ContainsKey(Shader.PropertyToID(name));
 		public void SetColor(string name, Color value) => values[Shader.PropertyToID(name)] = value;
-		public void SetColor(int id, Color value) => values[id] = value;
 		public Color GetColor(string name) => Get<Color>(Shader.PropertyToID(name));
-		public Color GetColor(int id) => Get<Color>(id);
 		public void SetFloat(string name, float value) => values[Shader.PropertyToID(name)] = value;
-		public void SetFloat(int id, float value) => values[id] = value;
-		public float GetFloat(string name) => Get<float>(Shader.PropertyToID(name));
-		public float GetFloat(int id) => Get<float>(id);
-		public void SetInt(string name, int value) => SetFloat(name, value);
-		public int GetInt(string name) => (int)GetFloat(name);
-		public void SetVector(string name, Vector4 value) => values[Shader.PropertyToID(name)] = value;
-		public Vector4 GetVector(string name) => Get<Vector4>(Shader.PropertyToID(name));
-		public void SetTexture(string name, Texture value) => values[Shader.PropertyToID(name)] = value;
-		public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name));
 	}
 
 	public class MaterialPropertyBlock : ShaderValues
 	{
-		public bool isEmpty => values.Count == 0;
 		internal void CopyFrom(MaterialPropertyBlock other) { values.Clear(); foreach (var kv in other.values) values[kv.Key] = kv.Value; }
 	}
 
@@ -62,8 +49,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) => _values.SetColor(name, value);
 		public Color GetColor(string name) => _values.GetColor(name);
 		public void SetFloat(string name, float value) => _values.SetFloat(name, value);
-		public void SetTexture(string name, Texture value) => _values.SetTexture(name, value);
-		public Texture GetTexture(string name) => _values.GetTexture(name);
 
 	}
 }

@@ -10,9 +10,7 @@ namespace UnityEngine
 		public int[] triangles { get; set; } = new int[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
-
 
 		public void RecalculateBounds()
 		{

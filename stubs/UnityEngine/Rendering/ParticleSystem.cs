@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine (the Unity engine): ParticleSystem with its module structs, a holder of the settings it is given (no particle is simulated or drawn).
 namespace UnityEngine
 {
-	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoConstants = 3 }
+	public enum ParticleSystemCurveMode { Constant = 0 }
 	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3 }
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
@@ -16,16 +16,6 @@ namespace UnityEngine
 			public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; curveMultiplier = 1f; curveMin = curveMax = null; }
 
 			public float constant { get => constantMax; set => constantMax = value; }
-			public float Evaluate(float time, float lerpFactor)
-			{
-				switch (mode)
-				{
-					case ParticleSystemCurveMode.Constant: return constantMax;
-					case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(constantMin, constantMax, lerpFactor);
-					case ParticleSystemCurveMode.Curve: return (curveMax?.Evaluate(time) ?? 0f) * curveMultiplier;
-					default: return Mathf.Lerp(curveMin?.Evaluate(time) ?? 0f, curveMax?.Evaluate(time) ?? 0f, lerpFactor) * curveMultiplier;
-				}
-			}
 			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 		}
 
@@ -99,12 +89,9 @@ namespace UnityEngine
 			public MinMaxGradient color { get => _s._colorBySpeed; set => _s._colorBySpeed = value; }
 		}
 
-		float _duration = 5f, _simulationSpeed = 1f, _noiseFrequency = 0.5f;
-		bool _loop = true, _playOnAwake = true, _emissionEnabled = true, _noiseEnabled, _velocityEnabled, _colorOverLifetimeEnabled, _colorBySpeedEnabled;
-		int _maxParticles = 1000;
-		MinMaxCurve _startLifetime = 5f, _startSpeed = 5f, _startSize = 1f, _startRotation = 0f, _rateOverTime = 10f, _rateOverDistance = 0f, _noiseStrength = 1f, _velocityX = 0f, _velocityY = 0f, _velocityZ = 0f;
+		float _duration = 5f;
+		MinMaxCurve _rateOverTime = 10f, _noiseStrength = 1f, _velocityY = 0f;
 		MinMaxGradient _startColor = Color.white, _colorOverLifetime = new Gradient(), _colorBySpeed = new Gradient();
-		Vector2 _colorBySpeedRange = new Vector2(0f, 1f);
 		bool? _playing;
 		bool _paused;
 
@@ -115,7 +102,6 @@ namespace UnityEngine
 		public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
 		public ColorBySpeedModule colorBySpeed => new ColorBySpeedModule(this);
 
-		public bool isPlaying => (_playing ?? (_playOnAwake && gameObject.activeInHierarchy)) && !_paused;
 		public int particleCount { get; private set; }
 
 		public void Play() => Play(true);
@@ -127,8 +113,6 @@ namespace UnityEngine
 			if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) particleCount = 0;
 			ForChildren(withChildren, p => p.Stop(false, stopBehavior));
 		}
-		public void Pause(bool withChildren) { _paused = true; ForChildren(withChildren, p => p.Pause(false)); }
-		public void Clear(bool withChildren) { particleCount = 0; ForChildren(withChildren, p => p.Clear(false)); }
 
 		void ForChildren(bool withChildren, System.Action<ParticleSystem> action)
 		{

@@ -9,7 +9,6 @@ namespace UnityEngine
 		[System.NonSerialized] bool _instanced; // a copy shares the shared material until it reads its own, as in Unity
 		readonly MaterialPropertyBlock _block = new MaterialPropertyBlock();
 
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 
 		public Material sharedMaterial

@@ -2,8 +2,7 @@
 namespace UnityEngine
 {
 	public enum FilterMode { Point = 0, Bilinear = 1 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture : Object
 	{
@@ -29,7 +28,6 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth { get; set; }
 	}
 
 	public class Sprite : Object

@@ -7,7 +7,6 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current { get; set; }
 
-		public GameObject currentSelectedGameObject { get; private set; }
 		public bool IsPointerOverGameObject(int pointerId) => false;
 
 		protected void OnEnable() { current = this; }
@@ -18,13 +17,10 @@ namespace UnityEngine.EventSystems
 	{
 		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
 		public EventSystem eventSystem { get; }
-		public bool used { get; private set; }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 

@@ -3,9 +3,6 @@ namespace UnityEngine
 {
 	public class RectTransform : Transform
 	{
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
 		// the anchored position is the local position's x and y (anchors meeting at one point)
@@ -16,8 +13,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
 	public class Canvas : Behaviour
 	{
 	}
@@ -26,12 +21,6 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1f;
 	}
-
-	public enum TextAnchor { UpperLeft }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-	public class Font : Object { }
 
 	public class TextMesh : Component
 	{

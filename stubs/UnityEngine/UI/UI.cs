@@ -20,10 +20,6 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Radial360 = 4 }
-
-		float _fillAmount = 1f;
 		public Sprite sprite { get; set; }
 	}
 
