@@ -17,10 +17,6 @@ namespace AudioSystem {
 		[Inspect] public int numSamples => samples.Length;
 		public float[] samples { get; protected set; }
 
-		public AudioResource (AudioData data) {
-			Deserialize(data);
-		}
-
 		public AudioResource () {}
 
 		protected override void DeserializeFromAsset (Asset asset) {

@@ -22,7 +22,6 @@ namespace BellaLix
 		[Inspect] public bool welcomeMessageSeen => _userData.welcomeMessageSeen;
 		[Inspect] public bool outOfStaminaMessageSeen => _userData.outOfStaminaMessageSeen;
 		[Inspect] public bool adApologyMessageSeen => _userData.adApologyMessageSeen;
-		[Inspect] public bool nightUnlockedMessageSeen => _userData.nightUnlockedMessageSeen;
 		[Inspect] public bool ratingRequestSeen => _userData.ratingRequestSeen;
 		[Inspect] public bool notificationRequestSeen => _userData.notificationRequestSeen;
 		[Inspect] public bool drumTutorialSeen => _userData.drumTutorialSeen;

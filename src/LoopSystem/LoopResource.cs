@@ -8,10 +8,6 @@ namespace LoopSystem {
 		// length in beats; one pass of the clip
 		[Inspect] public double duration { get; protected set; }
 
-		public LoopResource (LoopData data) {
-			Deserialize(data);
-		}
-
 		public LoopResource () {}
 
 		protected override void DeserializeFromAsset (Asset asset) {
