@@ -80,9 +80,10 @@ namespace BellaLix.Host
 
 		/// <summary>
 		/// "Type.Method" calls the public method on the active Type component, as a scene button wired to it does;
-		/// "NAME" clicks the button on the active GameObject NAME (or "PARENT/NAME"), as the event system does.
+		/// "NAME" clicks the button on the active GameObject NAME (or "PARENT/NAME"; the number-th of those that share it), as the
+		/// event system does.
 		/// </summary>
-		public void Click(string target)
+		public void Click(string target, int number = 1)
 		{
 			int dot = target.LastIndexOf('.');
 			if(dot > 0)
@@ -96,9 +97,10 @@ namespace BellaLix.Host
 			}
 			else
 			{
-				var handlers = ActiveComponents().Where(c => Path(c.transform).EndsWith("/" + target)).OfType<IPointerClickHandler>().ToList();
-				if(handlers.Count == 0) throw new InvalidOperationException("No active button " + target);
-				foreach(var handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+				var button = ActiveComponents().Where(c => c is IPointerClickHandler && Path(c.transform).EndsWith("/" + target))
+					.Select(c => c.gameObject).Distinct().Skip(number - 1).FirstOrDefault();
+				if(button == null) throw new InvalidOperationException("No active button " + target + (number > 1 ? " " + number : ""));
+				foreach(var handler in button.GetComponents<Component>().OfType<IPointerClickHandler>()) handler.OnPointerClick(new PointerEventData(EventSystem.current));
 			}
 			Frame();
 		}
@@ -171,7 +173,7 @@ namespace BellaLix.Host
 				{
 					case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "key": Key(words[1]); break;
-					case "click": Click(words[1]); break;
+					case "click": Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1); break;
 					case "drag": Drag(F(words[1]), F(words[2]), F(words[3]), F(words[4])); break;
 					case "screen": output.Write(Screen()); break;
 					case "quit": return false;

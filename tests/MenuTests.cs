@@ -100,20 +100,20 @@ public class MenuTests
 		var loops = UnityEngine.Object.FindObjectsOfType<LoopButton>();
 		Assert.Equal(6, loops.Length);
 
-		game.Click("_button");
+		game.Click("_button", 2);
 		Assert.True(UnityEngine.Object.FindObjectOfType<EditLoopsUI>().addedLoopGroupVisible);
 		game.Key("escape");
-		float overlay = loops[0].transform.Find("_overlayTransform").localScale.x;
+		var playing = Assert.Single(loops, loop => loop.isPlaying);
+		float overlay = playing.transform.Find("_overlayTransform").localScale.x;
 		game.Wait(0.5f);
-		Assert.All(loops, loop => Assert.True(loop.isPlaying));
-		Assert.NotEqual(overlay, loops[0].transform.Find("_overlayTransform").localScale.x);
+		Assert.NotEqual(overlay, playing.transform.Find("_overlayTransform").localScale.x);
 
 		game.Key("escape");
 		game.Click("SandboxUI.ShowEditBeatUI");
-		game.Click("_button");
+		game.Click("_button", 3);
 		var notes = UnityEngine.Object.FindObjectsOfType<NoteButton>();
 		Assert.Equal(24, notes.Length);
-		Assert.All(notes, note => Assert.Equal(1, note.layer));
+		Assert.Single(notes, note => note.layer == 1);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+// Stand-in for the privacy-consent SDK (outside service): the prompt is logged and counts as seen.
 using AdvancedInspector;
 using UnityEngine;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using AdvancedInspector;
 using InputSystem;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace UserInterface_Old
@@ -21,7 +19,6 @@ namespace UserInterface_Old
 		public event UIClosed OnUIClosed;
 
 		protected List<UIWindow> _windows = new List<UIWindow>();
-		protected HashSet<UIWindow> _prefabsWithContent = new HashSet<UIWindow>();
 		protected bool _backPressed;
 
 		[Inspect]
@@ -38,7 +35,6 @@ namespace UserInterface_Old
 		/// </summary>
 		public UIWindow CreateWindow(string prefabPath)
 		{
-			AddContent(Resources.Load<UIWindow>(prefabPath), prefabPath);
 			return Singleton<PoolManager>.instance.SpawnAndAttach<UIWindow>(prefabPath, gameObject, false);
 		}
 
@@ -126,32 +122,6 @@ namespace UserInterface_Old
 			if (window.destroyWhenClosed)
 			{
 				Destroy(window.gameObject);
-			}
-		}
-
-		/// <summary>
-		/// The objects placed in the window's prefab, listed at the prefab's path: each under the named child (or the root), holding the
-		/// components named, with their public fields set
-		/// </summary>
-		protected void AddContent(UIWindow prefab, string prefabPath)
-		{
-			TextAsset content = Resources.Load<TextAsset>(prefabPath);
-
-			if (content == null || !_prefabsWithContent.Add(prefab))
-			{
-				return;
-			}
-
-			foreach (JObject entry in JArray.Parse(content.text))
-			{
-				string parentName = (string)entry["parent"];
-				GameObject placed = new GameObject((string)entry["name"]);
-				placed.transform.SetParent(string.IsNullOrEmpty(parentName) ? prefab.transform : prefab.transform.Find(parentName), false);
-
-				foreach (JProperty component in ((JObject)entry["components"]).Properties())
-				{
-					JsonConvert.PopulateObject(component.Value.ToString(), placed.AddComponent(Type.GetType(component.Name)));
-				}
 			}
 		}
 

@@ -1,10 +1,12 @@
-// Stand-in for UnityEngine (the Unity engine): Resources: TextAsset from <root>/<path>.json, prefabs stood in by cached GameObjects holding the component (or its subclass named by the path), other assets as named holders.
+// Stand-in for UnityEngine (the Unity engine): Resources: TextAsset from <root>/<path>.json, prefabs stood in by cached GameObjects holding the component (or its subclass named by the path) and the content listed at their path, other assets as named holders.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -52,6 +54,7 @@ namespace UnityEngine
 								child.transform.SetParent(go.transform, false);
 								Wiring.Under(main, () => child.AddComponent(addOn));
 							}
+					PlaceContent(go, path);
 					if (type == typeof(GameObject)) asset = go;
 				}
 				finally { _buildingPrefab--; }
@@ -63,6 +66,22 @@ namespace UnityEngine
 				asset._name = last;
 			}
 			return _cache[(path, type)] = asset;
+		}
+
+		// The objects the editor placed in a prefab, where Resources holds a list of them at the prefab's path: each under the named
+		// child (or the root), holding the components named, with their public fields set.
+		static void PlaceContent(GameObject prefab, string path)
+		{
+			var content = Load<TextAsset>(path);
+			if (content == null) return;
+			foreach (JObject entry in JArray.Parse(content.text))
+			{
+				var parentName = (string)entry["parent"];
+				var placed = new GameObject((string)entry["name"]);
+				placed.transform.SetParent(string.IsNullOrEmpty(parentName) ? prefab.transform : prefab.transform.Find(parentName), false);
+				foreach (var component in ((JObject)entry["components"]).Properties())
+					JsonConvert.PopulateObject(component.Value.ToString(), placed.AddComponent(AllTypes().First(t => t.FullName == component.Name)));
+			}
 		}
 
 		static readonly Dictionary<(string, Type), Type> _subclasses = new Dictionary<(string, Type), Type>();
