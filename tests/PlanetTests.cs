@@ -116,10 +116,10 @@ namespace BellaLix.Tests
 				Assert.Equal(24, ship.GetComponentInChildren<ShipHull>().GetComponentInChildren<MeshFilter>().mesh.vertices.Length);
 				Assert.Equal(ship.position.y, ship.GetComponentInChildren<ShipReticle>().transform.localScale.y, 1);   // projected down to the ground
 			}
-			// a ghost trail (none of the level's ship prefabs holds one) leaves a fading ghost each beat and reclaims it 5 beats later
-			new GameObject("GhostTrail").AddComponent<GhostShipTrail>().Initialize(ships[0]);
+			// the ships' ghost trail leaves a fading ghost each beat and reclaims it 5 beats later
+			Assert.IsType<GhostShipTrail>(ships[0].GetComponentInChildren<ShipTrail>());
 			WaitForBeat(game, Conductor.instance.beat + 8);
-			var ghosts = Object.FindObjectsOfType<ShipGhost>().OrderBy(g => g.beat).ToList();
+			var ghosts = Object.FindObjectsOfType<ShipGhost>().Where(g => g.color == ships[0].color).OrderBy(g => g.beat).ToList();
 			Assert.InRange(ghosts.Count, 5, 6);
 			Assert.All(ghosts, g => Assert.Equal(ships[0].color, g.color));
 			Assert.True(ghosts[0].position.z < ghosts[ghosts.Count - 1].position.z && ghosts[0].alpha < ghosts[ghosts.Count - 1].alpha);

@@ -17,7 +17,11 @@ namespace BellaLix
 		protected ShipHull _hull;
 
 		[SerializeField, NotNull]
+		protected ShipBodyTurbulence _turbulence;
+
+		// The trail prefab named by config, spawned at Ship/Trail/<name> (Ghost: GhostShipTrail, Dual: DualShipTrail).
 		protected ShipTrail _trail;
+		protected string _trailName;
 
 		protected Color _color;
 		protected Vector3 _force;
@@ -178,6 +182,7 @@ namespace BellaLix
 			ApplyConfig();
 
 			_beam.widthMultiplier = 0f;
+			_trail = PoolManager.instance.SpawnAndAttach<ShipTrail>("Ship/Trail/" + _trailName, gameObject);
 			_trail.Initialize(this);
 		}
 
@@ -211,6 +216,7 @@ namespace BellaLix
 			_flyInDuration = ConfigManager.instance.Float("ship.flyIn.duration", 1.5f);
 			_flyOutDuration = ConfigManager.instance.Float("ship.flyOut.duration", 1.5f);
 			_mass = ConfigManager.instance.Float("ship.mass", 1f);
+			_trailName = ConfigManager.instance.String("ship.trail", "Ghost");
 		}
 	}
 }
