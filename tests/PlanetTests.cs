@@ -151,6 +151,25 @@ namespace BellaLix.Tests
 		}
 
 		[Fact]
+		public void ViewAndPlatformScriptsDoTheirPartWhereTheyArePlaced()
+		{
+			var game = NewGame();
+			Camera.main.transform.rotation = Quaternion.Euler(20f, 30f, 0f);
+			var facing = new GameObject("Facing").AddComponent<FaceCamera>();
+			var darkness = Camera.main.gameObject.AddComponent<DarknessImageEffect>();
+			var hidden = new GameObject("Hidden").AddComponent<DisableForPlatform>();
+			hidden._disableOnAndroid = true;
+			hidden.enabled = false;
+			hidden.enabled = true;
+			darkness.amount = 2f;
+			game.Frame();
+
+			Assert.True((facing.transform.rotation * Vector3.forward - Camera.main.transform.rotation * Vector3.forward).magnitude < 0.001f);
+			Assert.Equal(1f, darkness.amount);
+			Assert.False(hidden.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void SelfDamageShakesTheShipThenSettlesToItsBaseline()
 		{
 			var game = NewGame();
