@@ -1,4 +1,3 @@
-using System.IO;
 using BellaLix.Host;
 using ConductorSystem;
 using IAPSystem;
@@ -8,13 +7,12 @@ using UnityEngine;
 using UserInterface;
 using ViewportSystem;
 using Xunit;
+using static BellaLix.Tests.Play;
 
 namespace BellaLix.Tests
 {
 	public class AppFlowTests
 	{
-		static readonly string prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-appflow-prefs-" + System.Guid.NewGuid() + ".json");
-
 		static Game OnPath(bool fresh = true)
 		{
 			var game = new Game(prefsPath, fresh);

@@ -1,16 +1,14 @@
 using System;
-using System.IO;
 using System.Reflection;
 using BellaLix;
 using BellaLix.Host;
+using BellaLix.Tests;
 using ConductorSystem;
 using Xunit;
 
 public class MenuTests
 {
-	static readonly string prefs = Path.Combine(Path.GetTempPath(), "bellalix-menu-tests-" + System.Guid.NewGuid() + ".json");
-
-	static Game NewGame() { var game = new Game(prefs, fresh: true); game.Wait(2); return game; }
+	static Game NewGame() { var game = Play.NewGame(); game.Wait(2); return game; }
 
 	static void SetStars(string levelId, int stars)
 	{
@@ -142,7 +140,7 @@ public class MenuTests
 		game.Key("escape");
 		Assert.Equal(0.25f, SettingsManager.instance.audioLatency, 2);
 
-		new Game(prefs).Wait(1);
+		new Game(Play.prefsPath).Wait(1);
 		Assert.Equal(1, SettingsManager.instance.graphicsQuality);
 		Assert.Equal(0.25f, (float)Conductor.instance.audioLatency, 2);
 	}
@@ -166,7 +164,7 @@ public class MenuTests
 		CompleteLevel("level.dawn", SinglePlayerGameplay.GameMode.Casual);
 		Assert.Equal(SinglePlayerGameplay.GameMode.Mastery, NavigationManager.instance.GetCurrentSuggestion().gameMode);
 		CompleteLevel("level.dawn", SinglePlayerGameplay.GameMode.Mastery);
-		new Game(prefs).Wait(1);
+		new Game(Play.prefsPath).Wait(1);
 		Assert.Equal("level.tide", NavigationManager.instance.GetCurrentSuggestion().levelId);
 	}
 }

@@ -1,40 +1,19 @@
-using System.IO;
 using System.Linq;
 using BellaLix.Host;
 using ColorSystem;
 using ConductorSystem;
-using ConfigSystem;
 using Lines3D;
-using Newtonsoft.Json.Linq;
 using NoiseSystem;
 using TemporalSystem;
 using UnityEngine;
 using Xunit;
+using static BellaLix.Tests.Play;
 
 namespace BellaLix.Tests
 {
 	// Levels use planet.template.glass: surface layer Glass, stratospheres Nebula and ShootingStars, weathers Streaks and Fireflies.
 	public class PlanetTests
 	{
-		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-planet-prefs-" + System.Guid.NewGuid() + ".json");
-
-		static Game NewGame(string configKey = null, JToken value = null)
-		{
-			var game = new Game(_prefsPath, fresh: true);
-			if (configKey != null) ((JObject)typeof(ConfigManager).GetProperty("config", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ConfigManager.instance))[configKey] = value;
-			return game;
-		}
-
-		static Game StartLevel(Game game, string planet = "Dawn", string start = "LevelTutorialStartUI.OnPlayButtonClicked")
-		{
-			if (planet == "Dawn") { game.Wait(1); game.Click("HomeManager.PlayClicked"); game.Wait(3); }
-			game.Click(planet); game.Wait(1); game.Click(start);
-			for (int i = 0; i < 60 * 20 && LevelManager.instance.gameplay == null; i++) game.Frame();
-			return game;
-		}
-
-		static void WaitForBeat(Game game, double beat) { while (Conductor.instance.beat < beat) game.Frame(); }
-
 		static string Layers(Planet planet) => string.Join(" ", planet.GetComponentsInChildren<PooledBehavior>().Where(b => b.transform.parent.parent == planet.transform).Select(b => b.GetType().Name));
 
 		[Fact]

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using BellaLix.Host;
 using ConductorSystem;
-using ConfigSystem;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static BellaLix.Tests.Play;
 
 namespace BellaLix.Tests
 {
@@ -14,37 +12,9 @@ namespace BellaLix.Tests
 	// notes z 8 12 16 20, c 9 17, x 10 14 18 22, v 11 19, b 14 and none in lane k; the last bar of a phase is its transition.
 	public class SongTests
 	{
-		static readonly string _prefsPath = Path.Combine(Path.GetTempPath(), "bellalix-song-prefs-" + System.Guid.NewGuid() + ".json");
-
 		static Game StartDawn(bool autoPlay = false)
 		{
-			var game = new Game(_prefsPath, fresh: true);
-			if (autoPlay) SetConfig("lead.autoPlay.isEnabled", true);
-			game.Wait(1);
-			game.Click("HomeManager.PlayClicked");
-			game.Wait(3);
-			game.Click("Dawn");
-			game.Wait(1);
-			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
-			WaitForGameplay(game);
-			return game;
-		}
-
-		static void SetConfig(string key, bool value)
-		{
-			var config = (JObject)typeof(ConfigManager).GetProperty("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ConfigManager.instance);
-			config[key] = value;
-		}
-
-		static void WaitForGameplay(Game game)
-		{
-			for (int i = 0; i < 60 * 20 && LevelManager.instance.gameplay == null; i++) game.Frame();
-			Assert.NotNull(LevelManager.instance.gameplay);
-		}
-
-		static void WaitForBeat(Game game, double beat)
-		{
-			while (Conductor.instance.beat < beat) game.Frame();
+			return StartLevel(autoPlay ? NewGame("lead.autoPlay.isEnabled", true) : NewGame());
 		}
 
 		static string Streak(Game game)
@@ -131,7 +101,7 @@ namespace BellaLix.Tests
 			Assert.Equal(1f, gameplay.score);
 
 			// the result outlives a restart
-			new Game(_prefsPath);
+			new Game(prefsPath);
 			var saved = LevelUserData.Get("level.dawn");
 			Assert.Equal(1f, saved.bestScoreEasy);
 			Assert.Equal(1, saved.plays);
@@ -143,8 +113,7 @@ namespace BellaLix.Tests
 		[Fact]
 		public void PhasesTrainThenTestRepeatWhenFailedShowCheckpointsAndCompleteAtTheLast()
 		{
-			var game = new Game(_prefsPath, fresh: true);
-			SetConfig("gameplay.phaseRepetitionEnabled", true);
+			var game = NewGame("gameplay.phaseRepetitionEnabled", true);
 			game.Click("HomeManager.PlayClicked");
 			game.Wait(3);
 			var dawn = LevelUserData.Get("level.dawn");
