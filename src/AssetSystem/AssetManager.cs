@@ -1,8 +1,6 @@
 // The maker's asset manager: loads an asset by id from its sources, in the order they were added. A local source answers
-// at once, as Unity's Resources.Load does; before any source is added, loading waits for the next frame, when every script
-// of the scene has woken and added its sources.
+// at once, as Unity's Resources.Load does.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using RSG;
 
@@ -20,15 +18,8 @@ namespace AssetSystem
 		public IPromise<Asset> Load(string id)
 		{
 			Promise<Asset> promise = new Promise<Asset>();
-			if (_sources.Count > 0) LoadFromSource(id, 0, promise, null);
-			else StartCoroutine(LoadNextFrame(id, promise));
-			return promise;
-		}
-
-		protected IEnumerator LoadNextFrame(string id, Promise<Asset> promise)
-		{
-			yield return null;
 			LoadFromSource(id, 0, promise, null);
+			return promise;
 		}
 
 		protected void LoadFromSource(string id, int index, Promise<Asset> promise, Exception lastError)
