@@ -51,28 +51,15 @@ namespace ConfigSystem
 
 		public UnityEngine.Vector2 Vector2(string key, UnityEngine.Vector2 defaultValue)
 		{
-			JToken token;
-
-			if (!config.TryGetValue(key, out token))
-			{
-				return defaultValue;
-			}
-
-			return new UnityEngine.Vector2((float)token["x"], (float)token["y"]);
+			return Value(key, defaultValue);
 		}
 
 		public UnityEngine.Vector3 Vector3(string key, UnityEngine.Vector3 defaultValue = default(UnityEngine.Vector3))
 		{
-			JToken token;
-
-			if (!config.TryGetValue(key, out token))
-			{
-				return defaultValue;
-			}
-
-			return new UnityEngine.Vector3((float)token["x"], (float)token["y"], (float)token["z"]);
+			return Value(key, defaultValue);
 		}
 
+		// Vectors are held as {x, y, z}.
 		protected T Value<T>(string key, T defaultValue)
 		{
 			JToken token;
