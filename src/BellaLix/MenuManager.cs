@@ -1,6 +1,4 @@
 using System;
-using UnityEngine;
-using UnityEngine.UI;
 using UserInterface_Old;
 
 namespace BellaLix
@@ -19,10 +17,7 @@ namespace BellaLix
 
 		protected void AddEntry(string entryName, Action callback)
 		{
-			GameObject entry = new GameObject(entryName);
-			entry.transform.SetParent(_mainMenuWindow.transform, false);
-			entry.AddComponent<Text>().text = entryName;
-			entry.AddComponent<UIButton>().callback = callback;
+			_mainMenuWindow.AddText(entryName, entryName).AddComponent<UIButton>().callback = callback;
 		}
 
 		protected void OnMapPressed()

@@ -99,31 +99,23 @@ namespace BellaLix
 			_graphicsQualityText.text = "Graphics quality: " + _graphicsQualityNames[_graphicsQuality];
 		}
 
-		protected GameObject AddToWindow(string objectName, string text)
-		{
-			GameObject child = new GameObject(objectName);
-			child.transform.SetParent(_window.transform, false);
-			child.AddComponent<Text>().text = text;
-			return child;
-		}
-
 		protected override void AwakeBehavior()
 		{
 			base.AwakeBehavior();
 
 			_window = Singleton<UIManager>.instance.CreateWindow("Settings/SettingsUI");
-			_graphicsQualityText = AddToWindow("GraphicsQuality", "").GetComponent<Text>();
+			_graphicsQualityText = _window.AddText("GraphicsQuality", "").GetComponent<Text>();
 
 			for (int i = 0; i < _graphicsQualityNames.Length; i++)
 			{
 				int quality = i;
-				AddToWindow(_graphicsQualityNames[i], _graphicsQualityNames[i]).AddComponent<UIButton>().callback = () => graphicsQuality = quality;
+				_window.AddText(_graphicsQualityNames[i], _graphicsQualityNames[i]).AddComponent<UIButton>().callback = () => graphicsQuality = quality;
 			}
 
 			Singleton<UIManager>.instance.OnPoppedWindow += OnPoppedWindow;
 
 			_calibrationDistance = Singleton<ConfigManager>.instance.Float("settings.calibration.distance", 2.0f);
-			int defaultGraphicsQuality = Mathf.RoundToInt(Singleton<ConfigManager>.instance.Float("settings.defaultGraphicsQuality", 3.0f));
+			int defaultGraphicsQuality = Singleton<ConfigManager>.instance.Int("settings.defaultGraphicsQuality", 3);
 			_graphicsQuality = PlayerPrefs.GetInt("settings.graphicsQuality", defaultGraphicsQuality);
 			UpdateGraphicsQualityText();
 			audioLatency = PlayerPrefs.GetFloat("settings.audioLatency", 0.0f);

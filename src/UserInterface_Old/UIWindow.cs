@@ -1,3 +1,6 @@
+using UnityEngine;
+using UnityEngine.UI;
+
 namespace UserInterface_Old
 {
 	/// <summary>
@@ -9,5 +12,16 @@ namespace UserInterface_Old
 		/// Destroyed when popped (windows made by CreateAndShowWindow); kept for reuse otherwise
 		/// </summary>
 		public bool destroyWhenClosed { get; set; }
+
+		/// <summary>
+		/// Places a child showing the text in the window, as its prefab would hold it
+		/// </summary>
+		public GameObject AddText(string objectName, string text)
+		{
+			GameObject child = new GameObject(objectName);
+			child.transform.SetParent(transform, false);
+			child.AddComponent<Text>().text = text;
+			return child;
+		}
 	}
 }
