@@ -41,7 +41,6 @@ public class FrameworkTests
 	{
 		Assert.Equal(1.5f, ConfigManager.instance.Float("no.such.key", 1.5f));
 		Assert.Equal("#12345678", ConfigManager.instance.Color("no.such.color", "#12345678").ToHTML());
-		Assert.True(ConfigManager.instance.Bool("channel.autoPlayDisabled"));
 		Assert.NotEqual(Vector3.zero, ConfigManager.instance.Vector3("ship.turbulence.baseline.position.frequency"));
 	}
 

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using BellaLix.Host;
+using AudioSystem;
 using ConductorSystem;
+using LoopSystem;
 using UnityEngine;
 using Xunit;
 using static BellaLix.Tests.Play;
@@ -84,6 +87,27 @@ namespace BellaLix.Tests
 			WaitForBeat(game, 24.1);
 			Assert.True(gameplay.numNotesMissed > 0);
 			Assert.Equal(1, gameplay.numNotesHitPerfect);
+		}
+
+		// With 0.1 s of latency (0.2 beats at tempo 2) the audio runs ahead: Day's bass loop and lane z's kick on beat 8 start
+		// at beat 7.8, so that they are heard on beat 8.
+		[Fact]
+		public void AudioLatencyStartsLoopsAndNoteSamplesThatMuchEarly()
+		{
+			var game = NewGame();
+			SettingsManager.instance.audioLatency = 0.1f;
+			StartLevel(game);
+			double? bassAt = null, kickAt = null;
+			LoopManager.instance.OnPlayingLoop += player => { if (player.loop.id == "loop.dawn.bass") bassAt ??= Conductor.instance.beat; };
+
+			WaitForBeat(game, 7.5);
+			while (Conductor.instance.beat < 8.1)
+			{
+				game.Frame();
+				if (AudioManager.instance.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && s.clip.name == "sample.kick")) kickAt ??= Conductor.instance.beat;
+			}
+			Assert.InRange(bassAt.Value, 7.79, 7.84);
+			Assert.InRange(kickAt.Value, 7.79, 7.84);
 		}
 
 		[Fact]

@@ -4,12 +4,12 @@ using UnityEngine;
 
 namespace ConductorSystem {
 	public class Conductor : Singleton<Conductor> {
-		[Inspect] public double beat { get; protected set; }
-		[Inspect] public double previousBeat { get; protected set; }
-		[Inspect] public double audioBeat => beat - audioLatencyInBeats;
-		[Inspect] public double audioPreviousBeat => previousBeat - audioLatencyInBeats;
+		[Inspect] public double beat { get; set; }
+		[Inspect] public double previousBeat { get; set; }
+		[Inspect] public double audioBeat => beat + audioLatencyInBeats;
+		[Inspect] public double audioPreviousBeat => previousBeat + audioLatencyInBeats;
 		[Inspect] public float audioLatency { get; set; }
-		[Inspect] public bool playing { get; protected set; }
+		[Inspect] public bool playing { get; set; }
 		[Inspect] public float tempo { get; set; }
 
 		protected double audioLatencyInBeats => audioLatency * tempo;
