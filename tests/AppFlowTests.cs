@@ -255,5 +255,29 @@ namespace BellaLix.Tests
 			game.Click("ExitButton");
 			Assert.True(Application.quitRequested);
 		}
+
+		[Fact]
+		public void SettingsOpenedFromPauseGiveTheLevelBackWhereItPausedWithTheSettingsLatency()
+		{
+			var game = NewGame();
+			SettingsManager.instance.audioLatency = 0.1f;
+			StartLevel(game);
+			string completed = null;
+			LevelManager.instance.OnLevelCompleted += (levelId, mode) => completed = levelId;
+			game.Wait(4);
+			game.Key("escape");
+			double pausedAt = Conductor.instance.beat;
+
+			game.Click("LevelPauseUI.OnSettingsPressed");
+			Assert.Equal(0f, Conductor.instance.audioLatency);   // calibration hears the beat with none
+			game.Key("escape");
+			game.Click("LevelPauseUI.OnResumePressed");
+			Assert.InRange(Conductor.instance.beat, pausedAt, pausedAt + 0.1);
+			Assert.Equal(2f, Conductor.instance.tempo);
+			Assert.Equal(0.1f, Conductor.instance.audioLatency);
+
+			for (int i = 0; i < 60 * 90 && completed == null; i++) game.Frame();
+			Assert.Equal("level.dawn", completed);
+		}
 	}
 }

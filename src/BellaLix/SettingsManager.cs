@@ -27,6 +27,7 @@ namespace BellaLix
 		protected UIWindow _window;
 		protected Text _graphicsQualityText;
 		protected CalibrationUIBlock _calibrationBlock;
+		protected (double beat, float tempo, bool playing) _conductorState;
 
 		[Inspect]
 		public float audioLatency
@@ -64,7 +65,8 @@ namespace BellaLix
 		}
 
 		/// <summary>
-		/// Opens the settings window and the calibration block; closing the window removes the block, which saves the latency
+		/// Opens the settings window and the calibration block; closing the window removes the block, which saves the latency,
+		/// and gives the conductor back
 		/// </summary>
 		[Inspect]
 		public void ShowUI()
@@ -73,6 +75,8 @@ namespace BellaLix
 
 			if (_calibrationBlock == null)
 			{
+				Conductor conductor = Singleton<Conductor>.instance;
+				_conductorState = (conductor.beat, conductor.tempo, conductor.playing);
 				Singleton<UserInterface.UIManager>.instance.Show();
 				_calibrationBlock = UserInterface.UIBlock.SpawnAndShow<CalibrationUIBlock>("Settings/Calibration/Calibration", UserInterface.UIBlock.State.Expanded);
 
@@ -92,6 +96,12 @@ namespace BellaLix
 
 			_calibrationBlock.HideAndRemove(false);
 			_calibrationBlock = null;
+
+			// calibration restarted and stopped the conductor: it goes on as settings found it, with the latency just calibrated
+			Conductor conductor = Singleton<Conductor>.instance;
+			conductor.beat = conductor.previousBeat = _conductorState.beat;
+			conductor.tempo = _conductorState.tempo;
+			conductor.playing = _conductorState.playing;
 		}
 
 		protected void UpdateGraphicsQualityText()
