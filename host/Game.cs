@@ -106,17 +106,17 @@ namespace BellaLix.Host
 		}
 
 		/// <summary>
-		/// A finger put down at screen point x y, moved by dx dy over a few frames, and lifted.
+		/// A finger put down at screen point x y, moved by dx dy over a few frames, and lifted: Input's touch, which Lean Touch reads.
 		/// </summary>
 		public void Drag(float x, float y, float dx, float dy)
 		{
 			const int steps = 10;
 			for(int i = 0; i <= steps; i++)
 			{
-				Lean.Touch.LeanTouch.SetFinger(new Vector2(x + dx * i / steps, y + dy * i / steps), true);
+				Input.SetTouch(new Vector2(x + dx * i / steps, y + dy * i / steps), true);
 				Frame();
 			}
-			Lean.Touch.LeanTouch.SetFinger(new Vector2(x + dx, y + dy), false);
+			Input.SetTouch(new Vector2(x + dx, y + dy), false);
 			Frame();
 		}
 

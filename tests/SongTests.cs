@@ -53,6 +53,24 @@ namespace BellaLix.Tests
 			Assert.Equal(1f, gameplay.score);
 		}
 
+		// A finger on the lead: lane z at screen point 635 540, lane k at 1285 540 (README).
+		[Fact]
+		public void TapOnALanesPointHitsItsNoteOrIsAnExtraHit()
+		{
+			var game = StartDawn();
+			var gameplay = LevelManager.instance.gameplay;
+
+			WaitForBeat(game, 8 - 0.02);
+			int streak = int.Parse(Streak(game));
+			game.Drag(635, 540, 0, 0);
+			Assert.Equal((streak + 1).ToString(), Streak(game));
+			WaitForBeat(game, 10.5);
+			game.Drag(1285, 540, 0, 0);
+			WaitForBeat(game, 24.1);
+			Assert.Equal(1, gameplay.numNotesHitPerfect);
+			Assert.Equal(1, gameplay.numExtraHits);
+		}
+
 		[Fact]
 		public void PressWithNoNoteIsAnExtraHit()
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Lean Touch (touch input library): LeanTouch, turning the finger the host sets into finger events once a frame, before Update.
+// Stand-in for Lean Touch (touch input library): LeanTouch, turning Input's first touch into finger events once a frame, before Update.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,8 +16,6 @@ namespace Lean.Touch
 		public static event Action<LeanFinger> OnFingerUp;
 
 		static List<LeanFinger> _filteredFingers = new List<LeanFinger>();
-		static Vector2 _screenPosition;
-		static bool _down;
 
 		static LeanTouch()
 		{
@@ -32,13 +30,6 @@ namespace Lean.Touch
 				float dpi = Screen.dpi;
 				return dpi <= 0.0f ? 1.0f : ReferenceDpi / dpi;
 			}
-		}
-
-		// The host's finger: where it is and whether it touches the screen; read at the start of the next frame.
-		public static void SetFinger(Vector2 screenPosition, bool down)
-		{
-			_screenPosition = screenPosition;
-			_down = down;
 		}
 
 		// No finger starts over a GUI element here, so ignoreIfStartedOverGui filters none.
@@ -67,20 +58,22 @@ namespace Lean.Touch
 			// A finger lifted last frame leaves the list now, as Lean Touch moves it to its inactive fingers.
 			Fingers.RemoveAll(f => !f.Set);
 
+			if (Input.touchCount == 0) return;
+			var touch = Input.GetTouch(0);
 			LeanFinger finger = Fingers.Count > 0 ? Fingers[0] : null;
 			if (finger != null)
 			{
 				finger.LastScreenPosition = finger.ScreenPosition;
-				finger.ScreenPosition = _screenPosition;
+				finger.ScreenPosition = touch.position;
 			}
 
-			if (_down && finger == null)
+			if (touch.phase == TouchPhase.Began && finger == null)
 			{
-				finger = new LeanFinger { ScreenPosition = _screenPosition, LastScreenPosition = _screenPosition, Set = true };
+				finger = new LeanFinger { ScreenPosition = touch.position, LastScreenPosition = touch.position, Set = true };
 				Fingers.Add(finger);
 				OnFingerDown?.Invoke(finger);
 			}
-			else if (!_down && finger != null)
+			else if (touch.phase == TouchPhase.Ended && finger != null)
 			{
 				finger.Set = false;
 				OnFingerUp?.Invoke(finger);
@@ -91,7 +84,6 @@ namespace Lean.Touch
 		{
 			Fingers.Clear();
 			_filteredFingers.Clear();
-			_down = false;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Input fed by the host (SetKey), rolled once a frame: GetKey/GetKeyDown/GetKeyUp by KeyCode or name, touches (none on the desktop).
+// Stand-in for UnityEngine (the Unity engine): Input fed by the host (SetKey, SetTouch), rolled once a frame: GetKeyDown by KeyCode or name, and the host's finger as touch 0.
 using System;
 using System.Collections.Generic;
 
@@ -9,8 +9,13 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
 		static readonly List<(KeyCode key, bool down)> _events = new List<(KeyCode, bool)>();
 		static readonly List<Touch> _touches = new List<Touch>();
+		static Vector2 _touchPosition;
+		static bool _touchDown;
 
 		public static void SetKey(KeyCode key, bool down) => _events.Add((key, down));
+
+		// The host's finger: where it is and whether it touches the screen; read at the start of the next frame.
+		public static void SetTouch(Vector2 position, bool down) { _touchPosition = position; _touchDown = down; }
 
 		internal static void Roll()
 		{
@@ -24,9 +29,18 @@ namespace UnityEngine
 			}
 			_events.Clear();
 			_events.AddRange(later);
+
+			// Began on the frame the finger is put down, Moved or Stationary while it stays, Ended on the frame it is lifted.
+			Touch? last = _touches.Count > 0 ? _touches[0] : (Touch?)null;
+			_touches.Clear();
+			if (_touchDown)
+				_touches.Add(new Touch { position = _touchPosition, phase = last == null || last.Value.phase == TouchPhase.Ended ? TouchPhase.Began
+					: last.Value.position != _touchPosition ? TouchPhase.Moved : TouchPhase.Stationary });
+			else if (last != null && last.Value.phase != TouchPhase.Ended)
+				_touches.Add(new Touch { position = _touchPosition, phase = TouchPhase.Ended });
 		}
 
-		internal static void Reset() { _held.Clear(); _down.Clear(); _up.Clear(); _events.Clear(); _touches.Clear(); }
+		internal static void Reset() { _held.Clear(); _down.Clear(); _up.Clear(); _events.Clear(); _touches.Clear(); _touchDown = false; }
 
 		public static bool GetKeyDown(KeyCode key) => _down.Contains(key);
 		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
@@ -55,7 +69,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began = 0 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch
 	{

@@ -69,7 +69,8 @@ namespace UnityEngine
 		}
 
 		// The objects the editor placed in a prefab, where Resources holds a list of them at the prefab's path: each under the named
-		// child (or the root), holding the components named, with their public fields set.
+		// child (or the root), holding the components named, with their public fields set, on the layer given; an entry with no
+		// parent that names a child the prefab already holds sets that child.
 		static void PlaceContent(GameObject prefab, string path)
 		{
 			var content = Load<TextAsset>(path);
@@ -77,9 +78,10 @@ namespace UnityEngine
 			foreach (JObject entry in JArray.Parse(content.text))
 			{
 				var parentName = (string)entry["parent"];
-				var placed = new GameObject((string)entry["name"]);
-				placed.transform.SetParent(string.IsNullOrEmpty(parentName) ? prefab.transform : prefab.transform.Find(parentName), false);
-				foreach (var component in ((JObject)entry["components"]).Properties())
+				var placed = parentName == null ? prefab.transform.Find((string)entry["name"]).gameObject : new GameObject((string)entry["name"]);
+				if (parentName != null) placed.transform.SetParent(parentName == "" ? prefab.transform : prefab.transform.Find(parentName), false);
+				placed.layer = (int?)entry["layer"] ?? placed.layer;
+				foreach (var component in ((JObject)entry["components"] ?? new JObject()).Properties())
 					JsonConvert.PopulateObject(component.Value.ToString(), placed.AddComponent(AllTypes().First(t => t.FullName == component.Name)));
 			}
 		}

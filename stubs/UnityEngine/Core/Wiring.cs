@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects, empty strings/collections, new serializable instances, blank materials.
+// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects (colliders their owner's own object), empty strings/collections, new serializable instances, blank materials.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -52,6 +52,8 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
 				if ((_bases.Contains(ft) && ft != typeof(Transform)) || ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+				// A collider sits on the object of the script that holds it, as a raycast finds the script beside what it hits.
+				if (typeof(Collider).IsAssignableFrom(ft)) return owner.GetComponent(ft) ?? owner.AddComponent(ft);
 				var child = Child(name, owner);
 				return ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
 			}
