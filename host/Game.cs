@@ -79,9 +79,10 @@ namespace BellaLix.Host
 		}
 
 		/// <summary>
-		/// "Type.Method" calls the public method on the active Type component, as a scene button wired to it does;
-		/// "NAME" clicks the button on the active GameObject NAME (or "PARENT/NAME"; the number-th of those that share it), as the
-		/// event system does.
+		/// "Type.Method" presses a button that the scene or a prefab held with no field in the code: it calls the public handler
+		/// (named ...Clicked or ...Pressed) on the active Type component, unless a button field carries it or its UIBlock is not
+		/// interactive; "NAME" clicks the button on the active GameObject NAME (or "PARENT/NAME"; the number-th of those that share
+		/// it), as the event system does.
 		/// </summary>
 		public void Click(string target, int number = 1)
 		{
@@ -91,9 +92,12 @@ namespace BellaLix.Host
 				string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
 				var component = ActiveComponents().FirstOrDefault(c => c.GetType().Name == typeName);
 				if(component == null) throw new InvalidOperationException("No active " + typeName);
-				var method = component.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance);
-				if(method == null) throw new InvalidOperationException("No method " + target);
-				method.Invoke(component, method.GetParameters().Select(p => p.DefaultValue).ToArray());
+				var method = component.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes);
+				if(method == null || !(methodName.EndsWith("Clicked") || methodName.EndsWith("Pressed"))) throw new InvalidOperationException("Refused: " + target + " is no button's handler");
+				if(CarriedByAButtonField(component, method)) throw new InvalidOperationException("Refused: a button field carries " + target + "; click that button");
+				var block = component.GetComponentInParent<UserInterface.UIBlock>();
+				if(block != null && !block.interactive) throw new InvalidOperationException("Refused: " + target + " is on a block that is not interactive");
+				method.Invoke(component, null);
 			}
 			else
 			{
@@ -150,6 +154,19 @@ namespace BellaLix.Host
 			return lines.ToString();
 		}
 
+		static bool CarriedByAButtonField(Component component, MethodInfo method)
+		{
+			for(var type = component.GetType(); type != null; type = type.BaseType)
+			{
+				foreach(var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if(field.GetValue(component) is IPointerClickHandler button && button.GetType().GetProperty("callback")?.GetValue(button) is Delegate callback
+						&& callback.Method == method && callback.Target == component) return true;
+				}
+			}
+			return false;
+		}
+
 		static string Path(Transform transform)
 		{
 			return (transform.parent == null ? "" : Path(transform.parent)) + "/" + transform.gameObject.name;
@@ -179,6 +196,10 @@ namespace BellaLix.Host
 					case "quit": return false;
 					default: output.WriteLine("unknown command: " + words[0]); break;
 				}
+			}
+			catch(InvalidOperationException e)
+			{
+				output.WriteLine("error: " + e.Message);
 			}
 			catch(Exception e)
 			{

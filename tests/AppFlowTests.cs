@@ -28,7 +28,7 @@ namespace BellaLix.Tests
 			game.Click(button);
 			game.Wait(10);
 			Assert.Equal(ScreenManager.Screen.Level, ScreenManager.instance.current);
-			game.Click("LevelManager.CompleteCurrentLevel");
+			LevelManager.instance.CompleteCurrentLevel();
 			game.Wait(4);
 			string endScreen = game.Screen();
 			game.Click("LevelEndUI.OnContinueClicked");
@@ -151,21 +151,67 @@ namespace BellaLix.Tests
 			StaminaUIManager.instance.Show();
 			StaminaManager.instance.Decrement();
 
-			game.Click("StaminaUI.OnBuyButtonClicked");
+			game.Click("_buyButton");
 			Assert.Equal(0, InventoryManager.instance.soundstonesOwned);
 			Assert.Contains("Purchase failed", game.Screen());
 			Assert.Contains("_regenerationTimeText: 00:", game.Screen());
 
-			game.Click("StaminaUI.OnAddButtonClicked");
+			game.Click("_addButton");
 			game.Wait(1);
 			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
 
 			IAPManager.instance.paid = true;
-			game.Click("StaminaUI.OnBuyButtonClicked");
+			game.Click("_buyButton");
 			Assert.Equal(3, InventoryManager.instance.soundstonesOwned);
-			game.Click("StaminaUI.OnRefillButtonClicked");
+		}
+
+		[Fact]
+		public void RefillButtonRefillsOnlyWithASoundstoneAndStaminaBelowMaxAndTakesIt()
+		{
+			var game = OnPath();
+			StaminaUIManager.instance.Show();
+			StaminaManager.instance.Decrement();
+
+			game.Click("_refillButton");
+			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+
+			InventoryManager.instance.IncrementSoundstones();
+			game.Frame();
+			game.Click("_refillButton");
 			Assert.Equal(5, StaminaManager.instance.staminaAvailable);
-			Assert.Equal(2, InventoryManager.instance.soundstonesOwned);
+			Assert.Equal(0, InventoryManager.instance.soundstonesOwned);
+			Assert.Contains("You gained 1", game.Screen());
+
+			InventoryManager.instance.IncrementSoundstones();
+			game.Frame();
+			game.Click("_refillButton");
+			Assert.Equal(1, InventoryManager.instance.soundstonesOwned);
+		}
+
+		[Fact]
+		public void ClickPressesOnlyButtonsAndRefusesAnyOtherMethod()
+		{
+			var game = OnPath();
+			StaminaUIManager.instance.Show();
+			StaminaManager.instance.Decrement();
+			game.Frame();
+
+			Assert.Throws<System.InvalidOperationException>(() => game.Click("InventoryManager.IncrementSoundstones"));
+			Assert.Throws<System.InvalidOperationException>(() => game.Click("StaminaManager.IncrementToMax"));
+			Assert.Throws<System.InvalidOperationException>(() => game.Click("StaminaUI.OnRefillButtonClicked"));   // its button's
+			Assert.Equal(0, InventoryManager.instance.soundstonesOwned);
+			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+		}
+
+		[Fact]
+		public void TwoQuickPlaysPayStaminaOnce()
+		{
+			var game = OnPath();
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			Assert.Throws<System.InvalidOperationException>(() => game.Click("LevelTutorialStartUI.OnPlayButtonClicked"));
+			WaitForGameplay(game);
+			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
 		}
 
 		[Fact]

@@ -10,6 +10,16 @@ public class MenuTests
 {
 	static Game NewGame() { var game = Play.NewGame(); game.Wait(2); return game; }
 
+	// The main menu, opened with the menu button on the path.
+	static Game MainMenu()
+	{
+		var game = NewGame();
+		game.Click("HomeManager.PlayClicked");
+		game.Wait(3);
+		game.Click("MenuButton");
+		return game;
+	}
+
 	static void SetStars(string levelId, int stars)
 	{
 		var userData = LevelUserData.Get(levelId);
@@ -26,10 +36,7 @@ public class MenuTests
 	[Fact]
 	public void MenuButtonOpensMainMenuWhoseEntriesOpenSandboxSettingsAndMap()
 	{
-		var game = NewGame();
-		game.Click("HomeManager.PlayClicked");
-		game.Wait(3);
-		game.Click("MenuButton");
+		var game = MainMenu();
 		Assert.Contains("[Map]", game.Screen());
 		Assert.Contains("[Settings]", game.Screen());
 
@@ -48,8 +55,7 @@ public class MenuTests
 	[Fact]
 	public void MapGoesDownOnSelectionAndUpOnBackShowingLockedPlanets()
 	{
-		var game = NewGame();
-		game.Click("MenuManager.ShowMainMenu");
+		var game = MainMenu();
 		game.Click("Map");
 		game.Wait(4);
 		game.Click("Odyssey");
@@ -75,11 +81,10 @@ public class MenuTests
 	[Fact]
 	public void NavigationShowsTheSuggestionAndGoSelectsItsPlanet()
 	{
-		var game = NewGame();
-		game.Click("MenuManager.ShowMainMenu");
+		var game = MainMenu();
 		game.Click("Map");
 		game.Wait(4);
-		game.Click("NavigationManager.Show");
+		game.Click("Navigation");
 		game.Wait(1);
 		Assert.Contains("Dawn", game.Screen().Replace("[Dawn]", ""));
 		game.Click("NavigationUIBlock.OnGoPressed");
@@ -90,10 +95,9 @@ public class MenuTests
 	[Fact]
 	public void SandboxOpensItsEditorsWhoseButtonsToggleAndFollowTheBeat()
 	{
-		var game = NewGame();
-		game.Click("MenuManager.ShowMainMenu");
+		var game = MainMenu();
 		game.Click("Sandbox");
-		game.Click("SandboxUI.ShowEditLoopsUI");
+		game.Click("_editLoopsButton");
 		game.Click("_button");
 		var loops = UnityEngine.Object.FindObjectsOfType<LoopButton>();
 		Assert.Equal(6, loops.Length);
@@ -107,7 +111,7 @@ public class MenuTests
 		Assert.NotEqual(overlay, playing.transform.Find("_overlayTransform").localScale.x);
 
 		game.Key("escape");
-		game.Click("SandboxUI.ShowEditBeatUI");
+		game.Click("_editBeatButton");
 		game.Click("_button", 3);
 		var notes = UnityEngine.Object.FindObjectsOfType<NoteButton>();
 		Assert.Equal(24, notes.Length);
@@ -126,7 +130,9 @@ public class MenuTests
 			new GraphicsQualityOption { target = fast, minGraphicsQuality = 0 }, new GraphicsQualityOption { target = good, minGraphicsQuality = 3 } };
 		switcher.SetActive(true);
 		Assert.True(good.activeSelf && !fast.activeSelf);
-		game.Click("MenuManager.ShowMainMenu");
+		game.Click("HomeManager.PlayClicked");
+		game.Wait(3);
+		game.Click("MenuButton");
 		game.Click("Settings");
 		game.Click("Fast");
 		Assert.Contains("Graphics quality: Fast", game.Screen());

@@ -26,7 +26,7 @@ namespace BellaLix.Tests
 			Assert.Equal("NebulaPlanetAtmosphereStratosphere ShootingStarsPlanetAtmosphereStratosphere StreaksPlanetAtmosphereWeather FirefliesPlanetAtmosphereWeather GlassPlanetSurfaceLayer", Layers(planet));
 
 			// closing the level reclaims the planet and its surface layer; the atmosphere keeps its layers until its next Refresh
-			game.Click("LevelManager.CompleteCurrentLevel");
+			LevelManager.instance.CompleteCurrentLevel();
 			game.Wait(4);
 			game.Click("LevelEndUI.OnContinueClicked");
 			game.Wait(6);

@@ -79,6 +79,7 @@ namespace UnityEngine
 			var copy = CopyTree(src, null, map, pairs);
 			copy._name = src.name + "(Clone)";
 			foreach (var (s, d) in pairs) CopyFields(s, d, s.GetType(), map);
+			foreach (var (s, d) in pairs) Wiring.WireActions(d);
 			Transform st = src.transform, ct = copy.transform;
 			if (worldStays && parent == null) { ct._localPosition = st.position; ct._localRotation = st.rotation; }
 			if (parent != null) ct.SetParentCore(parent, worldStays);

@@ -35,16 +35,20 @@ namespace UnityEngine
 			Object asset;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				var actual = type == typeof(GameObject) ? null : Subclass(last + type.Name, type) ?? (type.IsAbstract ? null : type);
+				// A UI prefab's own script: the MonoBehaviour named the last part if it ends in "UI", else the last part + "UI" (Level/UI/LevelEnd -> LevelEndUI).
+				var own = Subclass(last.EndsWith("UI") ? last : last + "UI", typeof(MonoBehaviour));
+				// Where the path names no subclass, the subclass that the own script holds (LevelTutorialStartUI's LevelStartUIBlock).
+				var actual = type == typeof(GameObject) ? null : Subclass(last + type.Name, type)
+					?? own?.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.FieldType).FirstOrDefault(t => t != type && !t.IsAbstract && type.IsAssignableFrom(t))
+					?? (type.IsAbstract ? null : type);
 				if (type != typeof(GameObject) && actual == null) return null;
 				_buildingPrefab++;
 				try
 				{
 					var go = new GameObject(last);
 					asset = actual == null ? go : actual == typeof(Transform) ? go.transform : go.AddComponent(actual);
-					// A UI prefab's own script, unless the prefab already holds it: the MonoBehaviour named the last part if it ends in "UI", else the last part + "UI" (Level/UI/LevelEnd -> LevelEndUI).
-					var own = Subclass(last.EndsWith("UI") ? last : last + "UI", typeof(MonoBehaviour));
-					if (own != null && go.GetComponentInChildren(own, true) == null) go.AddComponent(own);
+					// The own script, unless the prefab already holds it; a field of it typed as the main component gets it back.
+					if (own != null && go.GetComponentInChildren(own, true) == null) Wiring.Under(asset, () => go.AddComponent(own));
 					// Add-ons of the prefab, each on a child object: each MonoBehaviour named actual.Name + suffix with a serialized field of that type which the prefab does not already hold (GameLead -> GameLeadAutoPlay, its field set to the GameLead).
 					if (asset is Component main)
 						foreach (var addOn in AddOns(actual))

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects (colliders their owner's own object), empty strings/collections, new serializable instances, blank materials.
+// Stand-in for UnityEngine (the Unity engine): scene wiring on AddComponent, standing in for what the editor's scenes and prefabs wire: null serialized fields get child objects (colliders their owner's own object; a held button its action), empty strings/collections, new serializable instances, blank materials.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -12,7 +13,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
 		static readonly HashSet<Type> _bases = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(Collider) };
 
-		internal static void Wire(Component c) => Under(c, () => WireFields(c, c.GetType(), c.gameObject));
+		internal static void Wire(Component c) => Under(c, () => { WireFields(c, c.GetType(), c.gameObject); WireActions(c); });
 
 		internal static void Under(object o, Action action)
 		{
@@ -38,6 +39,23 @@ namespace UnityEngine
 				if (f.GetValue(target) != null) continue;
 				var v = Make(f.FieldType, f.Name, owner);
 				if (v != null) f.SetValue(target, v);
+			}
+		}
+
+		// The actions the editor wired to the buttons a script holds, where the code gives a button no callback: the script's public
+		// method named for the field (_refillButton -> OnRefillButtonClicked, _editLoopsButton -> ShowEditLoopsUI). A copy gets them anew.
+		internal static void WireActions(Component script)
+		{
+			foreach (var f in Fields(script.GetType()))
+			{
+				var button = f.GetValue(script) as Component;
+				var callback = button?.GetType().GetProperty("callback", typeof(Action));
+				string name = f.Name.TrimStart('_');
+				if (callback == null || callback.GetValue(button) != null || !name.EndsWith("Button") || name.Length == "Button".Length) continue;
+				name = char.ToUpperInvariant(name[0]) + name.Substring(1, name.Length - "Button".Length - 1);
+				var method = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+					.FirstOrDefault(m => m.Name.Contains(name) && m.GetParameters().Length == 0 && m.DeclaringType.Assembly == script.GetType().Assembly);
+				if (method != null) callback.SetValue(button, Delegate.CreateDelegate(typeof(Action), script, method));
 			}
 		}
 
