@@ -169,7 +169,6 @@ namespace BellaLix.Tests
 		public void RefillButtonRefillsOnlyWithASoundstoneAndStaminaBelowMaxAndTakesIt()
 		{
 			var game = OnPath();
-			StaminaUIManager.instance.Show();
 			StaminaManager.instance.Decrement();
 
 			game.Click("_refillButton");
@@ -192,7 +191,6 @@ namespace BellaLix.Tests
 		public void ClickPressesOnlyButtonsAndRefusesAnyOtherMethod()
 		{
 			var game = OnPath();
-			StaminaUIManager.instance.Show();
 			StaminaManager.instance.Decrement();
 			game.Frame();
 
