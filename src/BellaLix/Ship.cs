@@ -118,16 +118,8 @@ namespace BellaLix
 				_force += force / _mass;
 				break;
 
-			case ForceMode.Acceleration:
-				_force += force;
-				break;
-
 			case ForceMode.Impulse:
 				_impulse += force / _mass;
-				break;
-
-			case ForceMode.VelocityChange:
-				_impulse += force;
 				break;
 			}
 		}

@@ -14,7 +14,10 @@ namespace MapSystem
         public Color color1 { get; protected set; }
         public Color color2 { get; protected set; }
 
-        public abstract bool GetLocked();
+        public virtual bool GetLocked()
+        {
+            return false;
+        }
 
         public override void Deserialize(SerializedData rawData)
         {

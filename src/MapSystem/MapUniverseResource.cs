@@ -9,11 +9,6 @@ namespace MapSystem
     {
         public List<MapGalaxyResource> galaxies { get; protected set; }
 
-        public override bool GetLocked()
-        {
-            return galaxies.All(galaxy => galaxy.GetLocked());
-        }
-
         protected override void DeserializeFromAsset(Asset asset)
         {
             DeserializeFromAsset<MapUniverseData>(asset);
