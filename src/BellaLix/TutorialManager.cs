@@ -121,12 +121,8 @@ namespace BellaLix
 			if(drumTutorialSeen) return Promise.Resolved();
 
 			_userData.drumTutorialSeen = true;
-			_userData.Save();
 
-			DrumTutorial tutorial = Instantiate(Resources.Load<DrumTutorial>("Tutorial/DrumTutorial"), transform);
-			tutorial.gameObject.SetActive(true);
-
-			return tutorial.Present().Then(() => Destroy(tutorial.gameObject));
+			return PresentTutorial<DrumTutorial>(tutorial => tutorial.Present());
 		}
 
 		[Inspect]
@@ -135,12 +131,19 @@ namespace BellaLix
 			if(nightTutorialSeen) return Promise.Resolved();
 
 			_userData.nightTutorialSeen = true;
+
+			return PresentTutorial<NightTutorial>(tutorial => tutorial.Present());
+		}
+
+		// Saves the tutorial as seen, then shows a copy of its prefab, Tutorial/<its type>, until it is done.
+		protected IPromise PresentTutorial<T>(System.Func<T, IPromise> present) where T : Component
+		{
 			_userData.Save();
 
-			NightTutorial tutorial = Instantiate(Resources.Load<NightTutorial>("Tutorial/NightTutorial"), transform);
+			T tutorial = Instantiate(Resources.Load<T>("Tutorial/" + typeof(T).Name), transform);
 			tutorial.gameObject.SetActive(true);
 
-			return tutorial.Present().Then(() => Destroy(tutorial.gameObject));
+			return present(tutorial).Then(() => Destroy(tutorial.gameObject));
 		}
 
 		#endregion

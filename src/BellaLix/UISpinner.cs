@@ -1,9 +1,7 @@
 using AdvancedInspector;
 using ConfigSystem;
-using DG.Tweening;
 using InBetween;
 using RSG;
-using UnityEngine;
 
 namespace BellaLix
 {
@@ -12,38 +10,20 @@ namespace BellaLix
 	/// </summary>
 	public class UISpinner : Behavior
 	{
-		protected float _alpha;
+		protected Fade _fade = new Fade();
 		protected float _fadeDuration;
-		protected Between _tween = new Between();
 
 		[Inspect]
-		public float alpha
-		{
-			get => _alpha;
-			protected set => _alpha = Mathf.Clamp01(value);
-		}
+		public float alpha => _fade.value;
 
 		public IPromise ShowFade()
 		{
-			return Fade(1.0f);
+			return _fade.To(1.0f, _fadeDuration);
 		}
 
 		public IPromise HideFade()
 		{
-			return Fade(0.0f);
-		}
-
-		protected IPromise Fade(float target)
-		{
-			return _tween.KillAndReset()
-				.Append(DOTween.To(() => alpha, x => alpha = x, target, _fadeDuration))
-				.Promise();
-		}
-
-		protected override void AwakeBehavior()
-		{
-			base.AwakeBehavior();
-			ApplyConfig();
+			return _fade.To(0.0f, _fadeDuration);
 		}
 
 		protected override void ApplyConfig()

@@ -1,9 +1,7 @@
 using AdvancedInspector;
 using ConfigSystem;
-using DG.Tweening;
 using InBetween;
 using RSG;
-using UnityEngine;
 
 namespace UserInterface
 {
@@ -12,38 +10,24 @@ namespace UserInterface
 	/// </summary>
 	public class FadeInTransition : Behavior
 	{
-		protected float _alpha;
+		protected Fade _fade = new Fade();
 		protected float _delay;
 		protected float _duration;
-		protected Between _tween = new Between();
 
 		[Inspect]
-		public float alpha
-		{
-			get => _alpha;
-			protected set => _alpha = Mathf.Clamp01(value);
-		}
+		public float alpha => _fade.value;
 
 		public IPromise Animate()
 		{
-			alpha = 0.0f;
+			_fade.value = 0.0f;
 
-			return _tween.KillAndReset()
-				.AppendInterval(_delay)
-				.Append(DOTween.To(() => alpha, x => alpha = x, 1.0f, _duration))
-				.Promise();
+			return _fade.To(1.0f, _duration, _delay);
 		}
 
 		public void ResetUI()
 		{
-			_tween.KillAndReset();
-			alpha = 0.0f;
-		}
-
-		protected override void AwakeBehavior()
-		{
-			base.AwakeBehavior();
-			ApplyConfig();
+			_fade.tween.KillAndReset();
+			_fade.value = 0.0f;
 		}
 
 		protected override void ApplyConfig()

@@ -1,6 +1,5 @@
 using AdvancedInspector;
 using ConfigSystem;
-using DG.Tweening;
 using InBetween;
 using RSG;
 using UnityEngine;
@@ -14,11 +13,10 @@ namespace ViewportSystem
 	{
 		[SerializeField] [NotNull] protected Transform _viewport;
 
-		protected float _blur;
+		protected Fade _blur = new Fade();
 		protected float _blurAnimationDuration;
 		protected Vector3 _defaultPosition;
 		protected Vector3 _defaultRotation;
-		protected Between _blurTween = new Between();
 
 		public Transform viewport => _viewport;
 
@@ -43,11 +41,7 @@ namespace ViewportSystem
 		/// The main camera's blur, 0 (sharp) to 1.
 		/// </summary>
 		[Inspect]
-		public float blur
-		{
-			get => _blur;
-			protected set => _blur = Mathf.Clamp01(value);
-		}
+		public float blur => _blur.value;
 
 		[Inspect]
 		public void ResetView()
@@ -58,19 +52,12 @@ namespace ViewportSystem
 
 		public IPromise AnimateMainCameraBlur()
 		{
-			return AnimateBlur(1.0f);
+			return _blur.To(1.0f, _blurAnimationDuration);
 		}
 
 		public IPromise AnimateMainCameraUnblur()
 		{
-			return AnimateBlur(0.0f);
-		}
-
-		protected IPromise AnimateBlur(float target)
-		{
-			return _blurTween.KillAndReset()
-				.Append(DOTween.To(() => blur, x => blur = x, target, _blurAnimationDuration))
-				.Promise();
+			return _blur.To(0.0f, _blurAnimationDuration);
 		}
 
 		protected override void AwakeBehavior()
