@@ -72,7 +72,7 @@ namespace DG.Tweening {
 	public static class ShortcutExtensions {
 		// Shakes localPosition along punch, back and forth vibrato times per second, decaying, back to the start.
 		public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false) {
-			return new PunchTweener(target, punch, duration, vibrato, elasticity).SetTarget(target);
+			return new PunchTweener(target, punch, duration, vibrato, elasticity);
 		}
 	}
 

@@ -10,7 +10,6 @@ namespace DG.Tweening {
 	public enum LoopType { Restart, Yoyo }
 
 	public abstract class Tween {
-		public object target;
 		public bool isIndependentUpdate;
 		public TweenCallback onStart, onUpdate, onComplete, onKill;
 

@@ -14,8 +14,6 @@ namespace DG.Tweening {
 		// isIndependentUpdate: moved by unscaled time, ignoring Time.timeScale.
 		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.isIndependentUpdate = isIndependentUpdate; return t; }
 
-		public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 

@@ -6,7 +6,7 @@ namespace IAPSystem
 {
 	public class IAPManager
 	{
-		public enum FailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined }
+		public enum FailureReason { ProductUnavailable, PaymentDeclined }
 
 		public delegate void PurchaseSucceeded(string productId);
 		public delegate void PurchaseFailure(string productId, FailureReason failureReason);

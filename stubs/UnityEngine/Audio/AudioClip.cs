@@ -38,8 +38,7 @@ namespace UnityEngine
 
 	public static class AudioListener
 	{
-		static AudioListener() { Simulation.onReset += () => { pause = false; volume = 1f; }; }
+		static AudioListener() { Simulation.onReset += () => pause = false; }
 		public static bool pause { get; set; }
-		public static float volume { get; set; } = 1f;
 	}
 }

@@ -15,8 +15,8 @@ namespace UnityEngine
 
 		AudioClip _clip;
 		[System.NonSerialized] float _time;
-		[System.NonSerialized] double _startDsp, _lastDsp;
-		[System.NonSerialized] bool _playing, _paused;
+		[System.NonSerialized] double _lastDsp;
+		[System.NonSerialized] bool _playing;
 
 		public AudioClip clip { get => _clip; set { if (value != _clip) { Stop(); _clip = value; } } }
 		public float pitch { get; set; } = 1f;
@@ -25,20 +25,18 @@ namespace UnityEngine
 		public bool ignoreListenerPause { get; set; }
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-		public bool isPlaying => _playing && !_paused;
+		public bool isPlaying => _playing;
 		public float time { get => _time; set => _time = _clip != null ? Mathf.Clamp(value, 0f, _clip.length) : 0f; }
 
-		public void Play() => PlayScheduled(AudioSettings.dspTime);
-		// the source counts as playing from the call; its position starts moving at the given dsp time
-		public void PlayScheduled(double dspTime)
+		public void Play()
 		{
 			if (_clip == null) return;
-			if (_playing && !_paused) _time = 0f;
-			_playing = true; _paused = false;
-			_startDsp = dspTime; _lastDsp = AudioSettings.dspTime;
+			if (_playing) _time = 0f;
+			_playing = true;
+			_lastDsp = AudioSettings.dspTime;
 			_active.Add(this);
 		}
-		public void Stop() { _playing = false; _paused = false; _time = 0f; _active.Remove(this); }
+		public void Stop() { _playing = false; _time = 0f; _active.Remove(this); }
 
 		static void AdvanceAll()
 		{
@@ -51,9 +49,9 @@ namespace UnityEngine
 		}
 		void Advance(double now)
 		{
-			var from = System.Math.Max(_lastDsp, _startDsp);
+			var from = _lastDsp;
 			_lastDsp = now;
-			if (_paused || (AudioListener.pause && !ignoreListenerPause) || now <= from) return;
+			if ((AudioListener.pause && !ignoreListenerPause) || now <= from) return;
 			_time += (float)((now - from) * pitch);
 			var length = _clip != null ? _clip.length : 0f;
 			if (_time < length) return;

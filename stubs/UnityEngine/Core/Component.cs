@@ -20,7 +20,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
 	}
 
@@ -33,7 +32,6 @@ namespace UnityEngine
 			get => _enabled;
 			set { if (_enabled == value) return; _enabled = value; Simulation.Refresh(this); }
 		}
-		public bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
 		internal override bool lifeEnabled => _enabled;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): MonoBehaviour with coroutines (StartCoroutine/StopCoroutine, yield instructions) and Invoke, run by Simulation's frames.
+// Stand-in for UnityEngine (the Unity engine): MonoBehaviour with coroutines (StartCoroutine, yield instructions), run by Simulation's frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine, null);
+		public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			MethodInfo m = null;
@@ -17,46 +17,13 @@ namespace UnityEngine
 					if (mi.Name == methodName && mi.GetParameters().Length <= 1) { m = mi; break; }
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			return Coroutine.Start(this, routine, methodName);
+			return Coroutine.Start(this, routine);
 		}
 	}
 
 	public class YieldInstruction { }
 	public class WaitForSeconds : YieldInstruction { internal readonly float _seconds; }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public virtual void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		double _end = -1;
-		public float waitTime { get; set; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (_end < 0) _end = Time._unscaled + waitTime;
-				if (Time._unscaled < _end) return true;
-				_end = -1;
-				return false;
-			}
-		}
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> _predicate;
-		public override bool keepWaiting => !_predicate();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> _predicate;
-		public override bool keepWaiting => _predicate();
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
@@ -71,8 +38,6 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> _all = new List<Coroutine>();
 		internal static Coroutine _current;
 		internal MonoBehaviour _owner;
-		internal IEnumerator _routine;
-		internal string _method;
 		internal bool _done;
 		readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		int _frame;
@@ -80,7 +45,7 @@ namespace UnityEngine
 		bool _endOfFrame;
 		Func<bool> _until;
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -88,7 +53,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { _owner = owner, _routine = routine, _method = method };
+			var c = new Coroutine { _owner = owner };
 			c._stack.Push(routine);
 			_all.Add(c);
 			c.Step();

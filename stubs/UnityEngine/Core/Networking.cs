@@ -9,17 +9,15 @@ namespace UnityEngine.Networking
 	public class DownloadHandler
 	{
 		public string text { get; internal set; }
-		public byte[] data { get; internal set; }
 	}
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; internal set; }
 	}
 
 	public class UnityWebRequest : IDisposable
 	{
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError }
+		public enum Result { Success = 1, ConnectionError, ProtocolError }
 
 		static readonly HttpClient _client = new HttpClient();
 		static readonly List<(UnityWebRequest request, Task<HttpResponseMessage> task)> _pending = new List<(UnityWebRequest, Task<HttpResponseMessage>)>();
@@ -31,7 +29,6 @@ namespace UnityEngine.Networking
 		public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
 		public string error { get; private set; }
 		public long responseCode { get; private set; }
-		public bool isDone { get; private set; }
 		public Result result { get; private set; }
 
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
@@ -39,7 +36,7 @@ namespace UnityEngine.Networking
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
-			_operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			_operation = new UnityWebRequestAsyncOperation();
 			var message = new HttpRequestMessage(new HttpMethod(method), url);
 			var task = _client.SendAsync(message);
 			if (timeout > 0) task = task.WaitAsync(TimeSpan.FromSeconds(timeout));
@@ -59,7 +56,6 @@ namespace UnityEngine.Networking
 				{
 					var response = p.task.Result;
 					r.responseCode = (long)response.StatusCode;
-					r.downloadHandler.data = response.Content.ReadAsByteArrayAsync().Result;
 					r.downloadHandler.text = response.Content.ReadAsStringAsync().Result;
 					r.result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
 					if (!response.IsSuccessStatusCode) r.error = "HTTP/1.1 " + r.responseCode + " " + response.ReasonPhrase;
@@ -69,7 +65,6 @@ namespace UnityEngine.Networking
 					r.result = Result.ConnectionError;
 					r.error = p.task.Exception?.GetBaseException().Message ?? "Request timeout";
 				}
-				r.isDone = true;
 				r._operation.Complete();
 			}
 		}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Physics.Raycast against enabled BoxColliders (ray vs oriented box in the collider's space), Ray, RaycastHit, Collider, BoxCollider, LayerMask.
+// Stand-in for UnityEngine (the Unity engine): Physics.Raycast against enabled BoxColliders (ray vs oriented box in the collider's space), Ray, RaycastHit, Collider, BoxCollider.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +16,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 	}
@@ -35,38 +34,27 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 
 		// Distance along the ray to the box, if hit: the slab test in the collider's local space (an affine map keeps the ray parameter).
-		internal bool Intersect(Ray ray, out float distance, out Vector3 normal)
+		internal bool Intersect(Ray ray, out float distance)
 		{
 			var t = transform;
 			var o = t.InverseTransformPoint(ray.origin);
 			var d = t.InverseTransformPoint(ray.origin + ray.direction) - o;
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			int axis = 0; float sign = 0f;
-			distance = 0f; normal = Vector3.zero;
+			distance = 0f;
 			for (int i = 0; i < 3; i++)
 			{
 				float min = center[i] - size[i] * 0.5f, max = center[i] + size[i] * 0.5f;
 				if (Mathf.Abs(d[i]) < 1e-8f) { if (o[i] < min || o[i] > max) return false; continue; }
 				float t1 = (min - o[i]) / d[i], t2 = (max - o[i]) / d[i];
-				float s = -1f;
-				if (t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; s = 1f; }
-				if (t1 > tMin) { tMin = t1; axis = i; sign = s; }
+				if (t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; }
+				if (t1 > tMin) tMin = t1;
 				if (t2 < tMax) tMax = t2;
 				if (tMin > tMax) return false;
 			}
 			if (tMax < 0f) return false;
 			distance = tMin >= 0f ? tMin : 0f;
-			var n = Vector3.zero; n[axis] = sign;
-			normal = t.TransformDirection(n).normalized;
 			return true;
 		}
-	}
-
-	public struct LayerMask
-	{
-		public int value { get; set; }
-		public static implicit operator int(LayerMask mask) => mask.value;
-		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 	}
 
 	public static class Physics
@@ -84,10 +72,10 @@ namespace UnityEngine
 			{
 				if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				if (c.isTrigger && !queriesHitTriggers) continue;
-				if (!c.Intersect(ray, out var dist, out var normal) || dist > maxDistance) continue;
+				if (!c.Intersect(ray, out var dist) || dist > maxDistance) continue;
 				if (found && dist >= hitInfo.distance) continue;
 				found = true;
-				hitInfo = new RaycastHit { point = ray.GetPoint(dist), normal = normal, distance = dist, collider = c };
+				hitInfo = new RaycastHit { point = ray.GetPoint(dist), distance = dist, collider = c };
 			}
 			return found;
 		}

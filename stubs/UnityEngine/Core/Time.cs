@@ -10,7 +10,6 @@ namespace UnityEngine
 		public static float unscaledTime => (float)_unscaled;
 		public static float unscaledDeltaTime { get; private set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
@@ -27,7 +26,6 @@ namespace UnityEngine
 			_time = _unscaled = 0;
 			deltaTime = unscaledDeltaTime = 0f;
 			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 			frameCount = 0;
 		}
 	}

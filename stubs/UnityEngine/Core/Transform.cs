@@ -40,7 +40,6 @@ namespace UnityEngine
 			var l = _parent == null ? p : _parent.InverseTransformPoint(p);
 			return Unscale(Quaternion.Inverse(_localRotation) * (l - _localPosition));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		Vector3 Unscale(Vector3 v) => new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 

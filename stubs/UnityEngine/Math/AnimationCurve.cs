@@ -1,15 +1,9 @@
-// Stand-in for UnityEngine (the Unity engine): AnimationCurve (Hermite keys, evaluated for real), Gradient and its keys.
+// Stand-in for UnityEngine (the Unity engine): Gradient and its keys, evaluated for real.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Serializable]
-	public class AnimationCurve
-	{
-		public AnimationCurve() { }
-	}
-
 	[Serializable]
 	public struct GradientColorKey
 	{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Color and Color32 with Unity's colour math, computed for real.
+// Stand-in for UnityEngine (the Unity engine): Color with Unity's colour math, computed for real.
 using System;
 using System.Globalization;
 
@@ -15,18 +15,11 @@ namespace UnityEngine
 		public static Color blue => new Color(0f, 0f, 1f, 1f);
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f, 1f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static Color clear => new Color(0f, 0f, 0f, 0f);
 
 		public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Color LerpUnclamped(Color a, Color b, float t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 
-		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-		public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-		public static Color operator *(float d, Color a) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-		public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
 		public static bool operator ==(Color a, Color b) => (Vector4)a == (Vector4)b;
 		public static bool operator !=(Color a, Color b) => !(a == b);
 		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
@@ -36,18 +29,5 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Color c && Equals(c);
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-	}
-
-	[Serializable]
-	public struct Color32
-	{
-		public byte r, g, b, a;
-
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-		static byte ToByte(float f) => (byte)Mathf.Round(Mathf.Clamp01(f) * 255f);
-		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 	}
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English
+		English = 10
 	}
 
 	public enum ForceMode { Force = 0, Impulse = 1 }

@@ -109,9 +109,6 @@ namespace UnityEngine
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
 		public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;
 		public override bool Equals(object other) => other is Quaternion q && Equals(q);
 		public override int GetHashCode() => HashCode.Combine(x, y, z, w);

@@ -6,9 +6,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random _random = new System.Random();
-		static int _seed;
 
-		public static void InitState(int seed) { _seed = seed; _random = new System.Random(seed); }
+		public static void InitState(int seed) { _random = new System.Random(seed); }
 
 		// float range: both ends included; int range: max excluded (Unity's rule)
 		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;

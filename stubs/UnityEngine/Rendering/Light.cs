@@ -19,15 +19,9 @@ namespace UnityEngine
 		static void Reset()
 		{
 			skybox = new Material(Shader.Find("Skybox/Procedural"));
-			ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
-			fog = false; fogColor = Color.gray; fogDensity = 0.01f;
 		}
 
 		public static Material skybox { get; set; }
-		public static Color ambientLight { get; set; }
-		public static bool fog { get; set; }
-		public static Color fogColor { get; set; }
-		public static float fogDensity { get; set; }
 	}
 
 	public static class Graphics

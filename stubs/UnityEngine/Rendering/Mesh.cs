@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Mesh, a holder of the geometry it is given (normals and bounds worked out from it as Unity does).
+// Stand-in for UnityEngine (the Unity engine): Mesh, a holder of the geometry it is given (normals worked out from it as Unity does).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,19 +6,10 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		Vector3[] _vertices = new Vector3[0];
-		public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set { _vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
+		public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
 		public int[] triangles { get; set; } = new int[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Bounds bounds { get; set; }
-
-		public void RecalculateBounds()
-		{
-			if (_vertices.Length == 0) { bounds = default; return; }
-			var b = new Bounds(_vertices[0], Vector3.zero);
-			foreach (var v in _vertices) b.Encapsulate(v);
-			bounds = b;
-		}
 
 		public void RecalculateNormals()
 		{

@@ -1,21 +1,15 @@
 // Stand-in for UnityEngine (the Unity engine): ParticleSystem with its module structs, a holder of the settings it is given (no particle is simulated or drawn).
 namespace UnityEngine
 {
-	public enum ParticleSystemCurveMode { Constant = 0 }
 	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3 }
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
 	public class ParticleSystem : Component
 	{
 		public struct MinMaxCurve
 		{
-			public ParticleSystemCurveMode mode;
-			public float constantMin, constantMax, curveMultiplier;
-			public AnimationCurve curveMin, curveMax;
+			public MinMaxCurve(float constant) { this.constant = constant; }
 
-			public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; curveMultiplier = 1f; curveMin = curveMax = null; }
-
-			public float constant { get => constantMax; set => constantMax = value; }
+			public float constant { get; set; }
 			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
 		}
 
@@ -92,8 +86,6 @@ namespace UnityEngine
 		float _duration = 5f;
 		MinMaxCurve _rateOverTime = 10f, _noiseStrength = 1f, _velocityY = 0f;
 		MinMaxGradient _startColor = Color.white, _colorOverLifetime = new Gradient(), _colorBySpeed = new Gradient();
-		bool? _playing;
-		bool _paused;
 
 		public MainModule main => new MainModule(this);
 		public EmissionModule emission => new EmissionModule(this);
@@ -102,22 +94,7 @@ namespace UnityEngine
 		public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
 		public ColorBySpeedModule colorBySpeed => new ColorBySpeedModule(this);
 
-		public int particleCount { get; private set; }
-
-		public void Play() => Play(true);
-		public void Play(bool withChildren) { _playing = true; _paused = false; ForChildren(withChildren, p => p.Play(false)); }
-		public void Stop() => Stop(true);
-		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
-		{
-			_playing = false; _paused = false;
-			if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) particleCount = 0;
-			ForChildren(withChildren, p => p.Stop(false, stopBehavior));
-		}
-
-		void ForChildren(bool withChildren, System.Action<ParticleSystem> action)
-		{
-			if (!withChildren) return;
-			foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) action(p);
-		}
+		public void Play() { }
+		public void Stop() { }
 	}
 }
