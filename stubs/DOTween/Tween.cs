@@ -11,7 +11,7 @@ namespace DG.Tweening {
 
 	public abstract class Tween {
 		public bool isIndependentUpdate;
-		public TweenCallback onStart, onUpdate, onComplete, onKill;
+		public TweenCallback onComplete;
 
 		internal Ease easeType = Ease.OutQuad;
 		internal float duration, delay;
@@ -67,7 +67,6 @@ namespace DG.Tweening {
 			if (!started) {
 				started = true;
 				Startup();
-				if (onStart != null) onStart();
 			}
 			int loop = LoopOf(position), toLoop = LoopOf(clamped);
 			for (; loop < toLoop; loop++) {
@@ -83,7 +82,6 @@ namespace DG.Tweening {
 			position = clamped;
 			bool wasComplete = isComplete;
 			isComplete = complete;
-			if (onUpdate != null) onUpdate();
 			if (complete && !wasComplete) {
 				if (sequenceParent == null) isPlaying = false;
 				if (onComplete != null) onComplete();
@@ -99,7 +97,6 @@ namespace DG.Tweening {
 			}
 			Deactivate();
 			DOTween.Remove(this);
-			if (onKill != null) onKill();
 		}
 
 		internal virtual void Deactivate() {

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool ignoreListenerPause { get; set; }
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
 		public bool isPlaying => _playing;
@@ -51,7 +50,7 @@ namespace UnityEngine
 		{
 			var from = _lastDsp;
 			_lastDsp = now;
-			if ((AudioListener.pause && !ignoreListenerPause) || now <= from) return;
+			if (AudioListener.pause || now <= from) return;
 			_time += (float)((now - from) * pitch);
 			var length = _clip != null ? _clip.length : 0f;
 			if (_time < length) return;
@@ -75,8 +74,7 @@ namespace UnityEngine.Audio
 {
 	public class AudioMixer : Object
 	{
-		readonly Dictionary<string, float> _values = new Dictionary<string, float>();
-		public bool SetFloat(string name, float value) { _values[name] = value; return true; }
+		public bool SetFloat(string name, float value) => true;
 	}
 
 	public class AudioMixerGroup : Object

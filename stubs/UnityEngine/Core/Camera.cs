@@ -18,8 +18,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float aspect { get => _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; set => _aspect = value; }
@@ -29,7 +27,6 @@ namespace UnityEngine
 		Vector3 ScreenToLocal(Vector3 p)
 		{
 			float x = p.x / Screen.width * 2f - 1f, y = p.y / Screen.height * 2f - 1f;
-			if (orthographic) return new Vector3(x * orthographicSize * aspect, y * orthographicSize, p.z);
 			float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Vector3(x * tan * aspect * p.z, y * tan * p.z, p.z);
 		}

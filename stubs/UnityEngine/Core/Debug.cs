@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Debug: Log/LogWarning/LogError/LogException/Assert to standard output.
+// Stand-in for UnityEngine (the Unity engine): Debug: Log/LogWarning/LogError/LogException to standard output.
 using System;
 
 namespace UnityEngine

@@ -68,9 +68,6 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			Wiring.Wire(c);

@@ -24,23 +24,17 @@ namespace UnityEngine.Networking
 		UnityWebRequestAsyncOperation _operation;
 
 		public string url { get; set; }
-		public string method { get; set; } = "GET";
-		public int timeout { get; set; }
 		public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
 		public string error { get; private set; }
 		public long responseCode { get; private set; }
 		public Result result { get; private set; }
 
-		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
+		public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			_operation = new UnityWebRequestAsyncOperation();
-			var message = new HttpRequestMessage(new HttpMethod(method), url);
-			var task = _client.SendAsync(message);
-			if (timeout > 0) task = task.WaitAsync(TimeSpan.FromSeconds(timeout));
-			_pending.Add((this, task));
+			_pending.Add((this, _client.GetAsync(url)));
 			return _operation;
 		}
 

@@ -25,8 +25,7 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => !IsNull(o);
 
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Simulation.QueueDestroy(obj, t); }
+		public static void Destroy(Object obj) { if (!IsNull(obj)) Simulation.QueueDestroy(obj, 0f); }
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true, null, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);

@@ -22,15 +22,12 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 
 	public class BoxCollider : Collider
 	{
 		internal static readonly List<BoxCollider> _all = new List<BoxCollider>();
 		public BoxCollider() { _all.Add(this); }
-		public Vector3 center { get; set; } = Vector3.zero;
 		public Vector3 size { get; set; } = Vector3.one;
 
 		// Distance along the ray to the box, if hit: the slab test in the collider's local space (an affine map keeps the ray parameter).
@@ -43,7 +40,7 @@ namespace UnityEngine
 			distance = 0f;
 			for (int i = 0; i < 3; i++)
 			{
-				float min = center[i] - size[i] * 0.5f, max = center[i] + size[i] * 0.5f;
+				float min = -size[i] * 0.5f, max = size[i] * 0.5f;
 				if (Mathf.Abs(d[i]) < 1e-8f) { if (o[i] < min || o[i] > max) return false; continue; }
 				float t1 = (min - o[i]) / d[i], t2 = (max - o[i]) / d[i];
 				if (t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; }
@@ -60,7 +57,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public static bool queriesHitTriggers { get; set; } = true;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -70,8 +66,7 @@ namespace UnityEngine
 			BoxCollider._all.RemoveAll(c => c._destroyed);
 			foreach (var c in BoxCollider._all)
 			{
-				if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (c.isTrigger && !queriesHitTriggers) continue;
+				if (!c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				if (!c.Intersect(ray, out var dist) || dist > maxDistance) continue;
 				if (found && dist >= hitInfo.distance) continue;
 				found = true;

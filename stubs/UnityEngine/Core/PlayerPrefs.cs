@@ -47,8 +47,7 @@ namespace UnityEngine
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static int GetInt(string key, int defaultValue) => Data().TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
 		public static float GetFloat(string key, float defaultValue) => Data().TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
-		public static string GetString(string key) => GetString(key, "");
-		public static string GetString(string key, string defaultValue) => Data().TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+		public static string GetString(string key) => Data().TryGetValue(key, out var v) && v is string s ? s : "";
 		public static bool HasKey(string key) => Data().ContainsKey(key);
 		public static void DeleteAll() { Data().Clear(); Write(); }
 	}

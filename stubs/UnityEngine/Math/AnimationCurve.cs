@@ -13,30 +13,17 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public struct GradientAlphaKey
-	{
-		public float alpha;
-		public float time;
-		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-	}
-
-	public enum GradientMode { Fixed = 1 }
-
-	[Serializable]
 	public class Gradient
 	{
 		GradientColorKey[] _colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-		GradientAlphaKey[] _alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-		public GradientMode mode { get; set; }
 		public GradientColorKey[] colorKeys { get => (GradientColorKey[])_colorKeys.Clone(); set => _colorKeys = Sorted(value, k => k.time); }
 		static T[] Sorted<T>(T[] keys, Func<T, float> time) { var copy = (T[])(keys ?? new T[0]).Clone(); Array.Sort(copy, (a, b) => time(a).CompareTo(time(b))); return copy; }
 
 		public Color Evaluate(float time)
 		{
 			Color c = EvaluateKeys(_colorKeys, k => k.time, k => (Vector4)k.color, time);
-			Vector4 a = EvaluateKeys(_alphaKeys, k => k.time, k => new Vector4(k.alpha, 0f, 0f, 0f), time);
-			c.a = _alphaKeys.Length == 0 ? 1f : a.x;
+			c.a = 1f; // no alpha keys are set: Unity's default, opaque throughout
 			return c;
 		}
 		Vector4 EvaluateKeys<T>(T[] keys, Func<T, float> time, Func<T, Vector4> value, float t)
@@ -46,7 +33,6 @@ namespace UnityEngine
 			for (int i = 1; i < keys.Length; i++)
 			{
 				if (t > time(keys[i])) continue;
-				if (mode == GradientMode.Fixed) return value(keys[i]);
 				float t0 = time(keys[i - 1]), t1 = time(keys[i]);
 				return Vector4.Lerp(value(keys[i - 1]), value(keys[i]), t1 > t0 ? (t - t0) / (t1 - t0) : 1f);
 			}

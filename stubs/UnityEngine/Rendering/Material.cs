@@ -33,18 +33,13 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly ShaderValues _values = new ShaderValues();
-		readonly HashSet<string> _keywords = new HashSet<string>();
 
-		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+		public Material(Shader shader) { name = shader != null ? shader.name : ""; }
 		public Material(Material source)
 		{
-			shader = source.shader; name = source.name; renderQueue = source.renderQueue;
+			name = source.name;
 			foreach (var kv in source._values.values) _values.values[kv.Key] = kv.Value;
-			_keywords.UnionWith(source._keywords);
 		}
-
-		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
 
 		public void SetColor(string name, Color value) => _values.SetColor(name, value);
 		public Color GetColor(string name) => _values.GetColor(name);

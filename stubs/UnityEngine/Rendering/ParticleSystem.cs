@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine (the Unity engine): ParticleSystem with its module structs, a holder of the settings it is given (no particle is simulated or drawn).
 namespace UnityEngine
 {
-	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3 }
+	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1 }
 
 	public class ParticleSystem : Component
 	{
@@ -16,25 +16,15 @@ namespace UnityEngine
 		public struct MinMaxGradient
 		{
 			public ParticleSystemGradientMode mode;
-			public Color colorMin, colorMax;
-			public Gradient gradientMin, gradientMax;
+			public Color colorMax;
+			public Gradient gradientMax;
 
-			public MinMaxGradient(Color color) { mode = ParticleSystemGradientMode.Color; colorMin = colorMax = color; gradientMin = gradientMax = null; }
+			public MinMaxGradient(Color color) { mode = ParticleSystemGradientMode.Color; colorMax = color; gradientMax = null; }
 			public MinMaxGradient(Gradient gradient) : this(Color.white) { mode = ParticleSystemGradientMode.Gradient; gradientMax = gradient; }
 
 			public Color color { get => colorMax; set => colorMax = value; }
 			public Gradient gradient { get => gradientMax; set => gradientMax = value; }
-			public Color Evaluate(float time) => Evaluate(time, 1f);
-			public Color Evaluate(float time, float lerpFactor)
-			{
-				switch (mode)
-				{
-					case ParticleSystemGradientMode.Color: return colorMax;
-					case ParticleSystemGradientMode.TwoColors: return Color.Lerp(colorMin, colorMax, lerpFactor);
-					case ParticleSystemGradientMode.TwoGradients: return Color.Lerp(gradientMin?.Evaluate(time) ?? Color.white, gradientMax?.Evaluate(time) ?? Color.white, lerpFactor);
-					default: return gradientMax?.Evaluate(time) ?? Color.white;
-				}
-			}
+			public Color Evaluate(float time) => mode == ParticleSystemGradientMode.Color ? colorMax : gradientMax?.Evaluate(time) ?? Color.white;
 			public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
 			public static implicit operator MinMaxGradient(Gradient gradient) => new MinMaxGradient(gradient);
 		}

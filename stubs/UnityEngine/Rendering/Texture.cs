@@ -17,11 +17,10 @@ namespace UnityEngine
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
-			this.width = width; this.height = height; format = textureFormat;
+			this.width = width; this.height = height;
 			_pixels = new Color[width * height];
 		}
 
-		public TextureFormat format { get; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
 		public void Apply() { }
 	}

@@ -15,8 +15,7 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-		public EventSystem eventSystem { get; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
