@@ -3,12 +3,10 @@ namespace AssetSystem
 {
 	public class Asset
 	{
-		public string id { get; protected set; }
 		public string text { get; protected set; }
 
-		public Asset(string id, string text)
+		public Asset(string text)
 		{
-			this.id = id;
 			this.text = text;
 		}
 	}

@@ -23,7 +23,7 @@ namespace AssetSystem
 				return Promise<Asset>.Rejected(new Exception("No asset in Resources/" + _basePath + " for " + id));
 			}
 
-			return Promise<Asset>.Resolved(new Asset(id, textAsset.text));
+			return Promise<Asset>.Resolved(new Asset(textAsset.text));
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace AssetSystem
 			{
 				if (request.result == UnityWebRequest.Result.Success)
 				{
-					promise.Resolve(new Asset(id, request.downloadHandler.text));
+					promise.Resolve(new Asset(request.downloadHandler.text));
 				}
 				else
 				{

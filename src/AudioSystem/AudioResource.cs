@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using AdvancedInspector;
 using AssetSystem;
 using Interfaces;
@@ -32,12 +31,6 @@ namespace AudioSystem {
 			_clip = null;
 		}
 
-		public override SerializedData Serialize () {
-			var data = new AudioData();
-			SerializeInto(data);
-			return data;
-		}
-
 		// The clip holds length seconds at the data's frequency, each sample of the data held over its share of the clip.
 		protected AudioClip CreateClip () {
 			var frequency = _frequency > 0 ? _frequency : AudioSettings.outputSampleRate;
@@ -51,13 +44,6 @@ namespace AudioSystem {
 				clip.SetData(buffer, 0);
 			}
 			return clip;
-		}
-
-		protected void SerializeInto (AudioData data) {
-			data.audioGroup = audioGroup;
-			data.frequency = _frequency;
-			data.length = length;
-			data.samples = samples.ToList();
 		}
 	}
 

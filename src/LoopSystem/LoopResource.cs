@@ -18,12 +18,6 @@ namespace LoopSystem {
 			base.Deserialize(rawData);
 			duration = rawData.Cast<LoopData>().duration;
 		}
-
-		public override SerializedData Serialize () {
-			var data = new LoopData { duration = duration };
-			SerializeInto(data);
-			return data;
-		}
 	}
 
 	public class LoopData : AudioData {

@@ -31,16 +31,6 @@ namespace MapSystem
             color1 = ColorE.FromHTML(data.color1);
             color2 = ColorE.FromHTML(data.color2);
         }
-
-        public override SerializedData Serialize()
-        {
-            MapNodeData data = new MapNodeData();
-            data.id = id;
-            data.name = name;
-            data.color1 = ColorE.ToHTML(color1);
-            data.color2 = ColorE.ToHTML(color2);
-            return data;
-        }
     }
 
     public class MapNodeData : SerializedData

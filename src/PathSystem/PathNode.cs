@@ -1,5 +1,3 @@
-using AdvancedInspector;
-
 namespace PathSystem
 {
 	/// <summary>
@@ -11,9 +9,6 @@ namespace PathSystem
 
 		public PathNodeResource resource { get; protected set; }
 
-		[Inspect]
-		public bool selected { get; protected set; }
-
 		public virtual void Initialize(PathNodeResource resource)
 		{
 			this.resource = resource;
@@ -24,12 +19,10 @@ namespace PathSystem
 
 		public virtual void Select()
 		{
-			selected = true;
 		}
 
 		public virtual void Unselect()
 		{
-			selected = false;
 		}
 
 		protected virtual void SpawnOverlay()
