@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using AdvancedInspector;
-using AssetSystem;
 using Interfaces;
 using ResourceSystem;
 using UnityEngine;
@@ -17,10 +16,6 @@ namespace AudioSystem {
 		public float[] samples { get; protected set; }
 
 		public AudioResource () {}
-
-		protected override void DeserializeFromAsset (Asset asset) {
-			base.DeserializeFromAsset<AudioData>(asset);
-		}
 
 		public override void Deserialize (SerializedData rawData) {
 			var data = rawData.Cast<AudioData>();

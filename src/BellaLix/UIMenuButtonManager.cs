@@ -1,4 +1,3 @@
-using AdvancedInspector;
 using UnityEngine;
 
 namespace BellaLix

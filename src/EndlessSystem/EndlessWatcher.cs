@@ -1,6 +1,5 @@
 // The maker's endless watcher: keeps the window [position - behind, position + ahead) filled by its owner's generator,
 // creating each range entering the window and destroying each range leaving it, once.
-using UnityEngine;
 
 namespace EndlessSystem
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using AssetSystem;
 using Interfaces;
 
 namespace MapSystem
@@ -14,11 +13,6 @@ namespace MapSystem
         public override bool GetLocked()
         {
             return solarSystems.All(solarSystem => solarSystem.GetLocked());
-        }
-
-        protected override void DeserializeFromAsset(Asset asset)
-        {
-            DeserializeFromAsset<MapGalaxyData>(asset);
         }
 
         public override void Deserialize(SerializedData rawData)

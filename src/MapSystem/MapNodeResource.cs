@@ -1,4 +1,3 @@
-using AssetSystem;
 using Interfaces;
 using ResourceSystem;
 using UnityEngine;

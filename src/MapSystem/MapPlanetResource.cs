@@ -1,4 +1,3 @@
-using AssetSystem;
 using BellaLix;
 using ConfigSystem;
 using Interfaces;
@@ -46,11 +45,6 @@ namespace MapSystem
         public int GetPlays()
         {
             return LevelUserData.Get(id).plays;
-        }
-
-        protected override void DeserializeFromAsset(Asset asset)
-        {
-            DeserializeFromAsset<MapPlanetData>(asset);
         }
 
         public override void Deserialize(SerializedData rawData)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using AssetSystem;
 using Interfaces;
 
 namespace MapSystem
@@ -17,11 +16,6 @@ namespace MapSystem
         public override bool GetLocked()
         {
             return planets.All(planet => planet.GetLocked());
-        }
-
-        protected override void DeserializeFromAsset(Asset asset)
-        {
-            DeserializeFromAsset<MapSolarSystemData>(asset);
         }
 
         public override void Deserialize(SerializedData rawData)

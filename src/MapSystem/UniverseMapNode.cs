@@ -1,4 +1,3 @@
-using System;
 using BellaLix;
 using ResourceSystem;
 

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using AdvancedInspector;
 using InputSystem;
-using UnityEngine;
 
 namespace UserInterface_Old
 {

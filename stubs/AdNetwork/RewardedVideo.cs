@@ -1,6 +1,5 @@
 // Stand-in for the ad network SDK (rewarded video ads): it never has an ad to show.
 using System;
-using UnityEngine;
 
 namespace AdNetwork
 {

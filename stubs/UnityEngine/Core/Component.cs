@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine (the Unity engine): Component (attached to a GameObject) and Behaviour (enabled toggles OnEnable/OnDisable).
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Component : Object

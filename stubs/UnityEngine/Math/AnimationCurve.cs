@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine (the Unity engine): Gradient and its keys, evaluated for real.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine (the Unity engine): Random, Unity's random numbers drawn for real from a seedable generator.
-using System;
-
 namespace UnityEngine
 {
 	public static class Random

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine (the Unity engine): Mesh, a holder of the geometry it is given (normals worked out from it as Unity does).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Mesh : Object
