@@ -7,11 +7,8 @@ namespace AssetSystem
 {
 	public class ResourcesAssetSource : AssetSource
 	{
-		protected string _basePath;
-
-		public ResourcesAssetSource(string basePath)
+		public ResourcesAssetSource(string basePath) : base(basePath)
 		{
-			_basePath = basePath;
 		}
 
 		public override IPromise<Asset> Load(string id)

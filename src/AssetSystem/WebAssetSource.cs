@@ -1,4 +1,4 @@
-// The maker's asset source fetching urlBase/id over HTTP through UnityWebRequest.
+// The maker's asset source fetching basePath/id (a URL) over HTTP through UnityWebRequest.
 using System;
 using RSG;
 using UnityEngine.Networking;
@@ -7,17 +7,14 @@ namespace AssetSystem
 {
 	public class WebAssetSource : AssetSource
 	{
-		protected string _urlBase;
-
-		public WebAssetSource(string urlBase)
+		public WebAssetSource(string urlBase) : base(urlBase)
 		{
-			_urlBase = urlBase;
 		}
 
 		public override IPromise<Asset> Load(string id)
 		{
 			Promise<Asset> promise = new Promise<Asset>();
-			UnityWebRequest request = UnityWebRequest.Get(_urlBase + "/" + id);
+			UnityWebRequest request = UnityWebRequest.Get(_basePath + "/" + id);
 
 			request.SendWebRequest().completed += operation =>
 			{

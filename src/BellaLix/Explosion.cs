@@ -48,13 +48,6 @@ namespace BellaLix
 				});
 		}
 
-		protected override void AwakeBehavior()
-		{
-			base.AwakeBehavior();
-
-			ApplyConfig();
-		}
-
 		public override void OnReclaim()
 		{
 			base.OnReclaim();

@@ -181,12 +181,6 @@ namespace MapSystem
             _root.transform.position += _viewport.position - selectedNode.transform.position;
         }
 
-        protected override void AwakeBehavior()
-        {
-            base.AwakeBehavior();
-            ApplyConfig();
-        }
-
         protected void LateUpdate()
         {
             if (visibilityState == VisibilityState.Visible)

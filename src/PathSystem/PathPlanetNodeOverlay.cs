@@ -101,12 +101,6 @@ namespace PathSystem
 			}
 		}
 
-		protected override void AwakeBehavior()
-		{
-			base.AwakeBehavior();
-			ApplyConfig();
-		}
-
 		protected override void ApplyConfig()
 		{
 			base.ApplyConfig();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using AdvancedInspector;
 using ConfigSystem;
-using DG.Tweening;
 using InBetween;
 using RSG;
 using UnityEngine;
@@ -22,19 +21,14 @@ namespace UserInterface
 		[SerializeField] [NotNull] protected GameObject _container;
 
 		protected List<UIBlock> _blocks = new List<UIBlock>();
-		protected float _alpha = 1.0f;
+		protected Fade _fade = new Fade { value = 1.0f };
 		protected float _fadeDuration;
-		protected Between _fadeTween = new Between();
 
 		[Inspect]
 		public VisibilityState visibilityState { get; protected set; }
 
 		[Inspect]
-		public float alpha
-		{
-			get => _alpha;
-			protected set => _alpha = Mathf.Clamp01(value);
-		}
+		public float alpha => _fade.value;
 
 		/// <summary>
 		/// True while a block is open full size (a message or a panel the player must answer).
@@ -50,18 +44,14 @@ namespace UserInterface
 			visibilityState = VisibilityState.Shown;
 			_container.SetActive(true);
 
-			return _fadeTween.KillAndReset()
-				.Append(DOTween.To(() => alpha, x => alpha = x, 1.0f, _fadeDuration))
-				.Promise();
+			return _fade.To(1.0f, _fadeDuration);
 		}
 
 		public IPromise Hide()
 		{
 			visibilityState = VisibilityState.Hidden;
 
-			return _fadeTween.KillAndReset()
-				.Append(DOTween.To(() => alpha, x => alpha = x, 0.0f, _fadeDuration))
-				.Promise()
+			return _fade.To(0.0f, _fadeDuration)
 				.Then(() =>
 				{
 					if(visibilityState == VisibilityState.Hidden) _container.SetActive(false);

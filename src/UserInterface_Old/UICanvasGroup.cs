@@ -74,12 +74,6 @@ namespace UserInterface_Old
 			}
 		}
 
-		protected override void AwakeBehavior()
-		{
-			base.AwakeBehavior();
-			ApplyConfig();
-		}
-
 		protected override void ApplyConfig()
 		{
 			base.ApplyConfig();
