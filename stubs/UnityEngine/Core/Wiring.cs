@@ -57,8 +57,7 @@ namespace UnityEngine
 			}
 			// Art the prefab names (a material): a blank placeholder.
 			if (ft == typeof(Material)) return new Material((Shader)null) { name = name };
-			bool serializable = (ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly)
-				|| ft.FullName == "UnityEngine.AnimationCurve" || ft.FullName == "UnityEngine.Gradient";
+			bool serializable = ft.IsDefined(typeof(SerializableAttribute), false) && ft.Assembly != typeof(object).Assembly;
 			if (!serializable || typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft)
 				|| ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
 			var o = Activator.CreateInstance(ft, true);
