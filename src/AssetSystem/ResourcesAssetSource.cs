@@ -7,11 +7,8 @@ namespace AssetSystem
 {
 	public class ResourcesAssetSource : AssetSource
 	{
-		protected string _basePath;
-
-		public ResourcesAssetSource(string basePath)
+		public ResourcesAssetSource(string basePath) : base(basePath)
 		{
-			_basePath = basePath;
 		}
 
 		public override IPromise<Asset> Load(string id)
@@ -23,7 +20,7 @@ namespace AssetSystem
 				return Promise<Asset>.Rejected(new Exception("No asset in Resources/" + _basePath + " for " + id));
 			}
 
-			return Promise<Asset>.Resolved(new Asset(id, textAsset.text));
+			return Promise<Asset>.Resolved(new Asset(textAsset.text));
 		}
 	}
 }

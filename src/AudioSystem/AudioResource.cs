@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Linq;
 using AdvancedInspector;
-using AssetSystem;
 using Interfaces;
 using ResourceSystem;
 using UnityEngine;
@@ -19,10 +17,6 @@ namespace AudioSystem {
 
 		public AudioResource () {}
 
-		protected override void DeserializeFromAsset (Asset asset) {
-			base.DeserializeFromAsset<AudioData>(asset);
-		}
-
 		public override void Deserialize (SerializedData rawData) {
 			var data = rawData.Cast<AudioData>();
 			audioGroup = data.audioGroup;
@@ -30,12 +24,6 @@ namespace AudioSystem {
 			length = data.length;
 			samples = data.samples.ToArray();
 			_clip = null;
-		}
-
-		public override SerializedData Serialize () {
-			var data = new AudioData();
-			SerializeInto(data);
-			return data;
 		}
 
 		// The clip holds length seconds at the data's frequency, each sample of the data held over its share of the clip.
@@ -51,13 +39,6 @@ namespace AudioSystem {
 				clip.SetData(buffer, 0);
 			}
 			return clip;
-		}
-
-		protected void SerializeInto (AudioData data) {
-			data.audioGroup = audioGroup;
-			data.frequency = _frequency;
-			data.length = length;
-			data.samples = samples.ToList();
 		}
 	}
 

@@ -1,4 +1,3 @@
-using AssetSystem;
 using Interfaces;
 using ResourceSystem;
 using UnityEngine;
@@ -14,7 +13,10 @@ namespace MapSystem
         public Color color1 { get; protected set; }
         public Color color2 { get; protected set; }
 
-        public abstract bool GetLocked();
+        public virtual bool GetLocked()
+        {
+            return false;
+        }
 
         public override void Deserialize(SerializedData rawData)
         {
@@ -27,16 +29,6 @@ namespace MapSystem
             name = data.name;
             color1 = ColorE.FromHTML(data.color1);
             color2 = ColorE.FromHTML(data.color2);
-        }
-
-        public override SerializedData Serialize()
-        {
-            MapNodeData data = new MapNodeData();
-            data.id = id;
-            data.name = name;
-            data.color1 = ColorE.ToHTML(color1);
-            data.color2 = ColorE.ToHTML(color2);
-            return data;
         }
     }
 

@@ -10,9 +10,8 @@ namespace DG.Tweening {
 	public enum LoopType { Restart, Yoyo }
 
 	public abstract class Tween {
-		public object target;
 		public bool isIndependentUpdate;
-		public TweenCallback onStart, onUpdate, onComplete, onKill;
+		public TweenCallback onComplete;
 
 		internal Ease easeType = Ease.OutQuad;
 		internal float duration, delay;
@@ -68,7 +67,6 @@ namespace DG.Tweening {
 			if (!started) {
 				started = true;
 				Startup();
-				if (onStart != null) onStart();
 			}
 			int loop = LoopOf(position), toLoop = LoopOf(clamped);
 			for (; loop < toLoop; loop++) {
@@ -84,7 +82,6 @@ namespace DG.Tweening {
 			position = clamped;
 			bool wasComplete = isComplete;
 			isComplete = complete;
-			if (onUpdate != null) onUpdate();
 			if (complete && !wasComplete) {
 				if (sequenceParent == null) isPlaying = false;
 				if (onComplete != null) onComplete();
@@ -100,7 +97,6 @@ namespace DG.Tweening {
 			}
 			Deactivate();
 			DOTween.Remove(this);
-			if (onKill != null) onKill();
 		}
 
 		internal virtual void Deactivate() {

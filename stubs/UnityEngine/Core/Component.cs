@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine (the Unity engine): Component (attached to a GameObject) and Behaviour (enabled toggles OnEnable/OnDisable).
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -20,7 +17,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
 	}
 
@@ -33,7 +29,6 @@ namespace UnityEngine
 			get => _enabled;
 			set { if (_enabled == value) return; _enabled = value; Simulation.Refresh(this); }
 		}
-		public bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
 		internal override bool lifeEnabled => _enabled;
 	}
 }

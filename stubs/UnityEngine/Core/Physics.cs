@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Physics.Raycast against enabled BoxColliders (ray vs oriented box in the collider's space), Ray, RaycastHit, Collider, BoxCollider, LayerMask.
+// Stand-in for UnityEngine (the Unity engine): Physics.Raycast against enabled BoxColliders (ray vs oriented box in the collider's space), Ray, RaycastHit, Collider, BoxCollider.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,63 +16,47 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 
 	public class BoxCollider : Collider
 	{
 		internal static readonly List<BoxCollider> _all = new List<BoxCollider>();
 		public BoxCollider() { _all.Add(this); }
-		public Vector3 center { get; set; } = Vector3.zero;
 		public Vector3 size { get; set; } = Vector3.one;
 
 		// Distance along the ray to the box, if hit: the slab test in the collider's local space (an affine map keeps the ray parameter).
-		internal bool Intersect(Ray ray, out float distance, out Vector3 normal)
+		internal bool Intersect(Ray ray, out float distance)
 		{
 			var t = transform;
 			var o = t.InverseTransformPoint(ray.origin);
 			var d = t.InverseTransformPoint(ray.origin + ray.direction) - o;
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			int axis = 0; float sign = 0f;
-			distance = 0f; normal = Vector3.zero;
+			distance = 0f;
 			for (int i = 0; i < 3; i++)
 			{
-				float min = center[i] - size[i] * 0.5f, max = center[i] + size[i] * 0.5f;
+				float min = -size[i] * 0.5f, max = size[i] * 0.5f;
 				if (Mathf.Abs(d[i]) < 1e-8f) { if (o[i] < min || o[i] > max) return false; continue; }
 				float t1 = (min - o[i]) / d[i], t2 = (max - o[i]) / d[i];
-				float s = -1f;
-				if (t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; s = 1f; }
-				if (t1 > tMin) { tMin = t1; axis = i; sign = s; }
+				if (t1 > t2) { var tmp = t1; t1 = t2; t2 = tmp; }
+				if (t1 > tMin) tMin = t1;
 				if (t2 < tMax) tMax = t2;
 				if (tMin > tMax) return false;
 			}
 			if (tMax < 0f) return false;
 			distance = tMin >= 0f ? tMin : 0f;
-			var n = Vector3.zero; n[axis] = sign;
-			normal = t.TransformDirection(n).normalized;
 			return true;
 		}
-	}
-
-	public struct LayerMask
-	{
-		public int value { get; set; }
-		public static implicit operator int(LayerMask mask) => mask.value;
-		public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public static bool queriesHitTriggers { get; set; } = true;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -82,12 +66,11 @@ namespace UnityEngine
 			BoxCollider._all.RemoveAll(c => c._destroyed);
 			foreach (var c in BoxCollider._all)
 			{
-				if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (c.isTrigger && !queriesHitTriggers) continue;
-				if (!c.Intersect(ray, out var dist, out var normal) || dist > maxDistance) continue;
+				if (!c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (!c.Intersect(ray, out var dist) || dist > maxDistance) continue;
 				if (found && dist >= hitInfo.distance) continue;
 				found = true;
-				hitInfo = new RaycastHit { point = ray.GetPoint(dist), normal = normal, distance = dist, collider = c };
+				hitInfo = new RaycastHit { point = ray.GetPoint(dist), distance = dist, collider = c };
 			}
 			return found;
 		}

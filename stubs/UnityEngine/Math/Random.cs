@@ -1,14 +1,11 @@
 // Stand-in for UnityEngine (the Unity engine): Random, Unity's random numbers drawn for real from a seedable generator.
-using System;
-
 namespace UnityEngine
 {
 	public static class Random
 	{
 		static System.Random _random = new System.Random();
-		static int _seed;
 
-		public static void InitState(int seed) { _seed = seed; _random = new System.Random(seed); }
+		public static void InitState(int seed) { _random = new System.Random(seed); }
 
 		// float range: both ends included; int range: max excluded (Unity's rule)
 		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;

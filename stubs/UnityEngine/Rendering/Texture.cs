@@ -17,11 +17,10 @@ namespace UnityEngine
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
-			this.width = width; this.height = height; format = textureFormat;
+			this.width = width; this.height = height;
 			_pixels = new Color[width * height];
 		}
 
-		public TextureFormat format { get; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
 		public void Apply() { }
 	}
@@ -32,13 +31,6 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
-
-		// pivot is given relative to the rect (0..1) and kept in pixels, as Unity does
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-			new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite();
 	}
 }
