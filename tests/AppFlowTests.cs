@@ -1,8 +1,10 @@
 using BellaLix.Host;
 using ConductorSystem;
 using IAPSystem;
+using InputSystem;
 using PathSystem;
 using StaminaSystem;
+using System.Reflection;
 using UnityEngine;
 using UserInterface;
 using ViewportSystem;
@@ -65,6 +67,13 @@ namespace BellaLix.Tests
 
 			game.Click("Tide");
 			Assert.DoesNotContain("_titleText: Tide", game.Screen());
+
+			var dawn = (PathPlanetNode) OdysseyPathManager.instance.GetNode(0);
+			PoolManager.instance.Reclaim(dawn);
+			var again = PoolManager.instance.Spawn<PathPlanetNode>("Path/Nodes/Planet");
+			again.Initialize(dawn.planetResource);
+			Assert.Single(again.GetComponentsInChildren<PathPlanetNodeBody>());
+			Assert.Equal(3, Object.FindObjectsOfType<PathPlanetNodeOverlay>().Length);
 		}
 
 		[Fact]
@@ -163,6 +172,13 @@ namespace BellaLix.Tests
 			IAPManager.instance.paid = true;
 			game.Click("_buyButton");
 			Assert.Equal(3, InventoryManager.instance.soundstonesOwned);
+
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(1);   // the preflight hides the panel; the store and the ad network answer late
+			GameAdManager.instance.ShowRewardedVideo();
+			GameIAPManager.instance.PurchaseThreeSoundstones();
+			Assert.Equal(6, InventoryManager.instance.soundstonesOwned);
 		}
 
 		[Fact]
@@ -210,6 +226,26 @@ namespace BellaLix.Tests
 			Assert.Throws<System.InvalidOperationException>(() => game.Click("LevelTutorialStartUI.OnPlayButtonClicked"));
 			WaitForGameplay(game);
 			Assert.Equal(4, StaminaManager.instance.staminaAvailable);
+		}
+
+		[Fact]
+		public void OpeningALevelResolvesOnThePreflightAndBackThereCancelsItsStart()
+		{
+			var game = OnPath();
+			ScreenManager.Screen? openedOn = null;
+			var dawn = ((PathPlanetNode) OdysseyPathManager.instance.GetNode(0)).planetResource;
+			LevelManager.instance.OpenLevel(dawn, SinglePlayerGameplay.DifficultyMode.Easy).Then(() => openedOn = ScreenManager.instance.current);
+			game.Wait(1.3f);
+			Assert.Equal(ScreenManager.Screen.Preflight, openedOn);
+
+			game.Key("escape");
+			game.Wait(0.5f);
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			while (ScreenManager.instance.current != ScreenManager.Screen.Preflight) game.Frame();
+			game.Wait(2.5f);   // the approach is over, and the first preflight's start, 3.1 s after it showed, is not run
+			Assert.Equal(Vector3.zero, ViewportManager.instance.viewport.localPosition);   // preflight.viewportHoverPosition
+			WaitForGameplay(game);
 		}
 
 		[Fact]
@@ -293,6 +329,8 @@ namespace BellaLix.Tests
 			game.Wait(3);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
+			var handlers = (System.Delegate) typeof(InputEventStream).GetField("OnRaised", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InputEventStream.instance);
+			Assert.Single(handlers.GetInvocationList(), handler => handler.Target is OdysseyPathManager);   // shown three times
 
 			game.Key("escape");
 			Assert.Contains("Leave BellaLix?", game.Screen());

@@ -90,6 +90,20 @@ public class MenuTests
 		game.Click("NavigationUIBlock.OnGoPressed");
 		game.Wait(5);
 		Assert.Equal("Dawn", MapSystem.MapManager.instance.selectedNode.name);
+		Assert.Contains("_titleText: Dawn", game.Screen());
+		game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+		Play.WaitForGameplay(game);
+	}
+
+	[Fact]
+	public void NavigationShowsASuggestionWhoseLevelHasNoPlanetOnTheMap()
+	{
+		var game = MainMenu();
+		ResourceSystem.ResourceManager.instance.Load<NavigationSuggestionsResource>("navigation.suggestions").Then(resource =>
+			resource.suggestions.Insert(0, new NavigationSuggestionResource(new NavigationSuggestionData { levelId = "level.unknown" })));
+		game.Click("Map");
+		game.Wait(4);
+		Assert.Contains("(Navigation)", game.Screen());
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using BellaLix.Host;
 using ColorSystem;
 using ConductorSystem;
@@ -136,16 +137,22 @@ namespace BellaLix.Tests
 			Camera.main.transform.rotation = Quaternion.Euler(20f, 30f, 0f);
 			var facing = new GameObject("Facing").AddComponent<FaceCamera>();
 			var darkness = Camera.main.gameObject.AddComponent<DarknessImageEffect>();
-			var hidden = new GameObject("Hidden").AddComponent<DisableForPlatform>();
-			hidden._disableOnAndroid = true;
-			hidden.enabled = false;
-			hidden.enabled = true;
+			var kept = new GameObject("Kept").AddComponent<DisableForPlatform>();
+			kept._disableOnAndroid = kept._disableOnIOS = true;
+			kept.enabled = false;
+			kept.enabled = true;
+			var holder = new GameObject("Holder");
+			holder.SetActive(false);
+			var keeper = holder.AddComponent<DisableComponentForPlatform>();
+			typeof(DisableComponentForPlatform).GetField("_disableOnAndroid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(keeper, true);
+			holder.SetActive(true);
 			darkness.amount = 2f;
 			game.Frame();
 
 			Assert.True((facing.transform.rotation * Vector3.forward - Camera.main.transform.rotation * Vector3.forward).magnitude < 0.001f);
 			Assert.Equal(1f, darkness.amount);
-			Assert.False(hidden.gameObject.activeSelf);
+			Assert.True(kept.gameObject.activeSelf);   // the host is no phone
+			Assert.True(holder.transform.Find("_componentToDisable").GetComponent<Behavior>().enabled);
 		}
 
 		[Fact]

@@ -66,7 +66,7 @@ namespace BellaLix
         {
             get
             {
-                if (currentSuggestion == null)
+                if (currentSuggestion == null || currentSuggestion.planet == null)
                 {
                     return false;
                 }

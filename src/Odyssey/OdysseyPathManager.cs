@@ -81,6 +81,7 @@ namespace BellaLix
         {
             base.Hide();
             StopMusic();
+            InputEventStream.instance.OnRaised -= OnInputEventRaised;
         }
 
         public PathPlanetNode GetLastUnlockedPlanet()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 using Gamelogic.Extensions;
 using MapSystem;
 using RSG;
@@ -49,6 +50,13 @@ namespace BellaLix
 
             MapPlanetResource planetResource = _resource as MapPlanetResource;
             Singleton<LevelManager>.instance.HideCurrentLevelStartUI();
+            DOVirtual.DelayedCall(_showStartUIDelayDuration, () =>
+            {
+                if (Singleton<MapManager>.instance.selectedNode == this)
+                {
+                    Singleton<LevelManager>.instance.ShowLevelStartUI(((PathPlanetNode)OdysseyPathManager.instance.GetNode(planetResource.id)).planetResource);
+                }
+            });
         }
 
         public override void Unselect()

@@ -88,6 +88,7 @@ namespace BellaLix
 		protected Vector3 _viewportHoverPosition;
 		
 		protected Between _viewportTween = new Between();
+		protected Tween _startTween;
 
 		protected float _loadingScreenShowDuration;
 
@@ -111,6 +112,7 @@ namespace BellaLix
 			
 			Singleton<ViewportManager>.instance.AnimateMainCameraUnblur();
 			
+			_startTween.Kill();
 			_level = null;
 			_planetResource = null;
 
@@ -161,7 +163,7 @@ namespace BellaLix
 			inputEventStream.OnRaised += OnInputEventRaised;
 			
 			//Load resources
-			DOVirtual.DelayedCall(_resourceLoadDelay, () =>
+			_startTween = DOVirtual.DelayedCall(_resourceLoadDelay, () =>
 			{
 				Singleton<ResourceManager>.instance.Load<LevelResource>(planetResource.id)
 				.Then(level =>
@@ -170,7 +172,7 @@ namespace BellaLix
 
 					loadingComplete = true;
 					
-					DOVirtual.DelayedCall(_startLevelDelay, () => StartIfReady());
+					_startTween = DOVirtual.DelayedCall(_startLevelDelay, () => StartIfReady());
 				});				
 			});
 		}

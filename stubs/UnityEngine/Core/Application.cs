@@ -8,6 +8,8 @@ namespace UnityEngine
 	{
 		public static bool quitRequested { get; set; }
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
+		// The desktop the host runs on.
+		public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 		public static string persistentDataPath
 		{
 			get

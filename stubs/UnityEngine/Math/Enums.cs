@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): engine enums with Unity's values (KeyCode, SystemLanguage, ForceMode).
+// Stand-in for UnityEngine (the Unity engine): engine enums with Unity's values (KeyCode, SystemLanguage, RuntimePlatform, ForceMode).
 namespace UnityEngine
 {
 	public enum KeyCode
@@ -15,6 +15,8 @@ namespace UnityEngine
 	{
 		English = 10
 	}
+
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public enum ForceMode { Force = 0, Impulse = 1 }
 }

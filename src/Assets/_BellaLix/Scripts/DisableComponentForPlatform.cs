@@ -13,7 +13,7 @@ public class DisableComponentForPlatform : Behavior
 	{
 		base.AwakeBehavior();
 
-		if (_disableOnAndroid) {
+		if ((_disableOnAndroid && Application.platform == RuntimePlatform.Android) || (_disableOnIOS && Application.platform == RuntimePlatform.IPhonePlayer)) {
 			_componentToDisable.enabled = false;
 		}
 	}

@@ -9,7 +9,7 @@ public class DisableForPlatform : Behavior
 	{
 		base.OnEnable();
 
-		if (_disableOnAndroid) {
+		if ((_disableOnAndroid && Application.platform == RuntimePlatform.Android) || (_disableOnIOS && Application.platform == RuntimePlatform.IPhonePlayer)) {
 			gameObject.SetActive(false);
 		}
 	}

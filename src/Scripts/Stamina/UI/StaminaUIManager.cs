@@ -85,11 +85,13 @@ namespace BellaLix {
 		protected void OnSoundstonePurchaseSucceeded (int count, string productId) {
 			Singleton<InventoryManager>.instance.IncrementSoundstones(count);
 
-			_ui.iapProcessing = false;
+			if (_ui != null) {
+				_ui.iapProcessing = false;
 
-			var notification = string.Format(_notificationPurchaseSucceeded, count);
-			_ui.ShowNotification(notification);
-			Expand();
+				var notification = string.Format(_notificationPurchaseSucceeded, count);
+				_ui.ShowNotification(notification);
+				Expand();
+			}
 
 			Singleton<AnalyticsManager>.instance.LogEvent("stamina_soundstonesPurchased", new List<Parameter> {
 				new Parameter("purchaseCount", (long) count),
@@ -99,10 +101,12 @@ namespace BellaLix {
 		}
 
 		protected void OnSoundstonePurchaseFailed (IAPManager.FailureReason failureReason, string productId) {
-			_ui.iapProcessing = false;
+			if (_ui != null) {
+				_ui.iapProcessing = false;
 
-			_ui.ShowNotification(_notificationPurchaseFailed);
-			Expand();
+				_ui.ShowNotification(_notificationPurchaseFailed);
+				Expand();
+			}
 
 			Singleton<AnalyticsManager>.instance.LogEvent("stamina_soundstonesPurchaseFailed", new List<Parameter> {
 				new Parameter("productId", productId),
@@ -114,11 +118,13 @@ namespace BellaLix {
 			var amount = 2;
 			Singleton<StaminaManager>.instance.Increment(amount);
 
-			_ui.rewardedVideoProcessing = false;
+			if (_ui != null) {
+				_ui.rewardedVideoProcessing = false;
 
-			var notification = string.Format(_notificationAdRewarded, amount);
-			_ui.ShowNotification(notification);
-			Expand();
+				var notification = string.Format(_notificationAdRewarded, amount);
+				_ui.ShowNotification(notification);
+				Expand();
+			}
 
 			var analyticsParameters = Singleton<StaminaManager>.instance.analyticsSharedParameters;
 			analyticsParameters.Add(new Parameter("rewardAmount", (long) amount));
@@ -128,6 +134,7 @@ namespace BellaLix {
 		}
 
 		protected void OnRewardedVideoAvailabilityChanged (bool isAvailable) {
+			if (_ui == null) return;
 			_ui.rewardedVideosAvailable = isAvailable;
 		}
 

@@ -401,7 +401,7 @@ namespace BellaLix
             }
 
             return HideCurrentLevelStartUI().Then(delegate() {
-                HideCurrentLevelEndUI().Then(delegate() {
+                return HideCurrentLevelEndUI().Then(delegate() {
                     return LoadingManager.instance.Show().Then(delegate() {
                         PreflightManager.instance.Show(planetResource, difficultyMode);
 

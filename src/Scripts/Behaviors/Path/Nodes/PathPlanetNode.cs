@@ -163,6 +163,8 @@ namespace BellaLix
 
 		protected override void ReclaimOverlay()
 		{
+			PoolManager.instance.Reclaim(_overlay);
+			_overlay = null;
 		}
 		
 		#endregion
@@ -183,6 +185,7 @@ namespace BellaLix
 		{
 			base.OnReclaim();
 			UserDataManager.instance.OnChanged -= OnUserDataChanged;
+			ReclaimBody();
 		}
 		
 
