@@ -3,7 +3,9 @@ using ConductorSystem;
 using IAPSystem;
 using InputSystem;
 using PathSystem;
+using ResourceSystem;
 using StaminaSystem;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UserInterface;
@@ -232,6 +234,19 @@ namespace BellaLix.Tests
 		public void OpeningALevelResolvesOnThePreflightAndBackThereCancelsItsStart()
 		{
 			var game = OnPath();
+			var promises = (Dictionary<string, object>) typeof(ResourceManager).GetField("_promises", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ResourceManager.instance);
+			var local = ResourceManager.instance.Load<LevelResource>("level.dawn");
+			var download = new RSG.Promise<LevelResource>();   // the level still on its way from the web source
+			promises["level.dawn"] = download;
+			game.Click("Dawn");
+			game.Click("LevelTutorialStartUI.OnPlayButtonClicked");
+			game.Wait(1.3f);
+			game.Key("escape");
+			game.Wait(0.5f);
+			local.Then(download.Resolve);
+			game.Wait(6);
+			Assert.Equal(ScreenManager.Screen.Path, ScreenManager.instance.current);
+
 			ScreenManager.Screen? openedOn = null;
 			var dawn = ((PathPlanetNode) OdysseyPathManager.instance.GetNode(0)).planetResource;
 			LevelManager.instance.OpenLevel(dawn, SinglePlayerGameplay.DifficultyMode.Easy).Then(() => openedOn = ScreenManager.instance.current);

@@ -168,6 +168,9 @@ namespace BellaLix
 				Singleton<ResourceManager>.instance.Load<LevelResource>(planetResource.id)
 				.Then(level =>
 				{
+					if (_planetResource != planetResource)
+						return;
+
 					_level = level;
 
 					loadingComplete = true;
