@@ -72,7 +72,7 @@ namespace BellaLix
         public event MissedNote OnMissedNote;
         public event Triggered OnTriggered;
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public Color baseColor
         {
             get
@@ -93,7 +93,7 @@ namespace BellaLix
             }
         }
         
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public float noteAlphaMin
         {
             get
@@ -112,7 +112,7 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public int noteSortingOrder
         {
             get
@@ -131,7 +131,7 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public float noteVisibility
         {
             get
@@ -150,13 +150,13 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public PlayState playState { get; set; }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public Vector2 size { get; set; }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public float xOffset
         {
             get
@@ -171,7 +171,7 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public Color currentColor
         {
             get
@@ -192,10 +192,10 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public Ship ship { get; protected set; }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         protected Color _unsuccessfulColor
         {
             get
@@ -204,7 +204,7 @@ namespace BellaLix
             }
         }
         
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public IPromise ChangeToFreeplay()
         {
             if(playState == PlayState.Freeplay)
@@ -230,7 +230,7 @@ namespace BellaLix
             return Promise.Resolved();
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public IPromise ChangeToSuccessfulPlay()
         {
             if(playState == PlayState.Successful)
@@ -256,7 +256,7 @@ namespace BellaLix
             return Promise.Resolved();
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public IPromise ChangeToUnsuccessfulPlay()
         {
             if(playState == PlayState.Unsuccessful)
@@ -341,24 +341,22 @@ namespace BellaLix
             return nextNote;
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public void PlayHaptic()
         {
             HapticManager.instance.Trigger(_hapticVolume);
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public void PlayMistakeSound()
         {
             var audioManager = AudioManager.instance;
             var resource = currentResource.sample;
-            var formatId = "Master/Samples/Mistakes";
-            var speed = 1.0f;
 
-            audioManager.Play(resource as AudioResource, formatId: formatId, speed: speed);
+            audioManager.Play(resource, formatId: "Master/Samples/Mistakes", speed: 1.0f);
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public override void PlaySound()
         {
             var lowpassEnabled = playState == PlayState.Unsuccessful;
@@ -378,7 +376,7 @@ namespace BellaLix
             );
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public void Trigger(float force = 1.0f)
         {
             var note = NextPlayableGameNoteInReactionWindow();
@@ -616,7 +614,7 @@ namespace BellaLix
             note.OnStateChanged -= OnNoteStateChanged;
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         protected void Shake()
         {
             transform.DOPunchPosition(new Vector3(_shakeStrength, 0, 0), _shakeDuration, _shakeVibrato);
