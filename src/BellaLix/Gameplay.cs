@@ -4,7 +4,6 @@ using ConductorSystem;
 using ConfigSystem;
 using DG.Tweening;
 using MaterialUI;
-using System;
 using TemporalSystem;
 using System.Linq;
 using UnityEngine;
@@ -67,7 +66,7 @@ namespace BellaLix
         }
 
         [Inspect]
-        protected Boolean currentPhaseBlind
+        protected bool currentPhaseBlind
         {
             get
             {
@@ -136,8 +135,7 @@ namespace BellaLix
                 if (song.currentPhase == 0) {
                     return true;
                 }
-                var ret = (song.currentPhaseRemainingMeasures <= _phaseTransitionDurationInMeasures);
-                return ret;
+                return song.currentPhaseRemainingMeasures <= _phaseTransitionDurationInMeasures;
             }
         }
 
@@ -237,8 +235,8 @@ namespace BellaLix
             }
 
             // mark the rest of the upcoming notes as optional
-            foreach (var i in song.gameLeads) {
-                foreach (var channel in i.gameChannels) {
+            foreach (var lead in song.gameLeads) {
+                foreach (var channel in lead.gameChannels) {
                     channel.ChangeToFreeplay()
                         .Then(() => {
                             channel.MarkGameNotesAsOptionalInRange(song.currentPhaseTransitionStartBeat, song.currentPhaseEndBeat);
@@ -308,7 +306,6 @@ namespace BellaLix
             if (level.planetResource.tutorial == false) {
                 // the line shifts with difficulty
 
-                var difficulty = difficultyScale;
                 var fadeMinX = this.fadeMinX;
                 var fadeMinY = this.fadeMinY;
                 var fadeMidX = this.fadeMidX;
@@ -322,16 +319,16 @@ namespace BellaLix
                 if (position < fadeMinX) {
                     blindnessScale = fadeMinY;
                 } else if (position < fadeMidX) {
-                    blindnessScale = (float)MathE.EvaluateLineThroughPoints(position, fadeMinX, fadeMinY, fadeMidX, fadeMidY);
+                    blindnessScale = MathE.EvaluateLineThroughPoints(position, fadeMinX, fadeMinY, fadeMidX, fadeMidY);
                 } else if (position < fadeMaxX) {
-                    blindnessScale = (float)MathE.EvaluateLineThroughPoints(position, fadeMidX, fadeMidY, fadeMaxX, fadeMaxY);
+                    blindnessScale = MathE.EvaluateLineThroughPoints(position, fadeMidX, fadeMidY, fadeMaxX, fadeMaxY);
                 } else {
                     blindnessScale = fadeMaxY;
                 }
 
                 // make it so blindness slowly increases over time, just so it doesn't feel overwhelming at the start
 
-                var easeInPercentComplete = Mathf.Clamp01((float)song.currentPhaseElapsedBeats / _easeInBlindnessDurationInBeats);
+                var easeInPercentComplete = Mathf.Clamp01(song.currentPhaseElapsedBeats / _easeInBlindnessDurationInBeats);
                 var minScale = Mathf.Lerp(0f, 1f, easeInPercentComplete);
                 blindnessScale = Mathf.Min(blindnessScale, minScale);
             }
@@ -424,12 +421,12 @@ namespace BellaLix
 
             // sound channels are texture only (no opacity)
 
-            foreach (var i in song.gameLeads) {
-                foreach (var j in i.gameChannels) {
+            foreach (var lead in song.gameLeads) {
+                foreach (var channel in lead.gameChannels) {
                     if (song.currentPhaseFreeplay) {
-                        j.ChangeToFreeplay();
+                        channel.ChangeToFreeplay();
                     } else {
-                        j.ChangeToSuccessfulPlay();
+                        channel.ChangeToSuccessfulPlay();
                     }
                 }
             }
@@ -531,7 +528,7 @@ namespace BellaLix
         }
 
         //
-        // ConfigurableBehavior
+        // Config
         //
 
         protected override void ApplyConfig()
