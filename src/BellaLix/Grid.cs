@@ -64,7 +64,7 @@ namespace BellaLix
 
         protected void UpdateLineHighlight(GridLine line)
         {
-            line.highlighted = MathE.Mod(line.beat, (double)beatsPerMeasure) == 0;
+            line.highlighted = MathE.Mod(line.beat, beatsPerMeasure) == 0;
         }
 
         protected void UpdateVisibility()
@@ -74,13 +74,12 @@ namespace BellaLix
 
         public void CreateElementsInRange(float startBeat, float endBeat)
         {
-            int num = MathE.FixedIntervalRangeLength((double)startBeat, (double)endBeat, (double)_lineIntervalBeats);
-            if (num == 0)
+            int lineCount = MathE.FixedIntervalRangeLength(startBeat, endBeat, _lineIntervalBeats);
+            if (lineCount == 0)
             {
                 return;
             }
-            IEnumerable<double> doubles = MathE.FixedIntervalRange((double)startBeat, (double)endBeat, (double)_lineIntervalBeats);
-            foreach (double beat in doubles)
+            foreach (double beat in MathE.FixedIntervalRange(startBeat, endBeat, _lineIntervalBeats))
             {
                 CreateLine(beat);
             }
