@@ -26,7 +26,7 @@ namespace BellaLix
             Gradient gradient = colorBySpeedModule.color.gradient;
             if (gradient.colorKeys.Length < 2)
             {
-                LogE.Log(this, new object[] { "Warning: Fewer colors than expected when updating colors of clouds." });
+                LogE.Log(this, "Warning: Fewer colors than expected when updating colors of clouds.");
                 return;
             }
             GradientColorKey[] colorKeys = gradient.colorKeys;
@@ -38,15 +38,15 @@ namespace BellaLix
 
         protected void OnTimeChanged()
         {
-            float emissionRateScale1 = Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.dayScale, _dayEffectsExponent);
-            float emissionRateScale2 = Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.nightScale, _nightEffectsExponent);
-            emissionRateScale = Mathf.Max(emissionRateScale1, emissionRateScale2);
+            float dayEmissionRateScale = Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.dayScale, _dayEffectsExponent);
+            float nightEmissionRateScale = Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.nightScale, _nightEffectsExponent);
+            emissionRateScale = Mathf.Max(dayEmissionRateScale, nightEmissionRateScale);
         }
 
         protected override void UpdateThrum()
         {
-            float num = 1 + Singleton<ThrumSystem.ThrumManager>.instance.Intensity(0d) * _thrumSizeRange;
-            _particleGroup.sizeScale3D = _particleGroup.sizeScale3D.SetX(num).SetZ(num);
+            float sizeScale = 1 + Singleton<ThrumSystem.ThrumManager>.instance.Intensity(0d) * _thrumSizeRange;
+            _particleGroup.sizeScale3D = _particleGroup.sizeScale3D.SetX(sizeScale).SetZ(sizeScale);
         }
 
         protected override void AwakeBehavior()
