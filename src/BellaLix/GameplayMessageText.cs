@@ -324,8 +324,8 @@ namespace BellaLix
 
 		protected void UpdateThrum()
 		{
-			float sizeScale = 1.0f + (Singleton<ThrumManager>.instance.Intensity(0.0f) * _sizeThrumRange * thrummingScale);
-			size = new Vector3(sizeScale, sizeScale, sizeScale);
+			float thrumScale = 1.0f + (Singleton<ThrumManager>.instance.Intensity(0.0f) * _sizeThrumRange * thrummingScale);
+			size = new Vector3(thrumScale, thrumScale, thrumScale);
 		}
 
 		protected void UpdateThrummingScale()
