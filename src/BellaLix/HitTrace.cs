@@ -14,10 +14,10 @@ namespace BellaLix
         protected float _distance;
         protected float _spread;
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public double beat { get; set; }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         public Color color
         {
             get
@@ -33,7 +33,7 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         protected double beatsRemaining
         {
             get
@@ -42,7 +42,7 @@ namespace BellaLix
             }
         }
 
-        [AdvancedInspector.Inspect]
+        [Inspect]
         protected float distance
         {
             get
