@@ -189,8 +189,8 @@ namespace BellaLix {
             filteredPhases = resource.template.phases;
         }
         protected void UpdateTransitions() {
-            var timeToStartEnterTransition = Conductor.instance.audioBeat < currentPhaseStartBeat + currentPhaseEnterTransitionLengthInBeats;
-            var timeToStartExitTransition = Conductor.instance.audioBeat >= currentPhaseEndBeat - currentPhaseExitTransitionLengthInBeats;
+            var inEnterTransition = Conductor.instance.audioBeat < currentPhaseStartBeat + currentPhaseEnterTransitionLengthInBeats;
+            var inExitTransition = Conductor.instance.audioBeat >= currentPhaseEndBeat - currentPhaseExitTransitionLengthInBeats;
             var phasesDiffer = currentPhase != upcomingPhase;
             if (Conductor.instance.audioBeat >= currentPhaseEndBeat) {
                 if (exitTransitionPlaying) {
@@ -202,12 +202,12 @@ namespace BellaLix {
                     }
                 }
             } else {
-                if (!timeToStartEnterTransition) {
+                if (!inEnterTransition) {
                     if (enterTransitionPlaying) {
                         StopEnterTransitionLoopGroupsForPhase(currentPhase);
                     }
                 }
-                if (timeToStartExitTransition && phasesDiffer) {
+                if (inExitTransition && phasesDiffer) {
                     if (!exitTransitionPlaying) {
                         PlayExitTransitionLoopGroupsForPhase(currentPhase, currentPhaseEndBeat);
                     }
