@@ -147,9 +147,7 @@ namespace BellaLix
 			if( Singleton<LevelManager>.instance.gameplay.score < _notificationRequestConditionMinScore )
 				return false;
 
-			bool showNotificationRequestSucceeded = Singleton<TutorialManager>.instance.ShowNotificationRequest();
-
-			return showNotificationRequestSucceeded;
+			return Singleton<TutorialManager>.instance.ShowNotificationRequest();
 		}
 
 		#region Events

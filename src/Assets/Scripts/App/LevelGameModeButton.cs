@@ -11,15 +11,15 @@ namespace BellaLix
 	{
 		#region Inspector Variables
 
-		[SerializeField] [NotNull] protected UnityEngine.UI.Image _backgroundImage;
+		[SerializeField] [NotNull] protected Image _backgroundImage;
 		
-		[SerializeField] [NotNull] protected UnityEngine.UI.Text _labelText;
+		[SerializeField] [NotNull] protected Text _labelText;
 		
-		[SerializeField] [NotNull] protected UnityEngine.UI.Image _lockImage;
+		[SerializeField] [NotNull] protected Image _lockImage;
 		
 		[SerializeField] [NotNull] protected UIRadialMeter _radialMeter;
 		
-		[SerializeField] [NotNull] protected UnityEngine.UI.Text _scoreText;
+		[SerializeField] [NotNull] protected Text _scoreText;
 
 		#endregion
 

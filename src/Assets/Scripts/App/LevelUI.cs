@@ -22,9 +22,9 @@ namespace BellaLix
 
 		[SerializeField] [NotNull] protected VectorImage _star5Image;
 
-		[SerializeField] [NotNull] protected UnityEngine.UI.Text _subTitleText;
+		[SerializeField] [NotNull] protected Text _subTitleText;
 		
-		[SerializeField] [NotNull] protected UnityEngine.UI.Text _titleText;
+		[SerializeField] [NotNull] protected Text _titleText;
 
 		#endregion
 
