@@ -35,13 +35,10 @@ namespace BellaLix { public class ScreenManager : Singleton<ScreenManager>
 
 		if (current == Screen.Level)
 		{
-			if (current == Screen.Level)
-			{
-				UIMenuButtonManager.instance.SetButtonIcon("pause");
-				UIMenuButtonManager.instance.button.callback = delegate {
-					LevelManager.instance.PauseLevel();
-				};
-			}
+			UIMenuButtonManager.instance.SetButtonIcon("pause");
+			UIMenuButtonManager.instance.button.callback = delegate {
+				LevelManager.instance.PauseLevel();
+			};
 		}
 		else {
 			UIMenuButtonManager.instance.ResetButtonIcon();
