@@ -78,8 +78,6 @@ namespace BellaLix
       State previousState
     );
 
-    // GameNote
-
     #region Fields
 
     [Inspect]
@@ -397,30 +395,28 @@ namespace BellaLix
         float fadeEndDistance = _fadeEndDistance;
         float targetVisibility = visibility;
         float x = (float)beatsRemaining;
-        float midAlpha = (float)MathE.EvaluateLineThroughPoints(
+        float midAlpha = MathE.EvaluateLineThroughPoints(
           targetVisibility,
           1f,
           fadeStartDistance,
           0f,
           fadeEndDistance
         );
-        float alpha = (float)MathE.Logistic(x, fadeRate, midAlpha);
-        this.alpha = alpha;
+        this.alpha = (float)MathE.Logistic(x, fadeRate, midAlpha);
       }
       else if (_thrumEnabled) {
         float thrumRange = _thrumRange;
         float targetVisibility = _visibility;
         float dropoffStart = _thrumDropoffStart;
         float crossoverPoint = _thrumCrossoverPoint;
-        float alpha = Mathf.Max(Mathf.Min((float)MathE.EvaluateLineThroughPoints(
+        float alpha = Mathf.Max(Mathf.Min(MathE.EvaluateLineThroughPoints(
           targetVisibility,
           dropoffStart,
           1f - thrumRange,
           crossoverPoint,
           0f
         ), 1f - thrumRange), 0f);
-        float x = Mathf.Max((float)MathE.EvaluateLineThroughPoints(targetVisibility, crossoverPoint, 1f, 0f, 0f), 0f);
-        float thrumIntensity = x;
+        float thrumIntensity = Mathf.Max(MathE.EvaluateLineThroughPoints(targetVisibility, crossoverPoint, 1f, 0f, 0f), 0f);
         float thrum = this._thrumRange * ThrumSystem.ThrumManager.instance.Intensity(thrumIntensity);
         this.alpha = alpha + thrum;
       }
@@ -431,12 +427,12 @@ namespace BellaLix
 
     protected void UpdatePlayedQuality()
     {
-      float reactionTime = this._perfectReactionTime * Conductor.instance.tempo;
-      float x = (float)beatsRemaining;
-      if (Mathf.Abs(x) <= reactionTime) {
+      float perfectReactionTimeBeats = this._perfectReactionTime * Conductor.instance.tempo;
+      float beatsLeft = (float)beatsRemaining;
+      if (Mathf.Abs(beatsLeft) <= perfectReactionTimeBeats) {
         playedQuality = PlayedQuality.Perfect;
       }
-      else if (x > reactionTime) {
+      else if (beatsLeft > perfectReactionTimeBeats) {
         playedQuality = PlayedQuality.Early;
       }
       else {

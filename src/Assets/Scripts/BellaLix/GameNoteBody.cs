@@ -15,8 +15,6 @@ namespace BellaLix
     protected Color _color;
     protected MaterialPropertyBlock _propertyBlock;
 
-    // GameNoteBody
-
     #region Fields
 
     [Inspect]
@@ -30,8 +28,7 @@ namespace BellaLix
       set
       {
         _alpha = value;
-        Color color = Color.white;
-        _propertyBlock.SetColor("_Color", color.SetA(value));
+        _propertyBlock.SetColor("_Color", Color.white.SetA(value));
         _meshRenderer.SetPropertyBlock(_propertyBlock);
       }
     }

@@ -9,8 +9,6 @@ namespace BellaLix
     [NotNull]
     protected Particulars.ParticleGroup _particleGroup;
 
-    // GameNoteExplosion
-
     #region Fields
 
     [Inspect]

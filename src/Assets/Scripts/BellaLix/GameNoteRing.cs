@@ -10,8 +10,6 @@ namespace BellaLix
     protected Lines3D.Polygon3D _polygon;
     protected Color _color;
 
-    // GameNoteRing
-
     #region Fields
 
     [Inspect]

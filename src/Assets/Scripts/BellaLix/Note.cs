@@ -25,8 +25,6 @@ namespace BellaLix
       }
     }
 
-    // Behavior
-
     #region PooledBehavior
 
     public override void OnSpawn()

@@ -20,8 +20,6 @@ namespace BellaLix
     [NotNull]
     protected SpriteRenderer _spriteRenderer;
 
-    // NoteRipple
-
     #region Fields
 
     [Inspect]

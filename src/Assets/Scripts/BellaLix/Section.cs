@@ -11,8 +11,6 @@ namespace BellaLix
   {
     public List<ChannelResource> channels { get; protected set; }
 
-    // SectionResource
-
     #region Construction
 
     public SectionResource(SectionData data)
