@@ -19,8 +19,7 @@ namespace BellaLix {
 				Vector2 cameraSize = new Vector2(width, height);
 				Vector2 cameraPadding = Vector2.Scale(cameraSize, _paddingPercent);
 				Vector2 scaledSize = cameraSize - cameraPadding;
-				scaledSize = Vector2.Min(scaledSize, _maxSize);
-				return scaledSize;
+				return Vector2.Min(scaledSize, _maxSize);
 			}
 		}
 

@@ -238,8 +238,8 @@ public class CalibrationUI : Behavior
 	protected float _prevSpawnedBeat;
 	protected void CheckSpawnWave ()
 	{
-		float startMeasureForNextWave = _prevSpawnedBeat + 1 - _batterySizeInBeats / 2;
-		if (Conductor.instance.beat <= startMeasureForNextWave) return;
+		float startBeatForNextWave = _prevSpawnedBeat + 1 - _batterySizeInBeats / 2;
+		if (Conductor.instance.beat <= startBeatForNextWave) return;
 		
 		_prevSpawnedBeat = Mathf.RoundToInt( (float)Conductor.instance.beat + _batterySizeInBeats / 2 );
 		_waveColorToggle = !_waveColorToggle;

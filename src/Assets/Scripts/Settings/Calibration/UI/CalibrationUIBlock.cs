@@ -19,10 +19,8 @@ public class CalibrationUIBlock : UserInterface.BasicUIBlock
 		
 		set {
 			
-			bool COLLAPSIBLE = true;
-			
 			base.collapsible = value;
-			_hintText.SetActive(collapsible == COLLAPSIBLE);
+			_hintText.SetActive(collapsible);
 		}
 	}
 	
