@@ -207,7 +207,7 @@ namespace BellaLix
 
         protected void CreateNotesInRange(double startBeat, double endBeat)
         {
-            float notePeriod = 1.0f / (float)notesPerBeat;
+            float notePeriod = 1.0f / notesPerBeat;
             int count = MathE.FixedIntervalRangeLength(startBeat, endBeat, notePeriod);
 
             if (count == 0)
@@ -215,20 +215,18 @@ namespace BellaLix
                 return;
             }
 
-            IEnumerable<double> range = MathE.FixedIntervalRange(startBeat, endBeat, notePeriod);
-
-            foreach (double beat in range)
+            foreach (double beat in MathE.FixedIntervalRange(startBeat, endBeat, notePeriod))
             {
                 ChannelResource resource = beat >= upcomingSectionStartBeat ? upcomingResource : currentResource;
                 int layer = beat >= upcomingSectionStartBeat ? upcomingLayer : currentLayer;
                 double relativeBeat = beat - beatOffset;
                 int sequenceIndex = (int)(relativeBeat / notePeriod);
                 sequenceIndex = (int)MathE.AbsMod(sequenceIndex, resource.sequence.Count);
-                int note = resource.sequence[sequenceIndex];
+                int noteLayer = resource.sequence[sequenceIndex];
 
-                if (note > 0 && layer >= note)
+                if (noteLayer > 0 && layer >= noteLayer)
                 {
-                    CreateNote(beat, note);
+                    CreateNote(beat, noteLayer);
                 }
             }
         }
