@@ -24,19 +24,19 @@ namespace BellaLix
 		protected LoopResource _lobbyLoop;
 
 		[SerializeField, NotNull]
-		protected UserInterface_Old.UICanvasGroup _canvasGroup;
+		protected UICanvasGroup _canvasGroup;
 
 		[SerializeField, NotNull]
 		protected GameObject _container;
 
 		[SerializeField, NotNull]
-		protected UserInterface.FadeInTransition _audioRecommendationTransition;
+		protected FadeInTransition _audioRecommendationTransition;
 
 		[SerializeField, NotNull]
-		protected UserInterface.FadeInTransition _titleTransition;
+		protected FadeInTransition _titleTransition;
 
 		[SerializeField, NotNull]
-		protected UserInterface.FadeInTransition _playTextTransition;
+		protected FadeInTransition _playTextTransition;
 		
 		protected Color _primaryColor;
 		protected float _defaultLobbyMusicTempo;
@@ -140,7 +140,7 @@ namespace BellaLix
 			Singleton<LoopManager>.instance.StopNow(_lobbyLoop.id);
 		}
 
-		protected void HandleError(System.Exception error)
+		protected void HandleError(Exception error)
 		{
 			LogE.Error(this, error);
 		}
@@ -165,14 +165,14 @@ namespace BellaLix
 			UserInterface_Old.UIManager.instance.OnPoppedWindow += OnPoppedWindow;
 		}
 
-		void OnPushedWindow(UserInterface_Old.UIWindow window)
+		void OnPushedWindow(UIWindow window)
 		{
 			if(ScreenManager.instance.current != ScreenManager.Screen.Home) return;
 			
 			HideUI();
 		}
 		
-		void OnPoppedWindow(UserInterface_Old.UIWindow window)
+		void OnPoppedWindow(UIWindow window)
 		{
 			if(ScreenManager.instance.current != ScreenManager.Screen.Home) return;
 
