@@ -108,7 +108,7 @@ namespace BellaLix
 			
 			var clip = resource.clip;
 			
-			int thresholdSamples = Mathf.FloorToInt(thresholdPercent * height);
+			int thresholdHeight = Mathf.FloorToInt(thresholdPercent * height);
 
 			var bufferSamples = clip.samples * clip.channels;
 			
@@ -139,15 +139,15 @@ namespace BellaLix
 			{
 				var amplitude = points[x] * height;
 				amplitude *= amplitudeScale;
-				amplitude = Mathf.Max(amplitude, thresholdSamples);
+				amplitude = Mathf.Max(amplitude, thresholdHeight);
 
 				for (int y = 0; y < height; y++)
 				{
 					var distance = Mathf.Abs(y - height / 2);
 					
-					var color = distance < amplitude ? Color.white : Color.clear;
+					var pixelColor = distance < amplitude ? Color.white : Color.clear;
 					
-					texture.SetPixel(x, y, color);
+					texture.SetPixel(x, y, pixelColor);
 				}
 			}
 
@@ -167,7 +167,6 @@ namespace BellaLix
 		{
 			base.AwakeBehavior();
 
-			//Ensure
 			_gradientImage.EnsureAwoken();
 			
 			ApplyConfig();

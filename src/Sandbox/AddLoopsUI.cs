@@ -33,7 +33,7 @@ namespace BellaLix
 					break;
 				
 				//Duplicate
-				var newObj = GameObject.Instantiate(child.gameObject, _loopsContent.transform);
+				GameObject.Instantiate(child.gameObject, _loopsContent.transform);
 						
 				progress++;
 			}

@@ -62,9 +62,7 @@ namespace BellaLix
 
 			var position = (float) MathE.Mod(offsetBeats + Singleton<Conductor>.instance.beat, durationInBeats);
 
-			var amount = position / durationInBeats;
-
-			progressAmount = amount;
+			progressAmount = position / durationInBeats;
 		}
 
 		//////////////////////////////

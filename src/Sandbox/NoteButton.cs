@@ -70,11 +70,11 @@ namespace BellaLix
 
 				var aspectRatio = _rectTransform.sizeDelta.x / _rectTransform.sizeDelta.y;
 
-				var sizeScaleY = (1 - value) * aspectRatio;
+				var shrinkY = (1 - value) * aspectRatio;
 
-				var scale = 1 - sizeScaleY;
+				var sizeScaleY = 1 - shrinkY;
 
-				transform.localScale = transform.localScale.SetX(sizeScaleX).SetY(scale);
+				transform.localScale = transform.localScale.SetX(sizeScaleX).SetY(sizeScaleY);
 			}
 		}
 
@@ -215,7 +215,6 @@ namespace BellaLix
 		
 		protected void Update()
 		{
-			//Checks
 			CheckPlay();
 		}
 		
