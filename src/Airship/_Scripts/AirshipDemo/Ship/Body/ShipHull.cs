@@ -25,8 +25,7 @@ namespace BellaLix
             set
             {
                 _alpha = value;
-                Color white = Color.white;
-                _propertyBlock.SetColor("_Color", white.SetA(value));
+                _propertyBlock.SetColor("_Color", Color.white.SetA(value));
                 _meshRenderer.SetPropertyBlock(_propertyBlock);
             }
         }
