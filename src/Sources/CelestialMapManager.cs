@@ -150,7 +150,7 @@ namespace BellaLix
             LogE.Error(this, error);
         }
 
-        protected void OnInputEventRaised(InputEvent inputEvent, System.Object sender)
+        protected void OnInputEventRaised(InputEvent inputEvent, object sender)
         {
             if (inputEvent is BackButtonInputEvent)
             {

@@ -79,9 +79,7 @@ namespace BellaLix
 
                 float fieldOfView = Camera.main.fieldOfView * Mathf.Deg2Rad;
 
-                float projectionSpaceRadius = (1.0f / Mathf.Tan(fieldOfView / 2.0f)) * bodyRadius / Mathf.Sqrt((distanceFromCamera * distanceFromCamera) - (bodyRadius * bodyRadius));
-
-                return projectionSpaceRadius;
+                return (1.0f / Mathf.Tan(fieldOfView / 2.0f)) * bodyRadius / Mathf.Sqrt((distanceFromCamera * distanceFromCamera) - (bodyRadius * bodyRadius));
             }
         }
 
@@ -119,8 +117,7 @@ namespace BellaLix
                     return 0.0f;
                 }
 
-                float speed = _orbitSpeedMultiplier / Mathf.Exp(_orbitSpeedCurveFactor * orbitSize);
-                return speed;
+                return _orbitSpeedMultiplier / Mathf.Exp(_orbitSpeedCurveFactor * orbitSize);
             }
         }
         public MapNodeResource resource
@@ -209,9 +206,7 @@ namespace BellaLix
             _overlay = overlay;
             _overlay.Initialize(this);
 
-            CelestialMapNodeOverlay celestialOverlay = _overlay as CelestialMapNodeOverlay;
-
-            celestialOverlay.Show();
+            overlay.Show();
         }
 
         abstract protected void ReclaimBody();
@@ -224,7 +219,7 @@ namespace BellaLix
                 CelestialMapNode childCelestialMapNode = child as CelestialMapNode;
                 float adjustedOrbitSpeed = childCelestialMapNode.orbitSpeed / transform.lossyScale.x;
                 float angle = CelestialMapManager.instance.orbitTime * adjustedOrbitSpeed;
-                angle = (float)angle.Mod((float)Math.PI * 2.0f);
+                angle = angle.Mod(Mathf.PI * 2.0f);
 
                 float x = (childCelestialMapNode.orbitSize / 2.0f) * Mathf.Cos(angle);
                 float y = (childCelestialMapNode.orbitSize / 2.0f) * Mathf.Sin(angle);

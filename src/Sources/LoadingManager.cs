@@ -66,12 +66,12 @@ namespace BellaLix
                 .Promise()
                 .Then(() =>
                 {
-                    LogE.Log(this, "Triggering resources unloading... Total memory (mb):", (System.GC.GetTotalMemory(false) / 1048576));
+                    LogE.Log(this, "Triggering resources unloading... Total memory (mb):", (GC.GetTotalMemory(false) / 1048576));
                     Resources.UnloadUnusedAssets();
-                    LogE.Log(this, "Resources unloaded. Total memory (mb):", (System.GC.GetTotalMemory(false) / 1048576));
-                    LogE.Log(this, "Triggering garbage collection... Total memory (mb):", (System.GC.GetTotalMemory(false) / 1048576));
-                    System.GC.Collect();
-                    LogE.Log(this, "Garbage collected. Total memory (mb):", (System.GC.GetTotalMemory(false) / 1048576));
+                    LogE.Log(this, "Resources unloaded. Total memory (mb):", (GC.GetTotalMemory(false) / 1048576));
+                    LogE.Log(this, "Triggering garbage collection... Total memory (mb):", (GC.GetTotalMemory(false) / 1048576));
+                    GC.Collect();
+                    LogE.Log(this, "Garbage collected. Total memory (mb):", (GC.GetTotalMemory(false) / 1048576));
 
                     _loadingTextAlphaTween.KillAndReset()
                         .AppendInterval(_textPulseAnimationDelay)
