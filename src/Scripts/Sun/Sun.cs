@@ -115,7 +115,7 @@ namespace BellaLix {
 			var color1 = Singleton<ColorSystem.ColorManager>.instance.primaryColor2;
 			var color2 = Singleton<ColorSystem.ColorManager>.instance.primaryColor1.WithBrightness(_color2Brightness);
 
-			var atmosphereScale = Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.dayScale, _colorScaleRate);
+			var atmosphereScale = Mathf.Pow(Singleton<TemporalManager>.instance.dayScale, _colorScaleRate);
 			var brightness = Mathf.Lerp(_minColorBrightness, 1f, atmosphereScale);
 
 			var body1 = Color.Lerp(Color.black, color1, brightness);
@@ -138,7 +138,7 @@ namespace BellaLix {
 		}
 
 		protected void UpdateDistanceScale () {
-			distanceScale = 1f - Singleton<TemporalSystem.TemporalManager>.instance.seasonScale;
+			distanceScale = 1f - Singleton<TemporalManager>.instance.seasonScale;
 		}
 
 		protected void UpdateHeight () {
@@ -148,11 +148,11 @@ namespace BellaLix {
 		}
 
 		protected void UpdateHeightScale () {
-			heightScale = Singleton<TemporalSystem.TemporalManager>.instance.dayScale;
+			heightScale = Singleton<TemporalManager>.instance.dayScale;
 		}
 
 		protected void UpdateSizeScale () {
-			sizeScale = 1f - Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.dayScale, _dayClimaxExponent);
+			sizeScale = 1f - Mathf.Pow(Singleton<TemporalManager>.instance.dayScale, _dayClimaxExponent);
 		}
 
 		protected void UpdateThrum () {
@@ -161,8 +161,8 @@ namespace BellaLix {
 		}
 
 		protected void UpdateThrummingScale () {
-			thrummingScale = Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.dayScale, _dayEffectsExponent);
-			thrummingScale *= 1f - _thrummingAttenuateRate * Mathf.Pow(Singleton<TemporalSystem.TemporalManager>.instance.dayScale, _dayClimaxExponent);
+			thrummingScale = Mathf.Pow(Singleton<TemporalManager>.instance.dayScale, _dayEffectsExponent);
+			thrummingScale *= 1f - _thrummingAttenuateRate * Mathf.Pow(Singleton<TemporalManager>.instance.dayScale, _dayClimaxExponent);
 		}
 
 		// Behavior lifecycle

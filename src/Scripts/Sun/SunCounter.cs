@@ -52,7 +52,7 @@ namespace BellaLix {
 		protected float _showAnimationDuration;
 		protected float _sizeThrumRange;
 
-		protected InBetween.Between _alphaTween = new InBetween.Between();
+		protected Between _alphaTween = new Between();
 
 		protected void UpdateColors () {
 			var alpha = Mathf.Lerp(0f, _maxAlpha, alphaScale);
