@@ -105,8 +105,7 @@ namespace BellaLix
 			ResetUI();
 
 			//Remove OnInputEventRaised()
-			var inputEventStream = Singleton<InputEventStream>.instance;
-			inputEventStream.OnRaised -= OnInputEventRaised;
+			Singleton<InputEventStream>.instance.OnRaised -= OnInputEventRaised;
 		
 			StopMusic();
 			
@@ -145,8 +144,7 @@ namespace BellaLix
 			this.difficultyMode = difficultyMode;
 			
 			//Change screen
-			var screenManager = Singleton<ScreenManager>.instance;
-			screenManager.ChangeScreen(ScreenManager.Screen.Preflight);
+			Singleton<ScreenManager>.instance.ChangeScreen(ScreenManager.Screen.Preflight);
 			
 			//Show/Reset
 			_container.SetActive(true);
@@ -159,8 +157,7 @@ namespace BellaLix
 			Singleton<ViewportManager>.instance.AnimateMainCameraBlur();
 
 			//Add OnInputEventRaised()
-			var inputEventStream = Singleton<InputEventStream>.instance;
-			inputEventStream.OnRaised += OnInputEventRaised;
+			Singleton<InputEventStream>.instance.OnRaised += OnInputEventRaised;
 			
 			//Load resources
 			_startTween = DOVirtual.DelayedCall(_resourceLoadDelay, () =>
@@ -253,7 +250,7 @@ namespace BellaLix
 				Singleton<ResourceManager>.instance.Load<LoopResource>(_lobbyLoopId)
 				.Then(loop =>
 				{
-					_lobbyLoop = (LoopResource) loop;
+					_lobbyLoop = loop;
 
 					PlayMusicIfScreenVisible();
 				})
@@ -276,9 +273,7 @@ namespace BellaLix
 			
 			if (screenManager.current == ScreenManager.Screen.Preflight )
 			{
-				var loopManager = Singleton<LoopManager>.instance;
-
-				loopManager.PlayNow(_lobbyLoop);
+				Singleton<LoopManager>.instance.PlayNow(_lobbyLoop);
 			}
 		}
 		

@@ -43,15 +43,13 @@ namespace BellaLix
 		protected PlanetAtmosphereStratosphere CreateStratosphere(string stratosphereType)
 		{
 			string prefabPath = string.Format("Planet/Atmosphere/Stratosphere/{0}", stratosphereType);
-			var stratosphere = PoolManager.instance.SpawnAndAttach<PlanetAtmosphereStratosphere>(prefabPath, gameObject, true);
-			return stratosphere;
+			return PoolManager.instance.SpawnAndAttach<PlanetAtmosphereStratosphere>(prefabPath, gameObject, true);
 		}
 
 		protected PlanetAtmosphereWeather CreateWeather(string weatherType)
 		{
 			string prefabPath = string.Format("Planet/Atmosphere/Weather/{0}", weatherType);
-			var weather = PoolManager.instance.SpawnAndAttach<PlanetAtmosphereWeather>(prefabPath, gameObject, true);
-			return weather;
+			return PoolManager.instance.SpawnAndAttach<PlanetAtmosphereWeather>(prefabPath, gameObject, true);
 		}
 		
 		#endregion
