@@ -281,10 +281,10 @@ namespace BellaLix
                 HideCurrentLevelEndUI();
 
                 UIBlock uiBlock = UIBlock.SpawnAndShow<UIBlock>("Level/UI/LevelEnd", UIBlock.State.Visible, false, false);
-                var instance = uiBlock.GetComponent<LevelEndUI>();
+                var levelEndUI = uiBlock.GetComponent<LevelEndUI>();
 
-                instance.Initialize(current.planetResource, _gameplay);
-                instance.AnimateStats();
+                levelEndUI.Initialize(current.planetResource, _gameplay);
+                levelEndUI.AnimateStats();
 
                 _currentLevelEndUIBlock = uiBlock;
             });
@@ -423,7 +423,7 @@ namespace BellaLix
 
             FreezeLevel();
 
-            UserInterface_Old.UIWindow uiWindow = UserInterface_Old.UIManager.instance.CreateAndShowWindow("Level/LevelPauseUI");
+            UserInterface_Old.UIManager.instance.CreateAndShowWindow("Level/LevelPauseUI");
 
             UserInterface_Old.UIManager.instance.OnUIClosed += OnUIClosed;
 
@@ -460,13 +460,13 @@ namespace BellaLix
             string prefabPath = planetResource.tutorial ? "Level/UI/LevelTutorialStart" : "Level/UI/LevelDefaultStart";
 
             UIBlock uiBlock = UIBlock.SpawnAndShow<UIBlock>(prefabPath, UIBlock.State.Visible, false, true);
-            var instance = uiBlock.GetComponent<LevelStartUI>();
+            var levelStartUI = uiBlock.GetComponent<LevelStartUI>();
 
-            instance.Initialize(planetResource);
+            levelStartUI.Initialize(planetResource);
 
             _currentLevelStartUIBlock = uiBlock;
 
-            return instance;
+            return levelStartUI;
         }
 
         public void StartLevel(PathPlanetResource planetResource, LevelResource level, SinglePlayerGameplay.DifficultyMode difficultyMode)
