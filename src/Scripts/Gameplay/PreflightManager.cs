@@ -269,9 +269,7 @@ namespace BellaLix
 				return;
 			}
 			
-			var screenManager = Singleton<ScreenManager>.instance;
-			
-			if (screenManager.current == ScreenManager.Screen.Preflight )
+			if (Singleton<ScreenManager>.instance.current == ScreenManager.Screen.Preflight )
 			{
 				Singleton<LoopManager>.instance.PlayNow(_lobbyLoop);
 			}
