@@ -157,7 +157,7 @@ namespace BellaLix
 
         protected void LoadAndPlayLobbyMusic()
         {
-            ConductorSystem.Conductor.instance.tempo = _defaultLobbyMusicTempo;
+            Conductor.instance.tempo = _defaultLobbyMusicTempo;
 
             if (_lobbyLoopIsLoading)
             {
