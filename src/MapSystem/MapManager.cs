@@ -134,8 +134,7 @@ namespace MapSystem
             IPromise promise = Promise.Resolved();
             foreach (MapNode step in steps)
             {
-                MapNode stepNode = step;
-                promise = promise.Then(() => SelectNodeAnimated(stepNode));
+                promise = promise.Then(() => SelectNodeAnimated(step));
             }
 
             return promise;
