@@ -1,9 +1,10 @@
-// The rules of the maker's framework (issue 3) that the jobs rest on.
+// The rules of the maker's framework that the game rests on.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using AssetSystem;
 using BellaLix;
+using BellaLix.Host;
 using ConfigSystem;
 using EndlessSystem;
 using ResourceSystem;
@@ -29,7 +30,7 @@ public class FrameworkTests
 		Exception error = null;
 		ResourceManager.instance.Load<PlanetColorsResource>("planet.colors.default").Then(resource => { colors = resource; });
 		ResourceManager.instance.Load<PlanetColorsResource>("planet.colors.nowhere").Catch(e => { error = e; });
-		Simulation.RunFrame(1f / 60f);
+		Simulation.RunFrame(Game.frameTime);
 
 		Assert.Equal("planet.colors.default", colors.id);
 		Assert.Equal("#3A7BD5FF", colors.primary1.ToHTML());

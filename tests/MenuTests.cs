@@ -162,7 +162,7 @@ public class MenuTests
 
 		new Game(Play.prefsPath).Wait(1);
 		Assert.Equal(1, SettingsManager.instance.graphicsQuality);
-		Assert.Equal(0.25f, (float)Conductor.instance.audioLatency, 2);
+		Assert.Equal(0.25f, Conductor.instance.audioLatency, 2);
 	}
 
 	[Fact]

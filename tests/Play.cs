@@ -1,4 +1,4 @@
-// What the tests share: a fresh game on the tests' own PlayerPrefs file, the config a job is played with, a level
+// What the tests share: a fresh game on the tests' own PlayerPrefs file, a config value to play with, a level
 // started from the path, and waiting for a beat.
 using System;
 using System.IO;
