@@ -134,8 +134,7 @@ namespace BellaLix.Host
 			lines.AppendLine("screen: " + ScreenManager.instance.current);
 			foreach(var component in ActiveComponents())
 			{
-				var type = component.GetType();
-				var textProperty = type.GetProperty("text", typeof(string));
+				var textProperty = component.GetType().GetProperty("text", typeof(string));
 				bool isButton = component is IPointerClickHandler;
 				if(component is UserInterface_Old.UIWindow || component is UserInterface.UIBlock)
 				{
@@ -188,10 +187,10 @@ namespace BellaLix.Host
 			{
 				switch(words[0])
 				{
-					case "wait": Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "wait": Wait(ParseFloat(words[1])); break;
 					case "key": Key(words[1]); break;
 					case "click": Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1); break;
-					case "drag": Drag(F(words[1]), F(words[2]), F(words[3]), F(words[4])); break;
+					case "drag": Drag(ParseFloat(words[1]), ParseFloat(words[2]), ParseFloat(words[3]), ParseFloat(words[4])); break;
 					case "screen": output.Write(Screen()); break;
 					case "quit": return false;
 					default: output.WriteLine("unknown command: " + words[0]); break;
@@ -209,7 +208,7 @@ namespace BellaLix.Host
 			return !Application.quitRequested;
 		}
 
-		static float F(string word)
+		static float ParseFloat(string word)
 		{
 			return float.Parse(word, System.Globalization.CultureInfo.InvariantCulture);
 		}
