@@ -273,7 +273,7 @@ namespace BellaLix.Tests
 			InventoryManager.instance.starsEarned = 5;
 
 			game.Click("Tide");
-			game.Click("LevelDefaultStartUI.OMediumButtonClicked");
+			game.Click("LevelDefaultStartUI.OnMediumButtonClicked");
 			game.Wait(1);
 			Assert.Equal(ScreenManager.Screen.Preflight, ScreenManager.instance.current);
 			Assert.Equal(SinglePlayerGameplay.DifficultyMode.Medium, PreflightManager.instance.difficultyMode);

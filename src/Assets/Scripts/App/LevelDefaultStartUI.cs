@@ -9,7 +9,7 @@ namespace BellaLix
 			OnPlayButtonClicked( SinglePlayerGameplay.DifficultyMode.Easy );
 		}
 
-		public void OMediumButtonClicked()
+		public void OnMediumButtonClicked()
 		{
 			OnPlayButtonClicked( SinglePlayerGameplay.DifficultyMode.Medium );
 		}
